@@ -56,7 +56,7 @@ namespace ElroNex
                 (ObBootLoader.m_ObDevice.m_MCUSerials == ShareParameter.MCUSERIALS.AT32F403_2)
                 ) //at32f403 & at32f403a support spim
             {
-                if (ObBootLoader.m_InterfaceType == (byte)ShareParameter.InterfaceType.USART)
+                if (ObBootLoader.m_InterfaceType == (byte)ShareParameter.INTERFACE_TYPE.UART)
                 {
                     checkBoxBank3.Enabled = false;
                 }
@@ -69,7 +69,7 @@ namespace ElroNex
             }
             else if (ObBootLoader.m_ObDevice.m_MCUSerials == ShareParameter.MCUSERIALS.AT32F413) // at32f413 support spim
             {
-                 if (ObBootLoader.m_InterfaceType == (byte)ShareParameter.InterfaceType.USART)
+                 if (ObBootLoader.m_InterfaceType == (byte)ShareParameter.INTERFACE_TYPE.UART)
                  {
                     if ((ObBootLoader.m_ObDevice.m_StrName == "AT32F413KCU7-4") || (ObBootLoader.m_ObDevice.m_StrName == "AT32F413KBU7-4") || (ObBootLoader.m_ObDevice.m_StrName == "AT32F413TBU7"))
                     {
@@ -108,7 +108,7 @@ namespace ElroNex
                      ObBootLoader.m_ObDevice.m_MCUSerials == ShareParameter.MCUSERIALS.AT32F407 ||
                      ObBootLoader.m_ObDevice.m_MCUSerials == ShareParameter.MCUSERIALS.AT32A403A) // at32f403a & at32f407 & at32a403a support spim
             {
-                if (ObBootLoader.m_InterfaceType == (byte)ShareParameter.InterfaceType.USART)
+                if (ObBootLoader.m_InterfaceType == (byte)ShareParameter.INTERFACE_TYPE.UART)
                 {
                     radioButton_Remap0.Visible = false;
                     radioButton_Remap1.Visible = false;

@@ -112,31 +112,31 @@ namespace ElroNex
                 case (ShareParameter.MCUSERIALS.AT32F455):
                 case (ShareParameter.MCUSERIALS.AT32F456):
                 case (ShareParameter.MCUSERIALS.AT32F457):
-                    ShareParameter.OTP_Address = 0x1FFFE400;
-                    ShareParameter.OTP_Length = 0x1000;
-                    ShareParameter.LOCK_Address = 0x1FFFF500;
-                    ShareParameter.LOCK_Length = 0x80;
+                    ShareParameter.OTP_Data_Address = 0x1FFFE400;
+                    ShareParameter.OTP_Data_Length = 0x1000;
+                    ShareParameter.OTP_Lock_Address = 0x1FFFF500;
+                    ShareParameter.OTP_Lock_Length = 0x80;
                     break;
                 default:
-                    ShareParameter.OTP_Address = 0x00000000;
-                    ShareParameter.OTP_Length = 0x00000000;
-                    ShareParameter.LOCK_Address = 0x00000000;
-                    ShareParameter.LOCK_Length = 0x00000000;             
+                    ShareParameter.OTP_Data_Address = 0x00000000;
+                    ShareParameter.OTP_Data_Length = 0x00000000;
+                    ShareParameter.OTP_Lock_Address = 0x00000000;
+                    ShareParameter.OTP_Lock_Length = 0x00000000;             
                     break;
             }
             
 
             // Both buffers start as all 0xFF, which the grid shows as FFFFFFFF words on unlocked
             // rows.
-            if (ShareParameter.OTP_Length > 0 && ShareParameter.LOCK_Length > 0)
+            if (ShareParameter.OTP_Data_Length > 0 && ShareParameter.OTP_Lock_Length > 0)
             {
-                m_pOTPData = new byte[ShareParameter.OTP_Length];
-                for (int i = 0; i < ShareParameter.OTP_Length; i++)
+                m_pOTPData = new byte[ShareParameter.OTP_Data_Length];
+                for (int i = 0; i < ShareParameter.OTP_Data_Length; i++)
                 {
                     m_pOTPData[i] = (byte)0xff;
                 }
-                m_pLOCKData = new byte[ShareParameter.LOCK_Length];
-                for (int i = 0; i < ShareParameter.LOCK_Length; i++)
+                m_pLOCKData = new byte[ShareParameter.OTP_Lock_Length];
+                for (int i = 0; i < ShareParameter.OTP_Lock_Length; i++)
                 {
                     m_pLOCKData[i] = (byte)0xff;
                 }
@@ -320,9 +320,9 @@ namespace ElroNex
             }
 
             uint addressOffset;    //!< 记录页面地址偏移
-            uint Startaddress = ShareParameter.OTP_Address;
+            uint Startaddress = ShareParameter.OTP_Data_Address;
             int readLength = 0;
-            int readPageLength = ShareParameter.OTP_Length;
+            int readPageLength = ShareParameter.OTP_Data_Length;
             int rowCount = 0;
             // Rows round up to whole 32-byte lines: 0x1000 / 32 = 128 rows.
             if (readPageLength % 32 == 0)
@@ -370,7 +370,7 @@ namespace ElroNex
         {
             // With no OTP layout for this series, nothing is read and the callers leave the grid
             // as it is.
-            if (ShareParameter.OTP_Length <= 0 || null == m_pOTPData)
+            if (ShareParameter.OTP_Data_Length <= 0 || null == m_pOTPData)
             {
                 return false;
             }
@@ -435,7 +435,7 @@ namespace ElroNex
             SFileInfo tempFileinfo = new SFileInfo();
             tempFileinfo.FilePath = FileName;
             tempFileinfo.LoadFileType = TempFile;
-            tempFileinfo.StartAddress = ShareParameter.OTP_Address;
+            tempFileinfo.StartAddress = ShareParameter.OTP_Data_Address;
 
             // The last four characters of the upper-cased name decide, so ".benc" and ".BENC"
             // match alike.
@@ -458,7 +458,7 @@ namespace ElroNex
                     //!< 将数据拷贝到OTP 缓存
                     if (null == m_pOTPData)
                     {
-                        m_pOTPData = new byte[ShareParameter.OTP_Length];
+                        m_pOTPData = new byte[ShareParameter.OTP_Data_Length];
                     }
                     int realIndex = 0;
                     for (int numoffie = 0; numoffie < tempFileinfo.partInfo.Count; numoffie++)
@@ -473,7 +473,7 @@ namespace ElroNex
                     //!< 将数据拷贝到LOCK 缓存
                     if (null == m_pLOCKData)
                     {
-                        m_pLOCKData = new byte[ShareParameter.LOCK_Length];
+                        m_pLOCKData = new byte[ShareParameter.OTP_Lock_Length];
                     }
                     int realIndex = 0;
                     for (int numoffie = 0; numoffie < tempFileinfo.partInfo.Count; numoffie++)

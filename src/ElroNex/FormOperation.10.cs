@@ -1,7 +1,7 @@
 namespace ElroNex
 {
     using RenvaTix;
-    using RenvaTix.Files;
+    using static RenvaTix.Files;
     using System;
     using System.Drawing;
     using System.Windows.Forms;

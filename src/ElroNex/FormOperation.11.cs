@@ -11,34 +11,6 @@ namespace ElroNex
     {
         #region Local Variables
 
-        private CBootLoader m_obBootLoader;
-        private uint m_Bank3Szie;
-
-        private int m_SlibStaus;//0:disable;1:enable;2:unknown
-        private int m_SlibStartSector;
-        private int m_SlibEndSector;
-        private System.Windows.Forms.CheckBox checkBoxUserSystemData;
-        private System.Windows.Forms.CheckBox cbox_writeSN;
-        private System.Windows.Forms.TextBox textBox_SNAddr;
-        private System.Windows.Forms.Label labeladdr1;
-        private System.Windows.Forms.ListView listView_MultiFileList;
-        private System.Windows.Forms.Label label_StartSector;
-        private System.Windows.Forms.ComboBox comboBox_StartSector;
-        private System.Windows.Forms.Label label_StartDataSector;
-        private System.Windows.Forms.ComboBox comboBox_StartDataSector;
-        private System.Windows.Forms.TextBox textBox_SlibPassword;
-        private System.Windows.Forms.Label label_EndSector;
-        private System.Windows.Forms.ComboBox comboBox_EndSector;
-
-        private int m_DownloadFilterIndex ;
-        private string m_UserSystemDataPathText ;
-        /// <summary>
-        /// These lists are static, so every instance of the form shares them. Entry i of each list
-        /// describes the same file.
-        /// </summary>
-        public  static List<SFileInfo> listFileInfo;
-        public static List<string> m_listFilePath;
-        public static List<uint> m_listStartAddress;
         #endregion
 
         #region 扇区保护
@@ -380,7 +352,7 @@ namespace ElroNex
                 List<int> sectorIndexList = new List<int>();
                 CProgramFile progFile = new CProgramFile();
                 int iResult = progFile.Open(temFileInfo.FilePath, m_obBootLoader.m_ObDevice);
-                if (iResult != CResult.RESULT_OK)
+                if (iResult != CResult.SUCCESS)
                 {
                     MessageBox.Show(CInfoStringName.GetInfoString(CResult.GetInfoStringName(iResult)),
                                                       CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -394,7 +366,7 @@ namespace ElroNex
                 uint curaddress = m_listStartAddress[i];
                 uint Croraddress = 0;
                 iResult = progFile.GetStartAddress(out Croraddress);
-                if (iResult != CResult.RESULT_OK)
+                if (iResult != CResult.SUCCESS)
                 {
                     return false;
                 }
@@ -508,7 +480,7 @@ namespace ElroNex
                      loadaddress = 0;
                      CProgramFile progFile = new CProgramFile();
                      int iResult = progFile.Open(FileInfo.FilePath, m_obBootLoader.m_ObDevice);
-                     if (iResult != CResult.RESULT_OK)
+                     if (iResult != CResult.SUCCESS)
                      {
                          MessageBox.Show(CInfoStringName.GetInfoString(CResult.GetInfoStringName(iResult)),
                                                            CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -686,7 +658,7 @@ namespace ElroNex
             int[] sectorIndex = null;
             CProgramFile progFile = new CProgramFile();
             int iResult = progFile.Open(strFilePath, m_obBootLoader.m_ObDevice);
-            if (iResult != CResult.RESULT_OK)
+            if (iResult != CResult.SUCCESS)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString(CResult.GetInfoStringName(iResult)),
                     CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -694,7 +666,7 @@ namespace ElroNex
             }
             uint uiOrigFileStartAddr = 0;
             iResult = progFile.GetStartAddress(out uiOrigFileStartAddr);
-            if (iResult != CResult.RESULT_OK)
+            if (iResult != CResult.SUCCESS)
             {
                 return sectorIndex;
             }

@@ -411,7 +411,7 @@ namespace ElroNex
         {
             // The dialog shares this form's boot loader object. ShowDialog blocks until it is
             // closed.
-            FormOTPData dlgFormOTP = new FormOTPData(m_obBootLoader);
+            FormOTPProgramme dlgFormOTP = new FormOTPProgramme(m_obCCom);
             dlgFormOTP.ShowDialog(this);
         }
         #endregion

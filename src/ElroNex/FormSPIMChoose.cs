@@ -1,5 +1,4 @@
 using RenvaTix;
-using RenvaTix.Properties;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

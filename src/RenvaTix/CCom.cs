@@ -167,7 +167,7 @@ namespace RenvaTix
             if (m_InterfaceType == Protocol.SERIAL_BL || m_InterfaceType == Protocol.IIC_BL || m_InterfaceType == Protocol.CAN_BL || m_InterfaceType == Protocol.SPI_BL)
             {
                 byte ret = ATBLLIB.SetCOMSettings(out m_hHandle, m_IPortNum, "", (int)speedInBaud, (int)nbBit, (int)parity, m_fStopBit);
-                if (ret == ATBLLIB.TARGET_SUCCESS)
+                if (ret == ATBLLIB.SUCCESS)
                 {
                     m_iSpeedInBaud = speedInBaud;
                     m_iBit = nbBit;
@@ -361,7 +361,7 @@ namespace RenvaTix
             if (m_InterfaceType == Protocol.SERIAL_BL || m_InterfaceType == Protocol.IIC_BL || m_InterfaceType == Protocol.CAN_BL || m_InterfaceType == Protocol.SPI_BL)
             {
                 byte ret = ATBLLIB.SetTimeOut(m_hHandle, (uint)iTimeOut);
-                if (ret == (int)ATBLLIB.TARGET_SUCCESS)
+                if (ret == (int)ATBLLIB.SUCCESS)
                 {
                     m_iTimeOut = iTimeOut;
                 }
@@ -384,7 +384,7 @@ namespace RenvaTix
         public int Open()
         {
             byte ret = ATBLLIB.Interface_Open(m_hHandle);
-            if (ret == (int)ATBLLIB.TARGET_SUCCESS)
+            if (ret == (int)ATBLLIB.SUCCESS)
             {
                 m_ObBootLoader = new CBootLoader(this, m_InterfaceType);
                 if (m_ObBootLoader != null)

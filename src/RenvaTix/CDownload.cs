@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using RenvaTix.Interfaces;
+using RESULT = RenvaTix.CResult.Result;
 
 namespace RenvaTix
 {

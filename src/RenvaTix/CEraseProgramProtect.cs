@@ -51,7 +51,7 @@ namespace RenvaTix
 
             // AT32F435和AT32F437在USB接口下使用单独的擦写保护方式
             ShareParameter.MCUSERIALS obMCUSERIALS = m_obBootLoader.m_ObDevice.m_MCUSerials;
-            if (ShareParameter.IFCType.USB == m_obBootLoader.m_InterfaceType)
+            if (Protocol.USB_BL == m_obBootLoader.m_InterfaceType)
             {
                 if (obMCUSERIALS == ShareParameter.MCUSERIALS.AT32F435
                     || obMCUSERIALS == ShareParameter.MCUSERIALS.AT32F437

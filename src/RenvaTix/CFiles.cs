@@ -57,7 +57,8 @@ namespace RenvaTix
             /// <summary>
             /// S19类型
             /// </summary>
-            S19
+            S19,
+            NOR
         }
         /// <summary>
         /// FLASH追踪ELEMENT的类

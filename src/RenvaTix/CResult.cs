@@ -5,6 +5,15 @@ namespace RenvaTix
     public static class CResult
     {
         public const int    SUCCESS             = 0x00000000;
+
+        public enum Result
+        {
+            RESULT_OK = SUCCESS,
+            RESULT_LIB_SUCCESS = 0,
+            RESULT_LIB_NO = 36,
+            RESULT_VERIFY_NOT_SAME = PROGRAM_VERIFY_DATA_NOT_MATCHING,
+            RESULT_CFILES_INIT_ERROR = FILES_NOTOPEN
+        }
         /// <summary>
         /// C# constants may refer to ones declared later, so this resolves to 0x0F000000 | 0 =
         /// 0x0F000000. The uint Convert and GetInfoStringName also use that value for anything they

@@ -1923,7 +1923,7 @@ namespace RenvaTix
         /// This lists every sector index whose EPP bit is clear. Indexes are filtered against
         /// m_nSectorNums, except for the trailing range described below.
         /// </summary>
-        public int[] GetEPPMapSectorIndex(int actualItemsNum)
+        public int[] GetEPPMapSectorIndex(int actualItemsNum = 0)
         {
             List<int> _epp = new List<int>();
 

@@ -9,7 +9,7 @@ namespace RenvaTix
     /// </summary>
     public class CVerifyProject : COperation
     {
-        public SFileInfo m_obProgramFile = null;
+        public SFileInfo m_obProgramFile;
         public UInt32 m_TempDownlaodFileSize = 0;
         public UInt32 m_TempDownlaodedFileSize = 0;
         public Boolean m_bOptimize = false;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Threading;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.NetworkInformation;
-using ElroNex;
 
 namespace RenvaTix
 {

@@ -52,3 +52,20 @@ namespace RenvaTix
         public byte[] pData;
     }
 }
+
+namespace RenvaTix
+{
+    /// <summary>
+    /// Interface types as the native library numbers them; the port-type combo uses the same order.
+    /// </summary>
+    public static class Protocol
+    {
+        public const byte SERIAL_BL = 0;
+        public const byte USB_BL = 1;
+        public const byte IIC_BL = 2;
+        public const byte CAN_BL = 3;
+        public const byte SPI_BL = 4;
+    }
+
+    public enum ISPInterfaceType { IT_USART = Protocol.SERIAL_BL, IT_USBDFU = Protocol.USB_BL, IT_I2C = Protocol.IIC_BL, IT_CAN = Protocol.CAN_BL, IT_SPI = Protocol.SPI_BL }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Windows.Forms;
+using RenvaTix;
+
+namespace ElroNex
+{
+    // TODO placeholder
+    public partial class FormProgress : Form
+    {
+        public FormProgress(FormMain obMainForm, CCom obCCom)
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Windows.Forms;
+using RenvaTix;
+
+namespace ElroNex
+{
+    // TODO placeholder
+    public partial class VersionAboutBox : Form
+    {
+    }
+}
