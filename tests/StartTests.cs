@@ -25,6 +25,10 @@ namespace Tests
             {
                 Assert.False(string.IsNullOrEmpty(CInfoStringName.GetInfoString(key)), key);
             }
+
+            // The page starts the online version check on a foreground thread; under Mono, xunit
+            // hangs unloading the test AppDomain while that web request runs, so let it fail first.
+            System.Threading.Thread.Sleep(3000);
         }
     }
 }
