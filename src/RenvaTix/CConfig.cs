@@ -1424,6 +1424,19 @@ namespace RenvaTix
         }
 
         /// <summary>
+        /// Returns the download site's base address stored under "DownloadURL", or null when the
+        /// key is absent.
+        /// </summary>
+        public static String GetDownloadURL()
+        {
+            if (CConfig.m_Config.AppSettings.Settings["DownloadURL"] == null)
+            {
+                return null;
+            }
+            return CConfig.m_Config.AppSettings.Settings["DownloadURL"].Value;
+        }
+
+        /// <summary>
         /// Shared by all calls. Nothing here locks it, so all readers and writers see one instance.
         /// </summary>
         private static System.Configuration.Configuration m_Config;

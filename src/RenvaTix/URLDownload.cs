@@ -52,12 +52,17 @@ namespace RenvaTix
         //下载Resource File
         public bool Download_ResourceFile(string StrUrl, string StrFileName,out string errorInfo)
         {
-            // The host depends on the language setting: any language string containing "en-" goes
-            // to the English site, all others go to the Chinese site.
+            // The host is the DownloadURL setting when ElroNex.exe.config has it; otherwise it depends
+            // on the language setting: any language string containing "en-" goes to the English
+            // site, all others go to the Chinese site.
             string StrUrl_temp = string.Empty;
             //这再次添加HTTPS的理由是：
             //Win10系统会自动将HTTPS转成HTTP
-            if (ShareParameter.Language.IndexOf("en-") != -1)
+            if (CConfig.GetDownloadURL() != null)
+            {
+                StrUrl_temp = CConfig.GetDownloadURL() + StrUrl;
+            }
+            else if (ShareParameter.Language.IndexOf("en-") != -1)
             {
                 StrUrl_temp = "https://www.mcuvendor.example/download/" + StrUrl;
             }
@@ -191,10 +196,15 @@ namespace RenvaTix
         //断点下载
         public bool Download_ResumeBreakPoint(string StrUrl, string DirectName, int DownloadLength, out string errorInfo)
         {
+            // With the DownloadURL setting the file is fetched by its name from that site, as it is.
+            if (CConfig.GetDownloadURL() != null)
+            {
+                StrUrl = CConfig.GetDownloadURL() + CreateFileName(StrUrl);
+            }
             //先添加HTTPS的理由是：
             //对于某些PC系统，会自动将HTTPS升级为HTTP，然后双方就通信不了
             //所以现在添加HTTPS协议
-            if (StrUrl.StartsWith("https") == false)
+            else if (StrUrl.StartsWith("https") == false)
             {
                 // Replace changes every occurrence of "http", not only the scheme. A URL starting
                 // with "https" is left unchanged.
