@@ -85,6 +85,121 @@ namespace Tests
             return dir;
         }
 
+        const string AtStart = "ISPToolOnlineDownload_ThreadForRun";
+        const string FromButton = "ISPToolOnlineDownload_ThreadForButton";
+        static Exception checkFailure;
+
+        // The page in a folder of its own, with config.xml as FormMain writes it at the first start.
+        static FormConnection NewPage()
+        {
+            ShareParameter.strCurrentDir = TempDir();
+            ShareParameter.ConfigFilePath = ShareParameter.strCurrentDir + "\\config.xml";
+            ShareParameter.Language = "en-US";
+            OperateXML.CreateXMLFile();
+            OperateXML.AddEXTFlashInfo();
+            var page = new FormConnection();
+            Field<System.Windows.Forms.Timer>(page, "timer1").Enabled = false;
+            page.Show();
+            return page;
+        }
+
+        static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        // Starts a check as the page does: on an STA thread of its own.
+        static Thread Check(FormConnection page, string method)
+        {
+            checkFailure = null;
+            var check = new Thread(() =>
+            {
+                try { typeof(FormConnection).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, null); }
+                catch (Exception e) { checkFailure = e; }
+            }) { IsBackground = true };
+            check.SetApartmentState(ApartmentState.STA);
+            check.Start();
+            return check;
+        }
+
+        // The dialog that the check opens, or null when the check ends without one.
+        static Form Dialog(Thread check)
+        {
+            for (int i = 0; i < 500 && check.IsAlive; i++)
+            {
+                Application.DoEvents();
+                Form dialog = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => !(f is FormConnection) && f.Visible);
+                if (dialog != null)
+                {
+                    return dialog;
+                }
+                Thread.Sleep(20);
+            }
+            Assert.False(check.IsAlive, "the check neither ended nor opened a dialog");
+            Assert.Null(checkFailure);
+            return null;
+        }
+
+        [Fact]
+        public void StartShowsTheButtonOnlyForANewerVersion()
+        {
+            using (var site = new UpdateSite())
+            {
+                var page = NewPage();
+                var button = Field<Button>(page, "buttonNewVersion");
+                ShareParameter.ShowVersionUpgradeBox = false;
+                Assert.Null(Dialog(Check(page, AtStart)));
+                Assert.True(button.Visible);
+
+                SetDownloadURL(site.Url + "same/");
+                Assert.Null(Dialog(Check(page, AtStart)));
+                Assert.False(button.Visible);
+                page.Close();
+            }
+        }
+
+        [Fact]
+        public void DontShowAgainHoldsAtNextStart()
+        {
+            using (new UpdateSite())
+            {
+                var page = NewPage();
+                ShareParameter.ShowVersionUpgradeBox = true;
+                var check = Check(page, AtStart);
+                var box = Assert.IsType<VersionConfirmMessageBox>(Dialog(check));
+                box.Invoke(new MethodInvoker(() =>
+                {
+                    ((CheckBox)box.Controls["checkBox_showagain"]).Checked = true;
+                    ((Button)box.Controls["button_Cancel"]).PerformClick();
+                }));
+                Assert.Null(Dialog(check));
+
+                // The next start reads config.xml as FormMain does, and offers nothing.
+                OperateXML.LoadValue(OperateXML.LoadXMLFile(ShareParameter.ConfigFilePath));
+                Assert.False(ShareParameter.ShowVersionUpgradeBox);
+                Assert.Null(Dialog(Check(page, AtStart)));
+                page.Close();
+            }
+        }
+
+        [Fact]
+        public void ButtonOffersOnlyANewerVersion()
+        {
+            using (var site = new UpdateSite())
+            {
+                var page = NewPage();
+                var check = Check(page, FromButton);
+                Form offer = Dialog(check);
+                Assert.Equal(CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), offer.Text);
+                offer.Invoke(new MethodInvoker(offer.Close));
+                Assert.Null(Dialog(check));
+
+                SetDownloadURL(site.Url + "same/");
+                Assert.Null(Dialog(Check(page, FromButton)));
+                page.Close();
+            }
+        }
+
         [Fact]
         public void OfferedFileLandsWithItsSizeWhileProgressBarFormShowsIt()
         {
@@ -101,6 +216,9 @@ namespace Tests
                 var bar = new ProgressBarForm();
                 download.SetShowProgressPersentEvent(bar.SetProgress);
                 download.SetShowProgressInformationEvent(bar.SetOprationInfo);
+                var info = bar.Controls.OfType<Label>().Single();
+                bool offThread = false;
+                info.TextChanged += (s, e) => offThread |= bar.InvokeRequired;
                 bool ok = false;
                 string saved = null;
                 var worker = new Thread(() =>
@@ -114,7 +232,8 @@ namespace Tests
                 Assert.True(ok, saved);
                 Assert.Equal(size, new FileInfo(saved).Length);
                 Assert.Equal(100, bar.Controls.OfType<ProgressBar>().Single().Value);
-                Assert.StartsWith(CInfoStringName.GetInfoString("MultiPort_DownLoading_Info"), bar.Controls.OfType<Label>().Single().Text);
+                Assert.StartsWith(CInfoStringName.GetInfoString("MultiPort_DownLoading_Info"), info.Text);
+                Assert.False(offThread);
             }
         }
 
@@ -125,6 +244,9 @@ namespace Tests
             {
                 Assert.False(new URLDownload().Download_ResourceFile("ResourceXmlVersion.xml", Path.Combine(TempDir(), "zh-CN", "ResourceXmlVersion.xml"), out string error));
                 Assert.Contains("WebException", error);
+                var page = NewPage();
+                Assert.Null(Dialog(Check(page, AtStart)));
+                page.Close();
             }
         }
     }
