@@ -123,13 +123,14 @@ namespace Tests
         }
 
         // The dialog that the check opens, or null when the check ends without one.
-        static Form Dialog(Thread check)
+        static Form Dialog(Thread check, Form answered = null)
         {
-            for (int i = 0; i < 500 && check.IsAlive; i++)
+            for (int i = 0; i < 500; i++)
             {
+                bool ended = !check.IsAlive;
                 Application.DoEvents();
-                Form dialog = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => !(f is FormConnection) && f.Visible);
-                if (dialog != null)
+                Form dialog = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => !(f is FormConnection) && f != answered && f.Visible);
+                if (dialog != null || ended)
                 {
                     return dialog;
                 }
@@ -150,6 +151,7 @@ namespace Tests
                 ShareParameter.ShowVersionUpgradeBox = false;
                 Assert.Null(Dialog(Check(page, AtStart)));
                 Assert.True(button.Visible);
+                Assert.False(button.InvokeRequired);
 
                 SetDownloadURL(site.Url + "same/");
                 Assert.Null(Dialog(Check(page, AtStart)));
@@ -191,8 +193,22 @@ namespace Tests
                 var check = Check(page, FromButton);
                 Form offer = Dialog(check);
                 Assert.Equal(CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), offer.Text);
-                offer.Invoke(new MethodInvoker(offer.Close));
-                Assert.Null(Dialog(check));
+                // The folder dialog comes up modal on the page's thread; cancelled, the check ends.
+                Form folder = null;
+                var timer = new System.Windows.Forms.Timer { Interval = 20 };
+                timer.Tick += (s, e) =>
+                {
+                    folder = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f.Modal && !f.InvokeRequired);
+                    if (folder != null)
+                    {
+                        timer.Stop();
+                        folder.DialogResult = DialogResult.Cancel;
+                    }
+                };
+                timer.Start();
+                offer.Invoke(new MethodInvoker(() => offer.DialogResult = DialogResult.OK));
+                Assert.Null(Dialog(check, offer));
+                Assert.NotNull(folder);
 
                 SetDownloadURL(site.Url + "same/");
                 Assert.Null(Dialog(Check(page, FromButton)));

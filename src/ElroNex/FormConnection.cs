@@ -57,6 +57,19 @@ namespace ElroNex
         }
 
         delegate void dShowForm();
+        delegate void dSetNewVersionVisible(bool bVisible);
+
+        private void SetNewVersionVisible(bool bVisible)
+        {
+            // Set on the page's thread: a window that the check thread made would end with it.
+            if (this.InvokeRequired)
+            {
+                BeginInvoke(new dSetNewVersionVisible(SetNewVersionVisible), bVisible);
+                return;
+            }
+
+            buttonNewVersion.Visible = bVisible;
+        }
 
         private void ShowForm1()
         {
@@ -1375,7 +1388,7 @@ namespace ElroNex
             // update.
             if (OnlineVersionValue > 0x20017) //2.0.17=0x20017
             {
-                buttonNewVersion.Visible = true;
+                SetNewVersionVisible(true);
                 // The button is shown in every case; the prompt appears only while
                 // ShowVersionUpgradeBox is set.
                 if (!ShareParameter.ShowVersionUpgradeBox)
@@ -1396,8 +1409,10 @@ namespace ElroNex
                 {
                     return;
                 }
+                // Shown on the page's thread: under Mono a folder tree opened from this thread
+                // waits forever for its X event.
                 FolderBrowserDialog fbd = new FolderBrowserDialog();
-                if (fbd.ShowDialog(this) != DialogResult.OK)
+                if ((DialogResult)Invoke(new Func<DialogResult>(() => fbd.ShowDialog(this))) != DialogResult.OK)
                 {
                     return;
                 }
@@ -1455,7 +1470,7 @@ namespace ElroNex
             else
             {
                 // Hidden whenever the online version is not newer.
-                buttonNewVersion.Visible = false;
+                SetNewVersionVisible(false);
             }
         }
 
@@ -1484,8 +1499,10 @@ namespace ElroNex
                     return;
                 }
 
+                // Shown on the page's thread: under Mono a folder tree opened from this thread
+                // waits forever for its X event.
                 FolderBrowserDialog fbd = new FolderBrowserDialog();
-                if (fbd.ShowDialog(this) != DialogResult.OK)
+                if ((DialogResult)Invoke(new Func<DialogResult>(() => fbd.ShowDialog(this))) != DialogResult.OK)
                 {
                     return;
                 }
