@@ -19,7 +19,7 @@ namespace Tests
     /// 127.0.0.1 port; the DownloadURL setting points at it.
     /// </summary>
     [Collection("Device")]
-    public class UpdateCheckTests
+    public class UpdateCheckTests : IDisposable
     {
         sealed class UpdateSite : IDisposable
         {
@@ -66,9 +66,20 @@ namespace Tests
             }
         }
 
+        // The folder of each test, with the zh-CN folder that the check downloads into.
+        readonly string dir = Path.Combine(Path.GetTempPath(), "updatecheck-" + Guid.NewGuid().ToString("N"));
+        readonly string shippedURL = CConfig.GetDownloadURL();
+
         public UpdateCheckTests()
         {
             CInfoStringName.SetResource("ElroNex.MainResource", typeof(MainResource));
+            Directory.CreateDirectory(Path.Combine(dir, "zh-CN"));
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+            SetDownloadURL(shippedURL);
         }
 
         static void SetDownloadURL(string url)
@@ -78,21 +89,14 @@ namespace Tests
             config.AppSettings.Settings.Add("DownloadURL", url);
         }
 
-        static string TempDir()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "updatecheck-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(dir, "zh-CN"));
-            return dir;
-        }
-
         const string AtStart = "ISPToolOnlineDownload_ThreadForRun";
         const string FromButton = "ISPToolOnlineDownload_ThreadForButton";
         static Exception checkFailure;
 
         // The page in a folder of its own, with config.xml as FormMain writes it at the first start.
-        static FormConnection NewPage()
+        FormConnection NewPage()
         {
-            ShareParameter.strCurrentDir = TempDir();
+            ShareParameter.strCurrentDir = dir;
             ShareParameter.ConfigFilePath = ShareParameter.strCurrentDir + "\\config.xml";
             ShareParameter.Language = "en-US";
             OperateXML.CreateXMLFile();
@@ -130,14 +134,18 @@ namespace Tests
                 bool ended = !check.IsAlive;
                 Application.DoEvents();
                 Form dialog = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => !(f is FormConnection) && f != answered && f.Visible);
-                if (dialog != null || ended)
+                if (dialog != null)
                 {
                     return dialog;
                 }
+                if (ended)
+                {
+                    Assert.Null(checkFailure);
+                    return null;
+                }
                 Thread.Sleep(20);
             }
-            Assert.False(check.IsAlive, "the check neither ended nor opened a dialog");
-            Assert.Null(checkFailure);
+            Assert.Fail("the check neither ended nor opened a dialog");
             return null;
         }
 
@@ -221,7 +229,6 @@ namespace Tests
         {
             using (var site = new UpdateSite())
             {
-                string dir = TempDir();
                 string xml = Path.Combine(dir, "zh-CN", "ArteryDownloadResource.xml");
                 var download = new URLDownload();
                 Assert.True(download.Download_ResourceFile("ArteryDownloadResource.xml", xml, out string error), error);
@@ -258,7 +265,7 @@ namespace Tests
         {
             using (var site = new UpdateSite(serve: false))
             {
-                Assert.False(new URLDownload().Download_ResourceFile("ResourceXmlVersion.xml", Path.Combine(TempDir(), "zh-CN", "ResourceXmlVersion.xml"), out string error));
+                Assert.False(new URLDownload().Download_ResourceFile("ResourceXmlVersion.xml", Path.Combine(dir, "zh-CN", "ResourceXmlVersion.xml"), out string error));
                 Assert.Contains("WebException", error);
                 var page = NewPage();
                 Assert.Null(Dialog(Check(page, AtStart)));

@@ -47,8 +47,8 @@ namespace ElroNex
             CheckForIllegalCrossThreadCalls = false;
 
             // Runs the online version check off the UI thread. The thread is STA because it shows
-            // dialogs and FolderBrowserDialog needs an STA thread. The cultures are copied so it
-            // uses the same culture as the UI thread.
+            // dialogs; the folder dialog it shows on the page's thread. The cultures are copied so
+            // it uses the same culture as the UI thread.
             Thread ButtonDownLoadThread = new Thread(ISPToolOnlineDownload_ThreadForRun);
             ButtonDownLoadThread.CurrentCulture = Thread.CurrentThread.CurrentCulture;
             ButtonDownLoadThread.CurrentUICulture = Thread.CurrentThread.CurrentUICulture;

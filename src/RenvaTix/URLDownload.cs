@@ -52,9 +52,9 @@ namespace RenvaTix
         //下载Resource File
         public bool Download_ResourceFile(string StrUrl, string StrFileName,out string errorInfo)
         {
-            // The host is the DownloadURL setting when ElroNex.exe.config has it; otherwise it depends
-            // on the language setting: any language string containing "en-" goes to the English
-            // site, all others go to the Chinese site.
+            // The host is the DownloadURL setting when ElroNex.exe.config has it; otherwise it
+            // depends on the language setting: any language string containing "en-" goes to the
+            // English site, all others go to the Chinese site.
             string StrUrl_temp = string.Empty;
             //这再次添加HTTPS的理由是：
             //Win10系统会自动将HTTPS转成HTTP
