@@ -254,7 +254,8 @@ namespace ElroNex
         private void FormMain_FormClosing(object sender, FormClosingEventArgs e)
         {
             // Closing always ends the process and is never cancelled. It first removes two files
-            // from the zh-CN folder and resets the FAP message flag.
+            // from the zh-CN folder and resets the FAP message flag, saving the settings (the
+            // language chosen on the connection page among them).
             String strEndingDir = ShareParameter.strCurrentDir + "\\zh-CN\\";
             String strResourceXmlVersionPath = strEndingDir + "ResourceXmlVersion.xml";
             String strLanreLioPath = strEndingDir + "LanreLio.xml";
@@ -266,7 +267,7 @@ namespace ElroNex
             {
                 File.Delete(strLanreLioPath);
             }
-            CConfig.SetFAPMessageShow(true);
+            CConfig.SetFAPMessageShow(true, true);
             // Exit(0) also tears down every other open window and thread.
             System.Environment.Exit(0);
         }
