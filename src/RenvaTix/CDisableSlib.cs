@@ -25,10 +25,11 @@ namespace RenvaTix
 
         protected override int Action()
         {
-            // TODO(issue 6)
+            int iResult = ATBLLIB.ATBL_DisableSlib(m_obBootLoader.m_hHandle, m_Parameters.m_uiPassword);
+            if (iResult != 0) return CResult.Convert(iResult);
             CalculatePercent();
             CallCommand(Command.DONE);
-            return 0;
+            return iResult;
         }
     }
 }

@@ -28,10 +28,12 @@ namespace RenvaTix
 
         protected override int Action()
         {
-            // TODO(issue 6)
+            int iResult = ATBLLIB.ATBL_EnableSlib(m_obBootLoader.m_hHandle, m_Parameters.m_uiPassword,
+                m_Parameters.m_usStartSector, m_Parameters.m_usStartDataSector, m_Parameters.m_usEndSector);
+            if (iResult != 0) return CResult.Convert(iResult);
             CalculatePercent();
             CallCommand(Command.DONE);
-            return 0;
+            return iResult;
         }
     }
 }

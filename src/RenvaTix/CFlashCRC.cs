@@ -2,6 +2,10 @@ using System.Collections.Generic;
 
 namespace RenvaTix
 {
+    /// <summary>
+    /// Reads the CRC of m_uiSectorNumbers sectors from m_uiStartAddress; the progress page shows
+    /// m_uiCRC.
+    /// </summary>
     public class CFlashCRC : COperation
     {
         public class CParameters
@@ -12,6 +16,8 @@ namespace RenvaTix
         }
 
         private CParameters m_Parameters;
+
+        public uint m_uiCRC { get; private set; }
 
         public CFlashCRC(CBootLoader obBootLoader)
             : base(obBootLoader)
@@ -27,10 +33,14 @@ namespace RenvaTix
 
         protected override int Action()
         {
-            // TODO(issue 6)
+            // The CRC comes back as four bytes, low byte first.
+            byte[] aCRC = new byte[4];
+            int iResult = ATBLLIB.ATBL_GetFirmwareCRC(m_obBootLoader.m_hHandle, m_Parameters.m_uiStartAddress, (ushort)m_Parameters.m_uiSectorNumbers, aCRC);
+            if (iResult != 0) return CResult.Convert(iResult);
+            m_uiCRC = System.BitConverter.ToUInt32(aCRC, 0);
             CalculatePercent();
             CallCommand(Command.DONE);
-            return 0;
+            return iResult;
         }
     }
 }
