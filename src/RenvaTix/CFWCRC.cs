@@ -98,16 +98,16 @@ namespace RenvaTix
         }
 
         /// <summary>
-        /// The chip's CRC unit: CRC-32 with polynomial 0x04C11DB7, initial value 0xFFFFFFFF, fed
-        /// one little-endian 32-bit word at a time, most significant bit first, no final XOR.
+        /// CRC-32 with polynomial 0x04C11DB7, initial value 0xFFFFFFFF, each byte fed most
+        /// significant bit first, no reflection, no final XOR.
         /// </summary>
         private static uint CRC32(byte[] aData)
         {
             uint uiCRC = 0xFFFFFFFF;
-            for (int i = 0; i + 3 < aData.Length; i += 4)
+            foreach (byte bData in aData)
             {
-                uiCRC ^= System.BitConverter.ToUInt32(aData, i);
-                for (int j = 0; j < 32; j++)
+                uiCRC ^= (uint)bData << 24;
+                for (int j = 0; j < 8; j++)
                     uiCRC = (uiCRC & 0x80000000) != 0 ? (uiCRC << 1) ^ 0x04C11DB7 : uiCRC << 1;
             }
             return uiCRC;
