@@ -313,7 +313,8 @@ uint8_t ATBL_VERIFY(void *h, uint32_t a, const uint8_t *p, uint32_t n, int32_t t
 }
 
 /* pSectors holds 16-bit little-endian sector numbers and n counts its bytes; n 0xFFFF (or no
- * list) erases the whole main flash. The sectorSize argument is not needed. */
+ * list) erases the whole main flash but the sectors of an active SLIB. The sectorSize argument
+ * is not needed. */
 uint8_t ATBL_ERASE(void *h, uint16_t n, const uint8_t *ps, uint32_t sectorSize)
 {
     uint32_t len;
@@ -323,9 +324,11 @@ uint8_t ATBL_ERASE(void *h, uint16_t n, const uint8_t *ps, uint32_t sectorSize)
         return DFU_PROTECT;
     if (n == 0xFFFF || !ps) {
         for (uint32_t s = 0; s < nsec(d); s++)
-            if (locked(d, s))
+            if (locked(d, s) && !(d->slib == 2 && s >= d->s0 && s <= d->s1))
                 return ERR_ERASE;
-        memset(d->flash, 0xFF, d->kb * 1024);
+        for (uint32_t s = 0; s < nsec(d); s++)
+            if (!locked(d, s))
+                memset(d->flash + s * d->sec, 0xFF, d->sec);
         return OK;
     }
     if (n % 2)
