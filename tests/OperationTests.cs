@@ -49,15 +49,11 @@ namespace Tests
             return obBootLoader.m_ObOperation.Start();
         }
 
-        /// <summary>
-        /// A firmware file as the page lists it: a Windows path (the code takes the name after
-        /// the last backslash).
-        /// </summary>
         private static string BinFile(byte[] aData)
         {
             string strPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".bin");
             File.WriteAllBytes(strPath, aData);
-            return strPath.Replace('/', '\\');
+            return strPath;
         }
 
         private static CDownload.CParameters DownloadParameters(string strPath, uint uiAddress)
@@ -190,7 +186,7 @@ namespace Tests
             Assert.Equal(0, EraseAll(obBootLoader));
             Assert.Equal(0, ATBLLIB.ATBL_DNLOAD(obBootLoader.m_hHandle, 0x08000800, Pattern(2048, 7), 2048, 0));
             string strPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".bin");
-            obBootLoader.UploadFromDevice(new CUpload.CParameters { m_aSectorIndexs = new[] { 1 }, m_strUploadPathFile = strPath.Replace('/', '\\') });
+            obBootLoader.UploadFromDevice(new CUpload.CParameters { m_aSectorIndexs = new[] { 1 }, m_strUploadPathFile = strPath });
             Assert.Equal(0, obBootLoader.m_ObOperation.Start());
             Assert.Equal(Pattern(2048, 7), File.ReadAllBytes(strPath));
         }

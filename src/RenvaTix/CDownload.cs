@@ -108,9 +108,9 @@ namespace RenvaTix
 		{
 			// change m_strName for progressbar name
 			string path = m_Parameters.m_strDownPathFile[0];
-			// Takes the text after the last backslash as the file name for the progress bar; a
-			// path without a backslash makes LastIndexOf return -1 and Substring throw.
-			string name = path.Substring(path.LastIndexOf("\\")).Substring(1);
+			// Takes the text after the last directory separator as the file name for the progress
+			// bar.
+			string name = path.Substring(path.LastIndexOf(System.IO.Path.DirectorySeparatorChar)).Substring(1);
 			m_strName = CInfoStringName.GetInfoString("Info_Operation_Download") + "------(" + name + ")";
 
 			base.InitAction();
@@ -224,7 +224,7 @@ namespace RenvaTix
 					m_InitInfo.m_uiFileSize = tmp.m_UiFileSize;
 
 					string path = m_Parameters.m_strDownPathFile[i];
-					string name = path.Substring(path.LastIndexOf("\\")).Substring(1) ;
+					string name = path.Substring(path.LastIndexOf(System.IO.Path.DirectorySeparatorChar)).Substring(1) ;
 					m_InitInfo.m_strName = CInfoStringName.GetInfoString("Info_Operation_Download") + "------(" + name + ")";
 					Callback(COperation.InfoType.INIT);
 				}

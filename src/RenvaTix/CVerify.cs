@@ -34,9 +34,8 @@ namespace RenvaTix
         protected override int InitAction()
         {
             string strLoadFilePath = m_obProgramFile.m_StrPath;
-            // The path must contain a backslash; otherwise LastIndexOf gives -1 and Substring
-            // throws.
-            string strFileName = strLoadFilePath.Substring(strLoadFilePath.LastIndexOf("\\")).Substring(1);
+            // The file name is the text after the last directory separator.
+            string strFileName = strLoadFilePath.Substring(strLoadFilePath.LastIndexOf(System.IO.Path.DirectorySeparatorChar)).Substring(1);
 
             m_strName = CInfoStringName.GetInfoString("Info_Operation_Verify") + "------(" + strFileName + ")";
 
