@@ -15,7 +15,7 @@ namespace Tests
     /// 2 AT32F455; 2 KB sectors).
     /// </summary>
     [Collection("Device")]
-    public class OperationTests
+    public class OperationEngineTests
     {
         private static CBootLoader Connect(int iDevice)
         {
