@@ -161,6 +161,8 @@ namespace Tests
                     Yes(f);
                 }
             });
+            // The map shows the main flash and the 8 MB of bank 3 in 4 KB sectors.
+            Assert.Equal(128 + 2048, Find<ListView>(info, "listViewMap").Items.Count);
             Find<TextBox>(info, "textBoxBank3FLASHDA").Text = "1000";
             Find<RadioButton>(info, "radioButton_Remap1").Checked = true;
             Find<Button>(info, "buttonNext").PerformClick();
