@@ -21,9 +21,11 @@ namespace Tests
             m_main.Show();
         }
 
-        // Leaves the bank-3 choice off for the tests that come after.
+        // Leaves the bank-3 choice off and the window hidden (closing it ends the process) for the
+        // tests that come after.
         public void Dispose()
         {
+            m_main.Hide();
             CConfig.SetExtBank3Flag("false");
             CDeviceManager.GetDevice("70050242", "07", 256).m_haveBank3 = false;
         }
