@@ -244,27 +244,23 @@ namespace ElroNex
             }
         }
 
-        private void buttonSaveFile_Click(object sender, EventArgs e)
-        {
-            SaveFileDialog d = new SaveFileDialog();
-            d.Filter = "Bin Files(*.bin)|*.bin|Hex Files(*.hex)|*.hex|S Files(*.srec,*.s19)|*.srec;*.s19";
-            d.RestoreDirectory = true;
-            if (d.ShowDialog() == DialogResult.OK)
-            {
-                SaveFile(d.FileName);
-            }
-        }
-
         /// <summary>
-        /// Saves the page, as it stands, to the file.
+        /// Saves the page, as it stands, to a file.
         /// </summary>
-        internal void SaveFile(string strPath)
+        private void buttonSaveFile_Click(object sender, EventArgs e)
         {
             if (!SetUserSystemDataFromPage())
             {
                 return;
             }
-            if (0 == m_obBootLoader.SaveUserSystemDatatoFile(strPath))
+            SaveFileDialog d = new SaveFileDialog();
+            d.Filter = "Bin Files(*.bin)|*.bin|Hex Files(*.hex)|*.hex|S Files(*.srec,*.s19)|*.srec;*.s19";
+            d.RestoreDirectory = true;
+            if (d.ShowDialog() != DialogResult.OK)
+            {
+                return;
+            }
+            if (0 == m_obBootLoader.SaveUserSystemDatatoFile(d.FileName))
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Info_UserSystemData_Savefile_Succeed"),
                     CInfoStringName.GetInfoString("Messagebox_Confirm_Info"),
@@ -278,23 +274,19 @@ namespace ElroNex
             }
         }
 
+        /// <summary>
+        /// Loads a file into the page; nothing is written to the device until Apply.
+        /// </summary>
         private void buttonLoadFile_Click(object sender, EventArgs e)
         {
             OpenFileDialog d = new OpenFileDialog();
             d.Filter = "All FIles(*.*)|*.*|Bin Files(*.bin)|*.bin|Hex Files(*.hex)|*.hex|S Files(*.srec,*.s19)|*.srec;*.s19";
             d.RestoreDirectory = true;
-            if (d.ShowDialog() == DialogResult.OK)
+            if (d.ShowDialog() != DialogResult.OK)
             {
-                LoadFile(d.FileName);
+                return;
             }
-        }
-
-        /// <summary>
-        /// Loads the file into the page; nothing is written to the device until Apply.
-        /// </summary>
-        internal void LoadFile(string strPath)
-        {
-            int iResult = m_obBootLoader.LoadUserSystemDataFromFile(strPath);
+            int iResult = m_obBootLoader.LoadUserSystemDataFromFile(d.FileName);
             if (0 != iResult)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Info_UserSystemData_Invalid") + "\r\n" + CInfoStringName.GetInfoString(CResult.GetInfoStringName(iResult)),
