@@ -34,14 +34,16 @@ namespace Tests
 
         // Runs act while answering the modal boxes it opens: each file dialog gets the next path and
         // OK, each message box is closed; returns the texts of the message boxes. The file dialog
-        // opens in the folder of the first path: Mono's dialog hangs when it is closed while it
-        // still makes thumbnails of the images in its folder.
+        // opens in the folder of the first path (Mono's dialog hangs when it is closed while it
+        // still makes thumbnails of the images in its folder); the folder it remembers is put back.
         private static List<string> Answering(Action act, params string[] paths)
         {
+            Type config = typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig");
+            object lastFolder = config.GetMethod("GetValue", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, new object[] { "FileDialog", "LastFolder" });
+            Action<object> setLastFolder = f => config.GetMethod("SetValue", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, new object[] { "FileDialog", "LastFolder", f });
             if (paths.Length > 0)
             {
-                typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-                    .Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetDirectoryName(paths[0]) });
+                setLastFolder(Path.GetDirectoryName(paths[0]));
             }
             Queue<string> queue = new Queue<string>(paths);
             List<string> messages = new List<string>();
@@ -63,7 +65,7 @@ namespace Tests
                 }
             };
             Application.Idle += idle;
-            try { act(); } finally { Application.Idle -= idle; }
+            try { act(); } finally { Application.Idle -= idle; setLastFolder(lastFolder); }
             return messages;
         }
 
