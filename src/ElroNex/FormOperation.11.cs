@@ -450,9 +450,9 @@ namespace ElroNex
             {
                 m_DownloadFilterIndex = openDlg.FilterIndex;
                 string filePath = openDlg.FileName;
-                // Despite its name, loadFileType holds the file name after the last backslash,
-                // extension included.
-                string loadFileType = filePath.Substring(filePath.LastIndexOf(@"\")).Substring(1);
+                // Despite its name, loadFileType holds the file name after the last directory
+                // separator, extension included.
+                string loadFileType = filePath.Substring(filePath.LastIndexOf(Path.DirectorySeparatorChar)).Substring(1);
                 string CopyFileType = loadFileType.ToUpper();
                 SFileInfo FileInfo;
                 FileInfo = new SFileInfo();

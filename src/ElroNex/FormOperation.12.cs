@@ -103,10 +103,10 @@ namespace ElroNex
                             if (nonNecessarySectorIndex[j] == necessarySectorIndex[k])
                             {
                                 string path = listFileInfo[i].FilePath;
-                                // The slice keeps the leading backslash and the next line drops
+                                // The slice keeps the leading separator and the next line drops
                                 // it. For example, "C:\fw\app.hex" gives "\app.hex" and then
                                 // "app.hex".
-                                string file = path.Substring(path.LastIndexOf("\\"));
+                                string file = path.Substring(path.LastIndexOf(Path.DirectorySeparatorChar));
                                 fileName = file.Substring(1);
                                 return 0;
                             }
@@ -132,7 +132,7 @@ namespace ElroNex
             for (int i = 0; i < listMultiFilePath.Count; i++)
             {
                 string path = listMultiFilePath[i];
-                string file = path.Substring(path.LastIndexOf("\\")).Substring(1);
+                string file = path.Substring(path.LastIndexOf(Path.DirectorySeparatorChar)).Substring(1);
                 string upperStr = file.ToUpper();
                 SFileInfo addFile = new SFileInfo();
                 addFile.FilePath = path;
