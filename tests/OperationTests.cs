@@ -63,8 +63,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs act; each modal window it opens goes to answer (or is closed). Returns the texts of
-        /// the message boxes shown, and the type names of the other windows.
+        /// Runs act; each dialog it opens goes to answer, and each message box is closed. Returns
+        /// the texts of the message boxes shown, and the type names of the dialogs.
         /// </summary>
         static List<string> Modal(Action act, Action<Form> answer = null)
         {
@@ -79,10 +79,15 @@ namespace Tests
                         continue;
                     FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                     shown.Add(text != null ? (string)text.GetValue(f) : f.GetType().Name);
-                    if (answer != null)
-                        answer(f);
-                    if (f.Visible)
-                        f.Close();
+                    // Answered from the message loop, not the tick, so that a box it opens in turn
+                    // gets a tick of its own.
+                    f.BeginInvoke((Action)(() =>
+                    {
+                        if (answer != null && text == null)
+                            answer(f);
+                        if (f.Visible)
+                            f.Close();
+                    }));
                 }
             };
             timer.Start();
@@ -163,6 +168,30 @@ namespace Tests
             Get<RadioButton>(page, "radioButton_SelectBlock").Checked = true;
             Modal(() => Click(page, "buttonDLGBlockErase_Click"), CheckRows(1));
             Assert.Equal(new[] { 1 }, page.m_AEraseBlockIndexs);
+        }
+
+        [Fact]
+        public void SlibSectorsAreRefusedAndDisablingSlibNeedsAPassword()
+        {
+            FormOperation page = Page(ShareParameter.MCUSERIALS.AT32F403A);
+            Assert.Equal(0, ATBLLIB.ATBL_EnableSlib(Get<CCom>(s_main, "m_obSelectedCCom").m_hHandle, 0x12345678, 10, 15, 20));
+            try
+            {
+                page = Page(ShareParameter.MCUSERIALS.AT32F403A);
+                Get<RadioButton>(page, "radioButtonSelection").Checked = true;
+                Assert.Equal(new[] { "FormFlashMapping", "Sector12 " + Text("Info_Slib_OperateSector_InSlib") },
+                    Modal(() => Click(page, "buttonDlgErase_Click"), CheckRows(12)));
+                Assert.Null(page.m_AEraseSectorIndexs);
+
+                Get<RadioButton>(page, "radioButton_DisableSlib").Checked = true;
+                Get<TextBox>(page, "textBox_SlibPassword").Text = "";
+                Assert.Equal(new[] { Text("Info_Slib_Password_Null") }, Modal(() => Click(page, "buttonNext_Click")));
+                Assert.Equal(FormMain.ChildFormType.OPERATION, ChildType());
+            }
+            finally
+            {
+                ATBLLIB.ATBL_DisableSlib(Get<CCom>(s_main, "m_obSelectedCCom").m_hHandle, 0x12345678);
+            }
         }
 
         static string Ihex(int type, uint addr, byte[] data)
