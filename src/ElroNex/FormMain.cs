@@ -63,6 +63,7 @@ namespace ElroNex
             RemoveMenu(hMenu, 1, MF_BYPOSITION);
             RemoveMenu(hMenu, 2, MF_BYPOSITION);
             AppendMenu(hMenu, MF_SEPARATOR, 0, string.Empty);
+            AppendMenu(hMenu, MF_STRING, SYSMENU_ABOUT_ID, "About");
         }
 
         protected override void WndProc(ref Message m)

@@ -1,11 +1,12 @@
-using System;
 using System.Windows.Forms;
-using RenvaTix;
 
 namespace ElroNex
 {
-    // TODO placeholder
-    public partial class FormMultiPortDownload : Form
+    /// <summary>
+    /// The multi-port download page. Nothing switches FormMain to MULTIPORTDOWNLOAD, so it holds
+    /// only what FormMain's case compiles against.
+    /// </summary>
+    public class FormMultiPortDownload : Form
     {
         public FormMultiPortDownload(FormMain obMainForm)
         {

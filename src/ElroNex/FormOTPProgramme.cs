@@ -244,7 +244,7 @@ namespace ElroNex
                     // Every data cell must hold exactly 8 hex digits. The method stops at the
                     // first cell that doesn't, after earlier rows have already been copied into
                     // m_pOTPData.
-                    if(temp.Length != 8)
+                    if(temp.Length != 8 || !uint.TryParse(temp, System.Globalization.NumberStyles.AllowHexSpecifier, null, out uint word))
                     {
                         label_Info.Text = CInfoStringName.GetInfoString("Debug_Get_WriteData_Error_Info");
                         label_Info.ForeColor = Color.Red;
@@ -255,12 +255,12 @@ namespace ElroNex
                         return false;
                     }
 
-                    // Pairs are stored in text order, so "12345678" gives tempBuff = 12 34 56 78
-                    // at offsets 0..3.
-                    tempBuff[0] = Convert.ToByte(temp.Substring(0, 2), 16);
-                    tempBuff[1] = Convert.ToByte(temp.Substring(2, 2), 16);
-                    tempBuff[2] = Convert.ToByte(temp.Substring(4, 2), 16);
-                    tempBuff[3] = Convert.ToByte(temp.Substring(6, 2), 16);
+                    // The first pair is the word's highest byte, as the grid shows it, so
+                    // "12345678" gives tempBuff = 78 56 34 12 at offsets 0..3.
+                    tempBuff[3] = Convert.ToByte(temp.Substring(0, 2), 16);
+                    tempBuff[2] = Convert.ToByte(temp.Substring(2, 2), 16);
+                    tempBuff[1] = Convert.ToByte(temp.Substring(4, 2), 16);
+                    tempBuff[0] = Convert.ToByte(temp.Substring(6, 2), 16);
 
                     Array.Copy(tempBuff, 0, everyRowData, tempIndex, tempBuff.Length);
                     tempIndex += tempBuff.Length;
@@ -290,7 +290,7 @@ namespace ElroNex
             {
                 if (Convert.ToBoolean(this.dataGridView_OTP.Rows[rowIndex].Cells[10].Value))
                 {
-                    if (Convert.ToBoolean(this.dataGridView_OTP.Rows[rowIndex].Cells[10].Value))
+                    if (Convert.ToBoolean(this.dataGridView_OTP.Rows[rowIndex].Cells[9].Value))
                     {
                         m_pLOCKData[rowIndex] = 0x00;
                     }
@@ -375,8 +375,7 @@ namespace ElroNex
                 return false;
             }
 
-            byte ReadState = 0;
-
+            byte ReadState = ATBLLIB.ATBL_UPLOAD(m_obBootLoader.m_hHandle, ShareParameter.OTP_Lock_Address, m_pLOCKData, (uint)ShareParameter.OTP_Lock_Length);
             if (ReadState != 0)
             {
                 label_Info.Text = CInfoStringName.GetInfoString("OTP_Read_Lock_Failed_Info");
@@ -391,6 +390,7 @@ namespace ElroNex
             label_Info.Text = CInfoStringName.GetInfoString("Debug_Read_Success_Info");
             label_Info.ForeColor = Color.Green;
 
+            ReadState = ATBLLIB.ATBL_UPLOAD(m_obBootLoader.m_hHandle, ShareParameter.OTP_Data_Address, m_pOTPData, (uint)ShareParameter.OTP_Data_Length);
             if (ReadState != 0)
             {
                 label_Info.Text = CInfoStringName.GetInfoString("OTP_Read_Data_Failed_Info");
@@ -662,19 +662,10 @@ namespace ElroNex
             
             byte m_LockState = 0;
 
-            if (m_LockState != 0)
-            {
-                label_Info.Text = CInfoStringName.GetInfoString("OTP_Write_Lock_Failed_Info");
-                label_Info.ForeColor = Color.Red;
-                MessageBox.Show(CInfoStringName.GetInfoString("OTP_Write_Lock_Failed_Info"),
-                                CInfoStringName.GetInfoString("Messagebox_Error_Info"),
-                                MessageBoxButtons.OK,
-                                MessageBoxIcon.Error);
-                return;
-            }
-
+            // The rows are written before the lock bytes, which would refuse them afterwards.
             for (int i = 0; i < this.listWriteData.Count; i++)
             {
+                m_LockState = ATBLLIB.ATBL_DNLOAD(m_obBootLoader.m_hHandle, listWriteData[i].PartStartAddress, listWriteData[i].pData, (uint)listWriteData[i].PartSize, 0);
                 if (m_LockState != 0)
                 {
                     label_Info.Text = CInfoStringName.GetInfoString("OTP_Write_Data_Failed_Info");
@@ -685,6 +676,18 @@ namespace ElroNex
                                     MessageBoxIcon.Error);
                     return;
                 }
+            }
+
+            m_LockState = ATBLLIB.ATBL_DNLOAD(m_obBootLoader.m_hHandle, ShareParameter.OTP_Lock_Address, m_pLOCKData, (uint)ShareParameter.OTP_Lock_Length, 0);
+            if (m_LockState != 0)
+            {
+                label_Info.Text = CInfoStringName.GetInfoString("OTP_Write_Lock_Failed_Info");
+                label_Info.ForeColor = Color.Red;
+                MessageBox.Show(CInfoStringName.GetInfoString("OTP_Write_Lock_Failed_Info"),
+                                CInfoStringName.GetInfoString("Messagebox_Error_Info"),
+                                MessageBoxButtons.OK,
+                                MessageBoxIcon.Error);
+                return;
             }
             label_Info.Text = CInfoStringName.GetInfoString("OTP_Write_Success_Info");
             label_Info.ForeColor = Color.Green;

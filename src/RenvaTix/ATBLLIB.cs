@@ -199,6 +199,9 @@ namespace RenvaTix
         [DllImport("ATBLLIB.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern byte ATBL_UPLOAD(IntPtr hCOM, UInt32 Address, IntPtr pData, UInt32 Length);
 
+        [DllImport("ATBLLIB.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern byte ATBL_UPLOAD(IntPtr hCOM, UInt32 Address, [Out] byte[] pData, UInt32 Length);
+
         /// <summary>
         /// This IntPtr overload is for unmanaged buffers, and the byte[] overload pins a managed
         /// array. In both, Length must not exceed the buffer.
