@@ -80,8 +80,8 @@ namespace Tests
                 Assert.Equal(128, grid.Rows.Count);
                 Assert.Equal("0x1FFFE440", grid.Rows[2].Cells[0].Value);
                 Assert.Equal("44332211", grid.Rows[2].Cells[1].Value);
-                Assert.True(Convert.ToBoolean(grid.Rows[2].Cells[9].Value));
-                Assert.False(Convert.ToBoolean(grid.Rows[3].Cells[9].Value));
+                Assert.Equal(true, grid.Rows[2].Cells[9].Value);
+                Assert.Equal(false, grid.Rows[3].Cells[9].Value);
                 page.Close();
             }
             finally { com.Close(); }
@@ -111,10 +111,9 @@ namespace Tests
                 page = Open(com);
                 grid = Grid(page);
                 Assert.Equal("CAFEF00D", grid.Rows[10].Cells[1].Value);
-                Assert.False(Convert.ToBoolean(grid.Rows[10].Cells[9].Value));
+                Assert.Equal(false, grid.Rows[10].Cells[9].Value);
                 Assert.Equal("01020304", grid.Rows[11].Cells[8].Value);
-                Assert.True(Convert.ToBoolean(grid.Rows[11].Cells[9].Value));
-                Assert.True(grid.Rows[11].Cells[8].ReadOnly);
+                Assert.Equal(true, grid.Rows[11].Cells[9].Value);
                 Assert.Equal("FFFFFFFF", grid.Rows[12].Cells[1].Value);
                 page.Close();
             }

@@ -296,10 +296,10 @@ namespace ElroNex
                     }
                 }
                 string FileType;
-                // LoadFileType is the whole file name after the last backslash, extension
-                // included. A path without a backslash makes Substring(-1) throw, which is
+                // LoadFileType is the whole file name after the last directory separator, extension
+                // included. A path without a separator makes Substring(-1) throw, which is
                 // reported as a format error.
-                string fileTypeTemp = tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.LastIndexOf("\\")); //最后一个\所在位置
+                string fileTypeTemp = tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.LastIndexOf(Path.DirectorySeparatorChar)); //最后一个\所在位置
                 FileType = fileTypeTemp.Substring(1);
                 tempFileinfo.LoadFileType = FileType;
                 int filesize = 0;
@@ -539,7 +539,7 @@ namespace ElroNex
                     }
                 }
                 string FileType;
-                string fileTypeTemp = tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.LastIndexOf("\\")); //最后一个\所在位置
+                string fileTypeTemp = tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.LastIndexOf(Path.DirectorySeparatorChar)); //最后一个\所在位置
                 FileType = fileTypeTemp.Substring(1);
                 tempFileinfo.LoadFileType = FileType;
                 int filesize = 0;
@@ -650,7 +650,7 @@ namespace ElroNex
                 br.Close();
 
                 string FileType;
-                string fileTypeTemp = tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.LastIndexOf("\\")); //最后一个\所在位置
+                string fileTypeTemp = tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.LastIndexOf(Path.DirectorySeparatorChar)); //最后一个\所在位置
                 string fileTypeTemp1 = fileTypeTemp.Substring(1).Split(new Char[] { '.' })[1];//获得后缀.bin
                 FileType = fileTypeTemp.Substring(1);
                 tempFileinfo.LoadFileType = FileType;

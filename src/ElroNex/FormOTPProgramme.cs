@@ -316,7 +316,7 @@ namespace ElroNex
 
             for (int i = 0; i < header.Length; i++)
             {
-                dt.Columns.Add(header[i]);
+                dt.Columns.Add(header[i], i < 9 ? typeof(string) : typeof(bool));
             }
 
             uint addressOffset;    //!< 记录页面地址偏移
@@ -426,9 +426,9 @@ namespace ElroNex
                 return false;
             }
 
-            // The dialog returns a full path. The name after the last backslash is taken and the
-            // backslash itself dropped.
-            string TempFile = FileName.Substring(FileName.LastIndexOf('\\'));
+            // The dialog returns a full path. The name after the last directory separator is taken
+            // and the separator itself dropped.
+            string TempFile = FileName.Substring(FileName.LastIndexOf(Path.DirectorySeparatorChar));
             TempFile = TempFile.Substring(1);
             string FileName2 = TempFile.ToUpper();
 
