@@ -244,7 +244,7 @@ namespace ElroNex
                     // Every data cell must hold exactly 8 hex digits. The method stops at the
                     // first cell that doesn't, after earlier rows have already been copied into
                     // m_pOTPData.
-                    if(temp.Length != 8 || !uint.TryParse(temp, System.Globalization.NumberStyles.AllowHexSpecifier, null, out uint word))
+                    if(temp.Length != 8 || !uint.TryParse(temp, System.Globalization.NumberStyles.AllowHexSpecifier, null, out _))
                     {
                         label_Info.Text = CInfoStringName.GetInfoString("Debug_Get_WriteData_Error_Info");
                         label_Info.ForeColor = Color.Red;
