@@ -74,6 +74,7 @@ namespace ElroNex
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "VersionAboutBox";
+            this.StartPosition = FormStartPosition.CenterParent;
             this.ResumeLayout(false);
         }
     }
