@@ -39,6 +39,10 @@ namespace Tests
             }
             finally { Application.Idle -= idle; }
 
+            // The connection page starts the online version check on a foreground thread; under
+            // Mono, xunit hangs unloading the test AppDomain while that web request runs, so let it
+            // fail first.
+            System.Threading.Thread.Sleep(3000);
             Assert.Contains("ElroNex", shown);
             Assert.Contains("Version 2.0.23", shown);
             Assert.False(stayedOpen);
