@@ -296,9 +296,8 @@ namespace ElroNex
                     }
                 }
                 string FileType;
-                // LoadFileType is the whole file name after the last directory separator, extension
-                // included. A path without a separator makes Substring(-1) throw, which is
-                // reported as a format error.
+                // LoadFileType is the whole file name after the last directory separator,
+                // extension included.
                 string fileTypeTemp = tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.LastIndexOf(Path.DirectorySeparatorChar)); //最后一个\所在位置
                 FileType = fileTypeTemp.Substring(1);
                 tempFileinfo.LoadFileType = FileType;
