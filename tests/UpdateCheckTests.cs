@@ -107,6 +107,12 @@ namespace Tests
             return page;
         }
 
+        // The text that Mono's message box shows.
+        static string Texts(Form box)
+        {
+            return (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+        }
+
         static T Field<T>(object o, string name)
         {
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
@@ -219,7 +225,11 @@ namespace Tests
                 Assert.NotNull(folder);
 
                 SetDownloadURL(site.Url + "same/");
-                Assert.Null(Dialog(Check(page, FromButton)));
+                check = Check(page, FromButton);
+                Form none = Dialog(check);
+                Assert.Contains(CInfoStringName.GetInfoString("ISP_No_New_Version_Info"), Texts(none));
+                none.Invoke(new MethodInvoker(() => none.DialogResult = DialogResult.OK));
+                Assert.Null(Dialog(check, none));
                 page.Close();
             }
         }
@@ -269,6 +279,12 @@ namespace Tests
                 Assert.Contains("WebException", error);
                 var page = NewPage();
                 Assert.Null(Dialog(Check(page, AtStart)));
+                var check = Check(page, FromButton);
+                Form failed = Dialog(check);
+                Assert.Equal(CInfoStringName.GetInfoString("Messagebox_Error_Info"), failed.Text);
+                Assert.Contains(CInfoStringName.GetInfoString("ISP_Download_Failed_Info"), Texts(failed));
+                failed.Invoke(new MethodInvoker(() => failed.DialogResult = DialogResult.OK));
+                Assert.Null(Dialog(check, failed));
                 page.Close();
             }
         }

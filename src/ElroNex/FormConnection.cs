@@ -1483,6 +1483,7 @@ namespace ElroNex
 
             if (!OnlineResourceXMLDownload(xmlVersionFileName, xmlFileName, out errorInfo))
             {
+                MessageBox.Show(CInfoStringName.GetInfoString("ISP_Download_Failed_Info") + errorInfo, CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
                 return;
             }
 
@@ -1553,6 +1554,10 @@ namespace ElroNex
                 }
 
                 CloseProgressBar1();
+            }
+            else
+            {
+                MessageBox.Show(CInfoStringName.GetInfoString("ISP_No_New_Version_Info"), CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
             }
         }
 

@@ -272,6 +272,7 @@ namespace RenvaTix
         public const string ISP_New_Version_Info = "ISP_New_Version_Info";
         public const string ISP_Download_Success_Info = "ISP_Download_Success_Info";
         public const string ISP_Download_Failed_Info = "ISP_Download_Failed_Info";
+        public const string ISP_No_New_Version_Info = "ISP_No_New_Version_Info";
         public const string ISP_Multiport_New_Version_Info = "ISP_Multiport_New_Version_Info";
         public const string ISP_Multiport_Download_Success_Info = "ISP_Multiport_Download_Success_Info";
         public const string ISP_Multiport_Download_Failed_Info = "ISP_Multiport_Download_Failed_Info";
