@@ -34,7 +34,6 @@ namespace RenvaTix
         public string m_strName { get; protected set; }
         public CInitInfo m_InitInfo { get; } = new CInitInfo();
         public CActionInfo m_ActionInfo { get; } = new CActionInfo();
-        public bool m_bSubOperation { get; private set; }
 
         protected CBootLoader m_obBootLoader;
         private delegateOperationInfo m_delegateInfo;
@@ -72,9 +71,12 @@ namespace RenvaTix
 
         public abstract void SetParameters(object obj);
 
+        /// <summary>
+        /// A sub-operation is started by its owner's Start and so runs on its owner's thread, as
+        /// every operation's Start does; nothing else differs.
+        /// </summary>
         public void SetSubOperation(bool bSubOperation)
         {
-            m_bSubOperation = bSubOperation;
         }
 
         public virtual void SetOperationInfoDelegate(delegateOperationInfo Info)

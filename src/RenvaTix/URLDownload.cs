@@ -58,9 +58,10 @@ namespace RenvaTix
             string StrUrl_temp = string.Empty;
             //这再次添加HTTPS的理由是：
             //Win10系统会自动将HTTPS转成HTTP
-            if (CConfig.GetDownloadURL() != null)
+            string strDownloadURL = CConfig.GetDownloadURL();
+            if (strDownloadURL != null)
             {
-                StrUrl_temp = CConfig.GetDownloadURL() + StrUrl;
+                StrUrl_temp = strDownloadURL + StrUrl;
             }
             else if (ShareParameter.Language.IndexOf("en-") != -1)
             {
@@ -197,9 +198,10 @@ namespace RenvaTix
         public bool Download_ResumeBreakPoint(string StrUrl, string DirectName, int DownloadLength, out string errorInfo)
         {
             // With the DownloadURL setting the file is fetched by its name from that site, as it is.
-            if (CConfig.GetDownloadURL() != null)
+            string strDownloadURL = CConfig.GetDownloadURL();
+            if (strDownloadURL != null)
             {
-                StrUrl = CConfig.GetDownloadURL() + CreateFileName(StrUrl);
+                StrUrl = strDownloadURL + CreateFileName(StrUrl);
             }
             //先添加HTTPS的理由是：
             //对于某些PC系统，会自动将HTTPS升级为HTTP，然后双方就通信不了
