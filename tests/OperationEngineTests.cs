@@ -262,5 +262,52 @@ namespace Tests
             obBootLoader.FirmwareCRCCheck(p);
             Assert.Equal(CResult.FWCRC_CHECK_FAILED, obBootLoader.m_ObOperation.Start());
         }
+
+        [Fact]
+        public void CRCsWorkOnAChipReadProtectedByTheDownload()
+        {
+            CBootLoader obBootLoader = Connect(2);
+            Assert.Equal(0, EraseAll(obBootLoader));
+            string strPath = BinFile(Pattern(4096));
+            CDownload.CParameters p = DownloadParameters(strPath, 0x08000000);
+            p.m_bFAP = true;
+            obBootLoader.DownloadToDevice(p);
+            try
+            {
+                Assert.Equal(0, obBootLoader.m_ObOperation.Start());
+                Assert.Equal(0, obBootLoader.GetAccessProtectiosStatus(out bool bProtected));
+                Assert.True(bProtected);
+                obBootLoader.FirmwareCRCCheck(new CFWCRC.CParameters { m_strDownPathFile = new List<string> { strPath }, m_uiStartAddress = new List<uint> { 0x08000000 }, m_fillData = 0xFF });
+                Assert.Equal(0, obBootLoader.m_ObOperation.Start());
+                obBootLoader.FlashCRCCheck(new CFlashCRC.CParameters { m_uiStartAddress = 0x08000000, m_uiSectorNumbers = 2 });
+                Assert.Equal(0, obBootLoader.m_ObOperation.Start());
+                Assert.Equal(0x35062FD6u, ((CFlashCRC)obBootLoader.m_ObOperation).m_uiCRC);
+            }
+            finally
+            {
+                obBootLoader.ReadoutUnProtect();
+                obBootLoader.m_ObOperation.Start();
+            }
+        }
+
+        [Fact]
+        public void HexFileDownloadsIntoBank3AndUploadsBack()
+        {
+            CBootLoader obBootLoader = Connect(0);
+            byte[] aData = Pattern(10000, 5);
+            string strPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".hex");
+            File.WriteAllLines(strPath, new[] { OperationTests.Ihex(4, 0, new byte[] { 0x08, 0x40 }) }
+                .Concat(Enumerable.Range(0, 625).Select(i => OperationTests.Ihex(0, (uint)i * 16, aData.Skip(i * 16).Take(16).ToArray()))).Concat(new[] { ":00000001FF" }));
+            CDownload.CParameters p = DownloadParameters(strPath, 0x08400000);
+            p.m_bVerify = p.m_bEnBank3 = true;
+            p.m_uiFlashSize = 1024;
+            obBootLoader.DownloadToDevice(p);
+            Assert.Equal(0, obBootLoader.m_ObOperation.Start());
+
+            string strUpload = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".bin");
+            obBootLoader.UploadFromDevice(new CUpload.CParameters { m_aSectorIndexs = new[] { 32768, 32769, 32770 }, m_bank3Size = 1024, m_strUploadPathFile = strUpload });
+            Assert.Equal(0, obBootLoader.m_ObOperation.Start());
+            Assert.Equal(aData, File.ReadAllBytes(strUpload).Take(10000));
+        }
     }
 }

@@ -194,7 +194,7 @@ namespace Tests
             }
         }
 
-        static string Ihex(int type, uint addr, byte[] data)
+        internal static string Ihex(int type, uint addr, byte[] data)
         {
             List<byte> b = new List<byte> { (byte)data.Length, (byte)(addr >> 8), (byte)addr, (byte)type };
             b.AddRange(data);

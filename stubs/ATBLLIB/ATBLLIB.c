@@ -409,17 +409,15 @@ uint8_t ATBL_SPIMREMAP(void *h, uint8_t flag)
 }
 
 /* CRC-32 (poly 0x04C11DB7, init 0xFFFFFFFF, MSB first, no reflection, no final XOR) over the bytes
- * of n whole sectors from a; the result goes to p[0..3] little-endian. */
+ * of n whole sectors from a, whatever the FAP state; the result goes to p[0..3] little-endian. */
 uint8_t ATBL_GetFirmwareCRC(void *h, uint32_t a, uint16_t n, uint8_t *p)
 {
-    int k, e;
+    int k;
     DEV(h);
     uint32_t sz = a >= BANK3 ? 4096 : d->sec;
     uint8_t *m = region(d, a, (uint32_t)n * sz, &k);
     if (!m || (k != R_FLASH && k != R_B3) || !n || (a - (k == R_FLASH ? FLASH : BANK3)) % sz)
         return ERR_ADDRESS;
-    if ((e = check(d, k, a, n * sz, 0)))
-        return e;
     uint32_t c = crc32(m, n * sz);
     for (int i = 0; i < 4; i++)
         p[i] = (uint8_t)(c >> (8 * i));

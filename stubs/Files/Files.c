@@ -404,8 +404,9 @@ uint32_t FILES_CreateImageFromMapping(IMAGE **pHandle, MAPPING *pMapping, int32_
     return NOERROR;
 }
 
-/* Keeps what lies inside the mapping's sectors, one element per piece of a sector, in
-   ascending order; with bTruncateLeadFFForUpgrade, pieces that are all 0xFF are dropped. */
+/* Keeps what lies inside the mapping's sectors and from EXT_BASE on (bank 3, 4 KB sectors),
+   one element per piece of a sector, in ascending order; with bTruncateLeadFFForUpgrade,
+   pieces that are all 0xFF are dropped. */
 uint32_t FILES_FilterImageForOperation(IMAGE *im, MAPPING *pMapping, uint32_t Operation, int32_t bTruncateLeadFFForUpgrade)
 {
     IMAGE out = { { 0 }, 0, 0, NULL };
@@ -415,8 +416,11 @@ uint32_t FILES_FilterImageForOperation(IMAGE *im, MAPPING *pMapping, uint32_t Op
         return BADPARAMETER;
     for (i = 0; i < im->n; i++) {
         ELEM *e = &im->e[i];
-        for (j = 0; j < pMapping->NbSectors; j++) {
-            MAPPINGSECTOR *s = &pMapping->pSectors[j];
+        uint64_t end = (uint64_t)e->addr + e->len;
+        uint32_t nb3 = end > EXT_BASE ? (uint32_t)((end - EXT_BASE + 4095) / 4096) : 0;
+        for (j = 0; j < pMapping->NbSectors + nb3; j++) {
+            MAPPINGSECTOR b3 = { .dwStartAddress = EXT_BASE + 4096u * (j - pMapping->NbSectors), .dwSectorSize = 4096 };
+            MAPPINGSECTOR *s = j < pMapping->NbSectors ? &pMapping->pSectors[j] : &b3;
             uint64_t lo = e->addr > s->dwStartAddress ? e->addr : s->dwStartAddress;
             uint64_t hi = (uint64_t)e->addr + e->len, shi = (uint64_t)s->dwStartAddress + s->dwSectorSize;
             if (shi < hi)
