@@ -220,6 +220,22 @@ namespace Tests
         }
 
         [Fact]
+        public void Level2AccessProtectionIsNotRemoved()
+        {
+            CBootLoader obBootLoader = Connect(2);
+            obBootLoader.AccessProtect(2);
+            Assert.Equal(0, obBootLoader.m_ObOperation.Start());
+            obBootLoader.ReadoutUnProtect();
+            int iRet = obBootLoader.m_ObOperation.Start();
+            ATBLLIB.TARGET_GetFAPUserSystemData(obBootLoader.m_hHandle, out byte bFAP);
+            // Back to unprotected for the other tests: the stand-in still takes level 1 over level 2.
+            ATBLLIB.ATBL_ACCESS_PROTECT(obBootLoader.m_hHandle);
+            ATBLLIB.ATBL_ACCESS_PERM_UNPROTECT(obBootLoader.m_hHandle);
+            Assert.Equal(CResult.SYS_CMD_NOT_ALLOWED, iRet);
+            Assert.Equal(0xCC, bFAP);
+        }
+
+        [Fact]
         public void EraseProgramProtectionBlocksTheEraseUntilRemoved()
         {
             CBootLoader obBootLoader = Connect(2);

@@ -5,6 +5,7 @@
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
+#include <unistd.h>
 
 enum { OK = 0, COM_NOT_OPEN = 1, CANT_OPEN_COM = 3, CMD_NOT_ALLOWED = 19, PARAMS = 33,
        VERIFY_NO = 36, SLIB_ENABLED = 49, SLIB_START = 50, SLIB_DATA = 51, SLIB_END = 52,
@@ -144,6 +145,9 @@ static uint8_t *sector(struct dev *d, uint32_t s, uint32_t *len)
     return s < nsec(d) ? d->flash + s * d->sec : NULL;
 }
 
+/* A USB DFU link moves about 250 KB a second: 4 ms per KB. */
+static void pace(uint32_t n) { usleep(n * 125 / 32); }
+
 static uint32_t crc32(const uint8_t *p, uint32_t n)
 {
     uint32_t c = 0xFFFFFFFF;
@@ -267,6 +271,7 @@ uint8_t ATBL_UPLOAD(void *h, uint32_t a, uint8_t *p, uint32_t n)
         return ERR_ADDRESS;
     if ((e = check(d, k, a, n, 0)))
         return e;
+    pace(n);
     memcpy(p, m, n);
     return OK;
 }
@@ -284,6 +289,7 @@ uint8_t ATBL_DNLOAD(void *h, uint32_t a, const uint8_t *p, uint32_t n, int32_t t
         return e;
     if (k == R_RO)
         return ERR_WRITE;
+    pace(n);
     if (k == R_FLASH || k == R_B3) {
         for (uint32_t i = 0; i < n; i++)
             m[i] &= p[i];
@@ -307,6 +313,7 @@ uint8_t ATBL_VERIFY(void *h, uint32_t a, const uint8_t *p, uint32_t n, int32_t t
         return ERR_ADDRESS;
     if ((e = check(d, k, a, n, 0)))
         return e;
+    pace(n);
     while (trunc && i < n && p[i] == 0xFF)
         i++;
     return memcmp(m + i, p + i, n - i) ? VERIFY_NO : OK;
@@ -484,10 +491,13 @@ uint8_t ATBL_ACCESS_PROTECT_LEVEL(void *h, uint8_t level)
     return OK;
 }
 
-/* FAP off: the main flash is erased, the option bytes return to their defaults, SLIB is gone. */
+/* FAP off: the main flash is erased, the option bytes return to their defaults, SLIB is gone.
+ * Level 2 cannot be removed. */
 uint8_t ATBL_ACCESS_PERM_UNPROTECT(void *h)
 {
     DEV(h);
+    if (d->opt[0] == 0xCC)
+        return CMD_NOT_ALLOWED;
     memset(d->flash, 0xFF, d->kb * 1024);
     reset_options(d);
     d->slib = 0;
