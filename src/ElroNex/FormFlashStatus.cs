@@ -66,9 +66,10 @@ namespace ElroNex
         {
             CBootLoader obBootLoader = m_obCCom.m_ObBootLoader;
             obBootLoader.ReadoutUnProtect();
-            if (CResult.SUCCESS != obBootLoader.m_ObOperation.Start())
+            int iRlt = obBootLoader.m_ObOperation.Start();
+            if (CResult.SUCCESS != iRlt)
             {
-                textBoxInfo.Text = CInfoStringName.GetInfoString("Info_FlashStatus_RDUP_Fail");
+                textBoxInfo.Text = CInfoStringName.GetInfoString("Info_FlashStatus_RDUP_Fail") + Environment.NewLine + CInfoStringName.GetInfoString(CResult.GetInfoStringName(iRlt));
                 return;
             }
 
