@@ -15,8 +15,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The version check against stubs/update-site, served by python3 -m http.server on a free
-    /// 127.0.0.1 port; the DownloadURL setting points at it.
+    /// The version check against stubs/update-site, served by its serve.py on a free 127.0.0.1
+    /// port; the DownloadURL setting points at it.
     /// </summary>
     [Collection("Device")]
     public class UpdateCheckTests : IDisposable
@@ -24,6 +24,7 @@ namespace Tests
         sealed class UpdateSite : IDisposable
         {
             public readonly string Url = "http://127.0.0.1:" + FreePort() + "/";
+            public static readonly string Dir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/update-site"));
             readonly Process server;
 
             public UpdateSite(bool serve = true)
@@ -33,8 +34,7 @@ namespace Tests
                 {
                     return;
                 }
-                string dir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/update-site"));
-                server = Process.Start(new ProcessStartInfo("python3", "-m http.server --bind 127.0.0.1 " + new Uri(Url).Port + " --directory \"" + dir + "\"")
+                server = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(Dir, "serve.py") + "\" " + new Uri(Url).Port)
                 { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
                 server.OutputDataReceived += (s, e) => { };
                 server.ErrorDataReceived += (s, e) => { };
