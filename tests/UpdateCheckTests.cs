@@ -271,6 +271,52 @@ namespace Tests
         }
 
         [Fact]
+        public void SecondDownloadInASessionLandsToo()
+        {
+            using (new UpdateSite())
+            {
+                var page = NewPage();
+                var download = Field<URLDownload>(page, "m_URLDownload");
+                string xml = Path.Combine(dir, "zh-CN", "ArteryDownloadResource.xml");
+                Assert.True(download.Download_ResourceFile("ArteryDownloadResource.xml", xml, out string error), error);
+                string url = OperateXML.GetURLDownloadXMLElement(xml, "ArteryTool", "ISP Tool", "URLEN");
+                int size = int.Parse(OperateXML.GetURLDownloadXMLElement(xml, "ArteryTool", "ISP Tool", "Size"));
+                // The bar and its handlers as the page's constructor for FormMain sets them.
+                var bar = new ProgressBarForm();
+                typeof(FormConnection).GetField("frm_Progress1", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(page, bar);
+                download.SetShowProgressPersentEvent(page.SetProgressStep1);
+                download.SetShowProgressInformationEvent(page.SetProgressBarInfo1);
+                foreach (string folder in new[] { "a", "b" })
+                {
+                    // The button's check once a folder is chosen: its steps on a thread of its own.
+                    string chosen = Directory.CreateDirectory(Path.Combine(dir, folder)).FullName + "\\", saved = null;
+                    bool ok = false;
+                    checkFailure = null;
+                    var check = new Thread(() =>
+                    {
+                        try
+                        {
+                            page.ShowProgressBar1(1);
+                            page.SetProgressBarInfo1(CInfoStringName.GetInfoString("MultiPort_DownLoading_Info"));
+                            Thread.Sleep(100);
+                            ok = download.Download_ResumeBreakPoint(url, chosen, size, out saved);
+                            page.CloseProgressBar1();
+                        }
+                        // A bar that could not be set is closed once its dialog is up.
+                        catch (Exception e) { checkFailure = e; while (!bar.IsHandleCreated) ; page.CloseProgressBar1(); }
+                    });
+                    check.Start();
+                    while (check.IsAlive) { Application.DoEvents(); Thread.Sleep(20); }
+                    Assert.Null(checkFailure);
+                    Assert.True(ok, saved);
+                    Assert.Equal(100, bar.Controls.OfType<ProgressBar>().Single().Value);
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(UpdateSite.Dir, "ElroNex_V2.0.18.txt")), File.ReadAllBytes(saved));
+                }
+                page.Close();
+            }
+        }
+
+        [Fact]
         public void StoppedSiteFailsWithItsMessage()
         {
             using (var site = new UpdateSite(serve: false))

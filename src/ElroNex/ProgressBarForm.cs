@@ -7,7 +7,8 @@ namespace ElroNex
     /// <summary>
     /// Progress of the new-version download. FormConnection shows it with ShowDialog on its own
     /// thread and sets it from the download thread, so every setter passes itself to the thread
-    /// that owns the form.
+    /// that owns the form. Shown again after Close, the form has no handle until ShowDialog makes
+    /// one, while under Mono InvokeRequired stays true: the first setter of a download waits for it.
     /// </summary>
     public class ProgressBarForm : Form
     {
@@ -25,6 +26,7 @@ namespace ElroNex
         {
             if (this.InvokeRequired)
             {
+                while (!IsHandleCreated) ;
                 this.Invoke(new MethodInvoker(SetAllProgress));
                 return;
             }
@@ -35,6 +37,7 @@ namespace ElroNex
         {
             if (this.InvokeRequired)
             {
+                while (!IsHandleCreated) ;
                 this.Invoke(new MethodInvoker(() => SetProgress(max, cur)));
                 return;
             }
