@@ -19,7 +19,7 @@ namespace ElroNex
         {
             this.InitializeComponent();
             this.labelProductName.Text = Application.ProductName;
-            this.labelVersion.Text = String.Format("Version {0}.{1}.{2}", ShareParameter.ISP_TOOL_VERSION >> 16,
+            this.labelVersion.Text = String.Format(this.labelVersion.Text, ShareParameter.ISP_TOOL_VERSION >> 16,
                 (ShareParameter.ISP_TOOL_VERSION >> 8) & 0xFF, ShareParameter.ISP_TOOL_VERSION & 0xFF);
         }
 
