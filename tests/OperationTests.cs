@@ -321,6 +321,28 @@ namespace Tests
         }
 
         [Fact]
+        public void DownloadHandsTheAdvancedSerialNumberToTheNextRun()
+        {
+            FormOperation page = DownloadPage(Firmware("a.hex", 0x08000000));
+            CConfig.SetFAPMessageShow(false);
+            Get<CheckBox>(page, "cbox_writeSN").Checked = true;
+            Get<TextBox>(page, "textBox_SNAddr").Text = "0800F000";
+            Get<TextBox>(page, "textBox_SNStep").Text = "3";
+            Get<TextBox>(page, "textBox_SNNum").Text = "1234ABCD";
+            Modal(() =>
+            {
+                Click(page, "buttonNext_Click");
+                // The progress page, never shown here, starts its run as its Load does.
+                Form progress = Get<Form>(s_main, "m_obChildForm");
+                Assert.NotEqual(IntPtr.Zero, progress.Handle);
+                Call(progress, "FormProgress_Load", null, EventArgs.Empty);
+                while (ChildType() == FormMain.ChildFormType.PROGRESS)
+                    Application.DoEvents();
+            });
+            Assert.Equal("1234ABD0", Get<TextBox>(Get<FormOperation>(s_main, "m_obChildForm"), "textBox_SNNum").Text);
+        }
+
+        [Fact]
         public void NextStartsTheChosenOperationOnTheProgressPage()
         {
             FormOperation page = Page(ShareParameter.MCUSERIALS.AT32F403A);

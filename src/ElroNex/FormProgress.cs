@@ -99,6 +99,8 @@ namespace ElroNex
             }
             else
             {
+                // The next download writes the serial number that this one advanced to.
+                if (m_obOperation is CDownload) CConfig.SetDownloadSNLastNum(((CDownload)m_obOperation).m_Parameters.m_uiSNNumber.ToString("X"));
                 MessageBox.Show(GetSuccessInfo(), m_obOperation.m_strName,
                     MessageBoxButtons.OK, MessageBoxIcon.Information);
             }

@@ -554,6 +554,7 @@ namespace ElroNex
             foreach (ListViewItem item in listView_SPIMType.CheckedItems)
             {
                 item.SubItems[2].Text = comboBox_Bank3Size.Text;
+                TypeSize[item.Index] = item.SubItems[2].Text;
                 OperateXML.ModifyOneEXTFlashInfo(item.SubItems[1].Text, item.SubItems[2].Text);
                 break;
             }
