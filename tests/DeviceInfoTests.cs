@@ -233,6 +233,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ChooserWithoutABootLoaderReportsAFailedAutoDetect()
+        {
+            FormSPIMChoose chooser = new FormSPIMChoose(null, "GD25Q127C");
+            chooser.Show();
+            List<string> shown = new List<string>();
+            Answering(() => Find<Button>(chooser, "button_AutoDetect").PerformClick(), f =>
+            {
+                shown.Add((string)f.GetType().GetField("msgbox_text", Any).GetValue(f));
+                Yes(f);
+            });
+            chooser.Close();
+            Assert.Equal(new[] { Text("SPIM_Autodetect_Info"), Text("SPIM_Autodetect_Failed_Info") }, shown);
+        }
+
+        [Fact]
         public void NamingRefusesAnEmptyOrRepeatedName()
         {
             FormAutoDetectName naming = new FormAutoDetectName();

@@ -131,6 +131,7 @@ namespace Tests
                 FormOTPProgramme page = Open(com);
                 DataGridView grid = Grid(page);
                 grid.Rows[20].Cells[3].Value = "A1B2C3D4";
+                grid.Rows[20].Cells[10].Value = true;   // marked WRITE, not LOCK: saved unlocked
                 grid.Rows[21].Cells[9].Value = true;
                 grid.Rows[21].Cells[10].Value = true;
                 Answering(() => Click(page, "buttonSaveFile_Click"), data, lockFile);

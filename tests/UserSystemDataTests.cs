@@ -122,6 +122,35 @@ namespace Tests
         }
 
         [Fact]
+        public void AClickedSectorChecksItsEPPGroupAndAloneWithoutUserSystemData()
+        {
+            CCom com = Connect(2);
+            CBootLoader bl = com.m_ObBootLoader;
+            try
+            {
+                // The list as the erase/program protection dialog sets it up.
+                MapingList map = new MapingList();
+                map.CheckBoxes = true;
+                map.RemoveColumnR();
+                map.SetItemCheckedDelegate(delegate { });
+                map.AddItems(bl);
+                ListView list = Get<ListView>(map, "listViewMap");
+                Action<int> click = i =>
+                {
+                    map.GetType().GetMethod("listViewMap_MouseClick", Any).Invoke(map, new object[] { null, null });
+                    list.Items[i].Checked = true;
+                };
+                click(2);
+                // The device stops answering and its user system data is gone, as after a reconnect.
+                ATBLLIB.Interface_Close(bl.m_hHandle);
+                typeof(CBootLoader).GetProperty("m_ObUserSystemData").SetValue(bl, null);
+                click(4);
+                Assert.Equal(new[] { 2, 3, 4 }, list.CheckedIndices.Cast<int>());
+            }
+            finally { com.Close(); }
+        }
+
+        [Fact]
         public void ASavedFileLoadsBackUnchanged()
         {
             CCom com = Connect(3);

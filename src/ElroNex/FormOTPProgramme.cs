@@ -153,6 +153,8 @@ namespace ElroNex
             // without an editing control, so the cast holds.
             m_DGVTxt = (DataGridViewTextBoxEditingControl)e.Control;
             m_DGVTxt.SelectAll();
+            // The grid reuses one editing control, so the handler is attached only once.
+            m_DGVTxt.KeyPress -= new KeyPressEventHandler(textBoxAddr_Read_KeyPress);
             m_DGVTxt.KeyPress += new KeyPressEventHandler(textBoxAddr_Read_KeyPress);
             
         }
@@ -439,9 +441,9 @@ namespace ElroNex
 
             // The last four characters of the upper-cased name decide, so ".benc" and ".BENC"
             // match alike.
-            if (FileName2.Substring((FileName2.Length - 4), 4) == "BENC"
-                || FileName2.Substring((FileName2.Length - 4), 4) == "HENC"
-                || FileName2.Substring((FileName2.Length - 4), 4) == "SENC")
+            if (FileName2.EndsWith("BENC")
+                || FileName2.EndsWith("HENC")
+                || FileName2.EndsWith("SENC"))
             {
                 m_bEncryptionFile = true;
             }
@@ -869,7 +871,7 @@ namespace ElroNex
             {
                 for (int i = 0; i < Count; i++)
                 {
-                    if ((dataGridView_OTP.Rows[dataGridView_OTP.SelectedCells[i].RowIndex].Cells[e.ColumnIndex] as DataGridViewCheckBoxCell).Value.ToString() == "True")
+                    if ((dataGridView_OTP.Rows[e.RowIndex].Cells[e.ColumnIndex] as DataGridViewCheckBoxCell).Value.ToString() == "True")
                     {
                         for (int j = 1; j < 10; j++)
                         {

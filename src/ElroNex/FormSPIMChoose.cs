@@ -422,11 +422,15 @@ namespace ElroNex
         /// <summary>
         /// Tries type 1 and then type 2. The first type whose write-then-verify of the test block
         /// succeeds is returned in bank3type. It returns false, with bank3type 0, when neither type
-        /// passes.
+        /// passes or there is no boot loader.
         /// </summary>
         private bool AutoDetectOpration(out int bank3type)
         {
             bank3type = 0;
+            if (m_obBootLoader == null)
+            {
+                return false;
+            }
             ShareParameter.MCUSERIALS mcuSerials = m_obBootLoader.m_ObDevice.m_MCUSerials;
             //perform serials remap
             if (("UART" == CConfig.GetPortType()) && (mcuSerials == ShareParameter.MCUSERIALS.AT32F413))
@@ -553,7 +557,7 @@ namespace ElroNex
             }
             foreach (ListViewItem item in listView_SPIMType.CheckedItems)
             {
-                item.SubItems[2].Text = comboBox_Bank3Size.Text;
+                item.SubItems[2].Text = comboBox_Bank3Size.SelectedItem.ToString();
                 TypeSize[item.Index] = item.SubItems[2].Text;
                 OperateXML.ModifyOneEXTFlashInfo(item.SubItems[1].Text, item.SubItems[2].Text);
                 break;

@@ -437,7 +437,8 @@ namespace ElroNex
                     {
                         m_obBootloader.GetUserSystemData();// EPP区域保护
                     }
-                    int[] aEPPIndex = m_obBootloader.m_ObUserSystemData.GetEPPMapSectorIndex(e.Item.Index, GetItemsNum());
+                    // If the read fails as well, no rows are linked and only the clicked row changes.
+                    int[] aEPPIndex = m_obBootloader.m_ObUserSystemData?.GetEPPMapSectorIndex(e.Item.Index, GetItemsNum());
                     if (aEPPIndex != null)
                     {
                         Check(aEPPIndex, e.Item.Checked);
