@@ -305,8 +305,11 @@ namespace Tests
 
             AddFile(page, Firmware("a.hex", 0x08000000));
             Get<CheckBox>(page, "cbox_writeSN").Checked = true;
-            Get<TextBox>(page, "textBox_SNAddr").Text = "20000000";
-            Assert.Equal(new[] { Text("SN_Addr_Invalid_Info") }, Modal(() => Click(page, "buttonNext_Click")));
+            foreach (string address in new[] { "20000000", "0x0800F000", "10800F000" })
+            {
+                Get<TextBox>(page, "textBox_SNAddr").Text = address;
+                Assert.Equal(new[] { Text("SN_Addr_Invalid_Info") }, Modal(() => Click(page, "buttonNext_Click")));
+            }
 
             Get<CheckBox>(page, "cbox_writeSN").Checked = false;
             Get<CheckBox>(page, "checkBox_EnableSlib").Checked = true;
@@ -318,6 +321,23 @@ namespace Tests
             page.m_AEraseSectorIndexs = null;
             Assert.Equal(new[] { Text("Info_Operation_Erase_Sector") }, Modal(() => Click(page, "buttonNext_Click")));
             Assert.Equal(FormMain.ChildFormType.OPERATION, ChildType());
+        }
+
+        [Fact]
+        public void ProtectionDialogFollowsTheEraseProgramEntryOnAT32A423()
+        {
+            FormOperation page = Page(ShareParameter.MCUSERIALS.AT32F455, "Protection");
+            CDevice device = Get<CBootLoader>(page, "m_obBootLoader").m_ObDevice;
+            typeof(CDevice).GetProperty("m_MCUSerials").SetValue(device, ShareParameter.MCUSERIALS.AT32A423);
+            Get<ComboBox>(page, "comboBoxProtectionED").SelectedIndex = 1;
+            Click(page, "comboBoxProtectionED_SelectionChangeCommitted");
+            // Enable gives level 1, level 2, erase/program protect.
+            foreach (int index in new[] { 2, 1 })
+            {
+                Get<ComboBox>(page, "comboBoxProtectionRW").SelectedIndex = index;
+                Click(page, "comboBoxProtectionRW_SelectionChangeCommitted");
+                Assert.Equal(index == 2, Get<Button>(page, "buttonDlgProtection").Enabled);
+            }
         }
 
         [Fact]

@@ -577,6 +577,7 @@ namespace ElroNex
             frmSPIMTypeChoose.ShowDialog();
 
             frmSPIMTypeChoose.SetDefaultChecked(null);
+            frmSPIMTypeChoose.Dispose();
         }
 
         /// <summary>

@@ -301,6 +301,7 @@ namespace ElroNex
                 case ShareParameter.MCUSERIALS.AT32M412:
                 case ShareParameter.MCUSERIALS.AT32M416:
                 case ShareParameter.MCUSERIALS.AT32G412:
+                case ShareParameter.MCUSERIALS.AT32A423:
                 case ShareParameter.MCUSERIALS.AT32F490:
                 case ShareParameter.MCUSERIALS.AT32F422:
                 case ShareParameter.MCUSERIALS.AT32F426:

@@ -121,9 +121,15 @@ namespace ElroNex
                         MessageBox.Show(CInfoStringName.GetInfoString("Info_SN_Null_Error"), CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return false;
                     }
-                    // The text must be plain hex without a 0x prefix, or int.Parse throws. Values
-                    // above 0x7FFFFFFF parse as negative and fail the range check below.
-                    int sn_start_address = int.Parse(this.textBox_SNAddr.Text, System.Globalization.NumberStyles.HexNumber);
+                    // Text that is not plain hex (a 0x prefix, say) or does not fit in 32 bits is an
+                    // invalid address. Values above 0x7FFFFFFF parse as negative and fail the range
+                    // check below.
+                    int sn_start_address;
+                    if (!int.TryParse(this.textBox_SNAddr.Text, System.Globalization.NumberStyles.HexNumber, null, out sn_start_address))
+                    {
+                        MessageBox.Show(CInfoStringName.GetInfoString("SN_Addr_Invalid_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        return false;
+                    }
 
                     int sn_size = 4;
                     int sn_end_address = sn_start_address + sn_size - 1;

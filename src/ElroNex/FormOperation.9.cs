@@ -654,10 +654,12 @@ namespace ElroNex
                             OperationDeviceSerial == ShareParameter.MCUSERIALS.AT32F490 || OperationDeviceSerial == ShareParameter.MCUSERIALS.AT32F455 ||
                             OperationDeviceSerial == ShareParameter.MCUSERIALS.AT32F456 || OperationDeviceSerial == ShareParameter.MCUSERIALS.AT32F457)
                         {
-                            HighLevelFAPMessageForm formFAPMessage = new HighLevelFAPMessageForm();
-                            if (formFAPMessage.ShowDialog() == DialogResult.Cancel)
+                            using (HighLevelFAPMessageForm formFAPMessage = new HighLevelFAPMessageForm())
                             {
-                                return false;
+                                if (formFAPMessage.ShowDialog() == DialogResult.Cancel)
+                                {
+                                    return false;
+                                }
                             }
                         }
                         else if (MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Operation_RP_E_Message"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)

@@ -503,14 +503,15 @@ namespace ElroNex
     /// Shortens a path for display by replacing directory segments with "..", starting next to the
     /// file name and moving toward the root. The drive segment is never replaced; once every other
     /// directory is "..", the file name itself is cut from the front. A path shorter than maxLen,
-    /// or exactly maxLen long, comes back unchanged.
+    /// or exactly maxLen long, comes back unchanged, and so does one whose file name is too short
+    /// to take what is still over maxLen.
     /// </summary>
     public string FilePathLengthProcess(string filePath, int maxLen)
     {
         if (filePath.Length < maxLen)
             return filePath;
       string str = filePath;
-      char[] chArray = new char[1]{ '\\' };
+      char[] chArray = new char[1]{ System.IO.Path.DirectorySeparatorChar };
       string[] strArray = str.Split(chArray);
       // Index counted from the end: 2 is the parent directory of the file name, 3 its parent, and
       // so on, one segment per pass.
@@ -520,6 +521,8 @@ namespace ElroNex
         int index2 = str.Length - maxLen;
         if (index1 == strArray.Count<string>())
         {
+          if (index2 + 2 > strArray[strArray.Count<string>() - 1].Length)
+            return filePath;
           strArray[strArray.Count<string>() - 1] = strArray[strArray.Count<string>() - 1].Substring(index2 + 2);
           strArray[strArray.Count<string>() - 1] = ".." + strArray[strArray.Count<string>() - 1];
         }
@@ -533,7 +536,7 @@ namespace ElroNex
           if (index3 + 1 == strArray.Count<string>())
             str += strArray[index3];
           else
-            str = str + strArray[index3] + "\\";
+            str = str + strArray[index3] + System.IO.Path.DirectorySeparatorChar;
         }
         ++index1;
       }
