@@ -116,7 +116,7 @@ namespace ElroNex
                 // The serial number takes 4 bytes at the address typed in hex.
                 if (this.cbox_writeSN.Checked == true)
                 {
-                    if (this.textBox_SNAddr.Text == string.Empty)
+                    if (this.textBox_SNAddr.Text == string.Empty || this.textBox_SNNum.Text == string.Empty || this.textBox_SNStep.Text == string.Empty)
                     {
                         MessageBox.Show(CInfoStringName.GetInfoString("Info_SN_Null_Error"), CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return false;
