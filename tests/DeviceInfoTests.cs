@@ -261,5 +261,22 @@ namespace Tests
             Answering(() => Find<Button>(info, "buttonNext").PerformClick(), Yes);
             Assert.Same(info, Page<FormDeviceInfo>());
         }
+
+        [Fact]
+        public void APortKeepsItsTypeWhenAPortOfAnotherTypeIsMade()
+        {
+            CCom serial = new CCom(5, Protocol.SERIAL_BL);
+            new CCom(1, Protocol.USB_BL);
+            serial.SetBootSwitch(CCom.BootSwitch.AUTOMATIC);
+            Assert.Equal(CCom.BootSwitch.AUTOMATIC, serial.GetBootSwitch());
+        }
+
+        [Fact]
+        public void TheMapKeepsTheNameAndSettingThatItsFileGives()
+        {
+            CMapping map = new CMapping("AT32F403ARCT7_256K");
+            Assert.Equal("AT32F403ARCT7", map.m_StrName);
+            Assert.Equal(2, map.m_NAlternate);
+        }
     }
 }

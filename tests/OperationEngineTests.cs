@@ -325,5 +325,20 @@ namespace Tests
             Assert.Equal(0, obBootLoader.m_ObOperation.Start());
             Assert.Equal(aData, File.ReadAllBytes(strUpload).Take(10000));
         }
+
+        [Fact]
+        public void DownloadTakesPathsWithoutThePlatformSeparator()
+        {
+            CBootLoader obBootLoader = Connect(0);
+            Assert.Equal(0, EraseAll(obBootLoader));
+            // Windows paths, with backslashes only, as the Files stand-in reads them.
+            CDownload.CParameters p = DownloadParameters(BinFile(Pattern(16)).Replace('/', '\\'), 0x08001000);
+            p.m_strDownPathFile.Add(BinFile(Pattern(16, 1)).Replace('/', '\\'));
+            p.m_uiStartAddress.Add(0x08002000);
+            p.m_bVerify = true;
+            obBootLoader.DownloadToDevice(p);
+            Assert.Equal(0, obBootLoader.m_ObOperation.Start());
+            Assert.Equal(Pattern(16, 1), Read(obBootLoader, 0x08002000, 16));
+        }
     }
 }

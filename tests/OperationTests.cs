@@ -352,5 +352,11 @@ namespace Tests
             Assert.Equal(FormMain.ChildFormType.PROGRESS, ChildType());
             Assert.IsType<CErase>(Get<CCom>(s_main, "m_obSelectedCCom").m_ObBootLoader.m_ObOperation);
         }
+
+        [Fact]
+        public void APathTooLongForItsShortFileNameIsShortenedAsFarAsItGoes()
+        {
+            Assert.Equal(@"C:\..\..\..", ShareParameter.FilePathLengthProcess(@"C:\aa\bb\f.bin", 10));
+        }
     }
 }

@@ -27,14 +27,15 @@ namespace Tests
             public static readonly string Dir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/update-site"));
             readonly Process server;
 
-            public UpdateSite(bool serve = true)
+            // args: python3's arguments before the port; serve.py when none are given.
+            public UpdateSite(bool serve = true, string args = null)
             {
                 SetDownloadURL(Url);
                 if (!serve)
                 {
                     return;
                 }
-                server = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(Dir, "serve.py") + "\" " + new Uri(Url).Port)
+                server = Process.Start(new ProcessStartInfo("python3", (args ?? "\"" + Path.Combine(Dir, "serve.py") + "\"") + " " + new Uri(Url).Port)
                 { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
                 server.OutputDataReceived += (s, e) => { };
                 server.ErrorDataReceived += (s, e) => { };
@@ -332,6 +333,43 @@ namespace Tests
                 failed.Invoke(new MethodInvoker(() => failed.DialogResult = DialogResult.OK));
                 Assert.Null(Dialog(check, failed));
                 page.Close();
+            }
+        }
+
+        [Fact]
+        public void ResourceFileCutOffByATimeoutIsReleased()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            // Sends a part of the body, then nothing for longer than the read timeout.
+            new Thread(() =>
+            {
+                using (var client = listener.AcceptTcpClient())
+                {
+                    client.GetStream().Read(new byte[4096], 0, 4096);
+                    byte[] answer = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 1000\r\n\r\n<?xml");
+                    client.GetStream().Write(answer, 0, answer.Length);
+                    Thread.Sleep(3000);
+                }
+                listener.Stop();
+            }) { IsBackground = true }.Start();
+            string file = Path.Combine(dir, "zh-CN", "ResourceXmlVersion.xml");
+            Assert.False(new URLDownload().Download_ResourceFile_sub("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/ResourceXmlVersion.xml", file, out string error));
+            new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
+        }
+
+        [Fact]
+        public void ResumeFromASiteThatIgnoresTheRangeWritesTheFileAnew()
+        {
+            using (new UpdateSite(args: "-m http.server --bind 127.0.0.1 --directory \"" + UpdateSite.Dir + "\""))
+            {
+                byte[] whole = File.ReadAllBytes(Path.Combine(UpdateSite.Dir, "ElroNex_V2.0.18.txt"));
+                File.WriteAllBytes(Path.Combine(dir, "ElroNex_V2.0.18.txt"), whole.Take(50).ToArray());
+                var download = new URLDownload();
+                download.SetShowProgressPersentEvent((max, current) => { });
+                download.SetShowProgressInformationEvent(info => { });
+                Assert.True(download.Download_ResumeBreakPoint("ElroNex_V2.0.18.txt", dir + "\\", whole.Length, out string saved), saved);
+                Assert.Equal(whole, File.ReadAllBytes(saved));
             }
         }
     }

@@ -170,5 +170,22 @@ namespace Tests
             }
             finally { com.Close(); Directory.Delete(Path.GetDirectoryName(file), true); }
         }
+
+        [Fact]
+        public void WithNothingReadYetAFailedReadIsReturned()
+        {
+            CCom com = Connect(1);
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".bin");
+            File.WriteAllBytes(file, new byte[48]);
+            CBootLoader obBootLoader = com.m_ObBootLoader;
+            try
+            {
+                ATBLLIB.Interface_Close(obBootLoader.m_hHandle);
+                Assert.Equal(CResult.DFU_COMMUNICATION_FAIL, obBootLoader.SetUserSystemData());
+                Assert.Equal(CResult.DFU_COMMUNICATION_FAIL, obBootLoader.SaveUserSystemDatatoFile(file));
+                Assert.Equal(CResult.DFU_COMMUNICATION_FAIL, obBootLoader.LoadUserSystemDataFromFile(file));
+            }
+            finally { com.Close(); File.Delete(file); }
+        }
     }
 }

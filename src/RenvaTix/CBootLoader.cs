@@ -735,7 +735,11 @@ namespace RenvaTix
 
             if (null == m_ObUserSystemData)
             {
-                GetUserSystemData();
+                Result = GetUserSystemData();
+                if (0 != Result)
+                {
+                    return Result;
+                }
             }
 
             ShareParameter.MCUSERIALS enMCUSERIALS  = m_ObDevice.m_MCUSerials;
@@ -811,7 +815,11 @@ namespace RenvaTix
 
             if (null == m_ObUserSystemData)
             {
-                GetUserSystemData();
+                Result = GetUserSystemData();
+                if (0 != Result)
+                {
+                    return Result;
+                }
             }
 
             if (m_ObUserSystemData.GetElementData().Length < (long)ElementVal.scElement.dwDataLength)
@@ -859,7 +867,11 @@ namespace RenvaTix
 
             if (null == m_ObUserSystemData)
             {
-                GetUserSystemData();
+                Result = GetUserSystemData();
+                if (0 != Result)
+                {
+                    return Result;
+                }
             }
             if (ElementVal.scElement.dwDataLength > 4096)
             {

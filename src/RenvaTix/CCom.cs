@@ -42,11 +42,9 @@ namespace RenvaTix
         public static List<UInt32> m_LsSupiI2CRate { get; private set; }
         public static List<Int32> m_LsSupiI2CDutyCycle { get; private set; }
         /// <summary>
-        /// This field is static, so it is shared by every CCom and is overwritten by each
-        /// constructor. The static initialisers read it before any instance exists, which means the
-        /// serial-only lists stay null unless it was already SERIAL_BL at that point.
+        /// Each port keeps its own interface type, set by its constructor.
         /// </summary>
-        public static byte m_InterfaceType { get; private set; }
+        public byte m_InterfaceType { get; private set; }
 
         public enum BootSwitch
         {
@@ -106,11 +104,8 @@ namespace RenvaTix
 
         private static void InitSupportSpeedInBaud()
         {
-            if (m_InterfaceType == Protocol.SERIAL_BL)
-            {
-                m_LsSupSpeedInBaud = new List<int>();
-                m_LsSupSpeedInBaud.AddRange(new int[] { 1200, 2400, 4800, 9600, 14400, 19200, 38400, 56000, 57600, 115200, 128000, 256000 });
-            }
+            m_LsSupSpeedInBaud = new List<int>();
+            m_LsSupSpeedInBaud.AddRange(new int[] { 1200, 2400, 4800, 9600, 14400, 19200, 38400, 56000, 57600, 115200, 128000, 256000 });
         }
 
         private static void InitCANSpeed()
@@ -127,29 +122,20 @@ namespace RenvaTix
 
         private static void InitSupportBit()
         {
-            if (m_InterfaceType == Protocol.SERIAL_BL)
-            {
-                m_LsSupiBit = new List<int>();
-                m_LsSupiBit.AddRange(new int[] { 8 });
-            }
+            m_LsSupiBit = new List<int>();
+            m_LsSupiBit.AddRange(new int[] { 8 });
         }
 
         private static void InitSupportParity()
         {
-            if (m_InterfaceType == Protocol.SERIAL_BL)
-            {
-                m_LsSupPariry = new List<int>();
-                m_LsSupPariry.AddRange(new int[] { (int)Parity.NONE, (int)Parity.ODD, (int)Parity.EVEN });
-            }
+            m_LsSupPariry = new List<int>();
+            m_LsSupPariry.AddRange(new int[] { (int)Parity.NONE, (int)Parity.ODD, (int)Parity.EVEN });
         }
 
         private static void InitSupportTimeOut()
         {
-            if (m_InterfaceType == Protocol.SERIAL_BL)
-            {
-                m_LsSupiTimeOut = new List<int>();
-                m_LsSupiTimeOut.AddRange(new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 20, 30, 40, 50, 60, 70, 80, 90, 120 });
-            }
+            m_LsSupiTimeOut = new List<int>();
+            m_LsSupiTimeOut.AddRange(new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 20, 30, 40, 50, 60, 70, 80, 90, 120 });
         }
 
         private static void InitSupportI2CRate()

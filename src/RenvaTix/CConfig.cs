@@ -34,18 +34,19 @@ namespace RenvaTix
         /// Writes pending changes to disk. ConfigurationSaveMode.Modified writes only properties
         /// that changed since the file was opened or last saved.
         /// </summary>
-        public static void Save()
+        /// <returns>false when the write fails, for example on a read-only file or folder; the
+        /// changes then stay only in memory until the process ends</returns>
+        public static bool Save()
         {
-            // Any exception from writing is swallowed, for example a read-only file or folder.
-            // Callers get no sign that a save failed, and changes stay only in memory until the
-            // process ends.
             try
             {
                 CConfig.m_Config.Save(ConfigurationSaveMode.Modified);
             }
             catch
             {
+                return false;
             }
+            return true;
         }
 
         /// <summary>

@@ -108,9 +108,8 @@ namespace RenvaTix
 		{
 			// change m_strName for progressbar name
 			string path = m_Parameters.m_strDownPathFile[0];
-			// Takes the text after the last directory separator as the file name for the progress
-			// bar.
-			string name = path.Substring(path.LastIndexOf(System.IO.Path.DirectorySeparatorChar)).Substring(1);
+			// The file name, without its folders, names the progress bar.
+			string name = System.IO.Path.GetFileName(path);
 			m_strName = CInfoStringName.GetInfoString("Info_Operation_Download") + "------(" + name + ")";
 
 			base.InitAction();
@@ -224,7 +223,7 @@ namespace RenvaTix
 					m_InitInfo.m_uiFileSize = tmp.m_UiFileSize;
 
 					string path = m_Parameters.m_strDownPathFile[i];
-					string name = path.Substring(path.LastIndexOf(System.IO.Path.DirectorySeparatorChar)).Substring(1) ;
+					string name = System.IO.Path.GetFileName(path);
 					m_InitInfo.m_strName = CInfoStringName.GetInfoString("Info_Operation_Download") + "------(" + name + ")";
 					Callback(COperation.InfoType.INIT);
 				}

@@ -105,6 +105,10 @@ namespace RenvaTix
                                                               obDevice.m_CMapping.m_IpMapping,
                                          2u,
                                          m_bOptimize ? 1 : 0);
+                if (305397760u != uiError)
+                {
+                    return CResult.Convert(uiError);
+                }
                 #region 获取映射个数，并且遍历，以及记录程序编程长度
                 uint uiDataLength;
                 uiError = Files.FILES_GetImageNbElement(this.m_hHandle, out uiDataLength); //获取映射个数

@@ -168,6 +168,8 @@ namespace RenvaTix
                 // Read back to pick up what the second call wrote into the unmanaged copy. If that
                 // call fails, m_AMappingSector keeps sNbSectors default entries.
                 m_scMapping = (Files.MAPPING)Marshal.PtrToStructure(m_ipMapping, typeof(Files.MAPPING));
+                m_StrName = sbName.ToString();
+                m_NAlternate = byAlternate;
                 for (int i = 0; i < sNbSectors; i++)
                 {
                     m_AMappingSector[i] = (Files.MAPPINGSECTOR)Marshal.PtrToStructure(

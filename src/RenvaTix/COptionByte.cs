@@ -628,7 +628,7 @@ namespace RenvaTix
             {
                 if (nSectorIndex >= (int)(bSectorsPerBit * 8 * 3 + bSectorsPerBit * 7) && ((nSectorIndex <= (actualItemsNum - 1))))
                 {
-                    for (int i1 = (int)(bSectorsPerBit * 8 * 3 + bSectorsPerBit * 7); i1 <= (actualItemsNum - 1); i1++)
+                    for (int i1 = (int)(bSectorsPerBit * 8 * 3 + bSectorsPerBit * 7); i1 <= (m_nSectorNums - 1); i1++)
                         SectorList.Add((i1));
                 }
 

@@ -33,9 +33,9 @@ namespace RenvaTix
 
         protected override int InitAction()
         {
-            string strLoadFilePath = m_obProgramFile.m_StrPath;
-            // The file name is the text after the last directory separator.
-            string strFileName = strLoadFilePath.Substring(strLoadFilePath.LastIndexOf(System.IO.Path.DirectorySeparatorChar)).Substring(1);
+            string strLoadFilePath = m_obProgramFile?.m_StrPath;
+            // The file name, without its folders; null when no file is set.
+            string strFileName = System.IO.Path.GetFileName(strLoadFilePath);
 
             m_strName = CInfoStringName.GetInfoString("Info_Operation_Verify") + "------(" + strFileName + ")";
 
@@ -45,8 +45,6 @@ namespace RenvaTix
             //复位指针，开始初始化
             int errCode = 0;
 
-            // This check comes after m_StrPath was already read above, so a null file throws there
-            // before reaching it.
             if (m_obProgramFile == null)
             {
                 return (int)CResult.Result.RESULT_CFILES_INIT_ERROR;

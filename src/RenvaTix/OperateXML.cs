@@ -277,10 +277,8 @@ namespace RenvaTix
                     // control to the catch and empties all three lists.
                     foreach (XmlElement member in nodeMemberList.ChildNodes)
                     {
-                        // Value is parsed as hexadecimal, so a stored "10" reads back as 16 while
-                        // AddOneEXTFlashInfo writes it in decimal; the values match only from 0 to
-                        // 9.
-                        int type = int.Parse(member.GetAttribute("Value"), System.Globalization.NumberStyles.HexNumber);
+                        // Value is decimal, as AddOneEXTFlashInfo writes it.
+                        int type = int.Parse(member.GetAttribute("Value"));
                         string name = member.GetAttribute("Name");
                         string size = member.GetAttribute("Size");
                         TypeName.Add(name);
@@ -330,8 +328,7 @@ namespace RenvaTix
                     XmlElement Member = xmlDoc.CreateElement("Member");
                     //添加芯片名，值，大小信息
                     Member.SetAttribute("Name", typeName);
-                    // Written in decimal by int.ToString, which differs from the hex parse in
-                    // GetFlashTypeFromXml for values above 9.
+                    // Written in decimal by int.ToString, as GetFlashTypeFromXml reads it.
                     Member.SetAttribute("Value", type.ToString());
                     Member.SetAttribute("Size", typeSize);
                     nodeMemberList.AppendChild(Member);

@@ -241,7 +241,8 @@ namespace RenvaTix
         /// <summary>
         /// Shortens a backslash-separated path to at most maxLen characters. It first replaces
         /// directories with "..", working from the one just above the file back toward the root,
-        /// and then cuts the front of the file name. Paths shorter than maxLen come back unchanged.
+        /// and then cuts the front of the file name. Paths shorter than maxLen come back unchanged;
+        /// a path that stays too long once the whole file name is cut comes back in that form.
         /// </summary>
         public static string FilePathLengthProcess(string filePath, int maxLen)
         {
@@ -255,16 +256,16 @@ namespace RenvaTix
             // omitWords counts from the end of the segment list. The value 2 targets the directory
             // just above the file.
             int omitWords = 2;
-            while (dirPath.Length > maxLen)
+            while (dirPath.Length > maxLen && omitWords <= tempDirNames.Count())
             {
                 int cutLen = dirPath.Length - maxLen;
                 // Once every directory before the first segment has been replaced, the file name
                 // itself is cut. cutLen + 2 characters are dropped to leave room for the ".."
-                // prefix. For "C:\aa\bb\f.bin" with maxLen 12, two passes give "C:\..\..\f.bin",
-                // and the third gives "C:\..\..\..n".
+                // prefix, or the whole name when it is shorter. For "C:\aa\bb\f.bin" with maxLen
+                // 12, two passes give "C:\..\..\f.bin", and the third gives "C:\..\..\..n".
                 if (omitWords == tempDirNames.Count())
                 {
-                    tempDirNames[tempDirNames.Count() - 1] = tempDirNames[tempDirNames.Count() - 1].Substring(cutLen + 2);
+                    tempDirNames[tempDirNames.Count() - 1] = tempDirNames[tempDirNames.Count() - 1].Substring(Math.Min(cutLen + 2, tempDirNames[tempDirNames.Count() - 1].Length));
                     tempDirNames[tempDirNames.Count() - 1] = ".." + tempDirNames[tempDirNames.Count() - 1];
                 }
                 else

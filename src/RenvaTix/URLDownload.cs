@@ -98,6 +98,7 @@ namespace RenvaTix
 
             HttpWebRequest httprequest = null;
             HttpWebResponse httpresponse = null;
+            FileStream filestream = null;
             if (StrUrl.StartsWith("https"))
             {
                 try
@@ -146,7 +147,7 @@ namespace RenvaTix
                 Stream responsestream = httpresponse.GetResponseStream();
                 // FileMode.Create truncates an existing file, so a resource download always starts
                 // from an empty file.
-                FileStream filestream = new FileStream(StrFileName, FileMode.Create);
+                filestream = new FileStream(StrFileName, FileMode.Create);
                 // The read timeout applies to each Read call separately, not to the whole
                 // transfer.
                 responsestream.ReadTimeout = DOWNLOAD_RESFILE_TIMEOUT;
@@ -188,6 +189,10 @@ namespace RenvaTix
                 {
                     httprequest.Abort();
                     httprequest = null;
+                }
+                if (filestream != null)
+                {
+                    filestream.Close();
                 }
                 errorInfo = ex.ToString();
                 return false;
@@ -328,6 +333,13 @@ namespace RenvaTix
                     System.Net.IWebProxy proxy = WebRequest.GetSystemWebProxy();
                     httprequest.Proxy = proxy;
                     httpresponse = (HttpWebResponse)httprequest.GetResponse();
+                }
+                // A server that ignores the range answers 200 with the whole file, which then
+                // replaces the partial one.
+                if (startLength > 0 && httpresponse.StatusCode != HttpStatusCode.PartialContent)
+                {
+                    fs.SetLength(0);
+                    startLength = 0;
                 }
                 Stream responsestream = httpresponse.GetResponseStream();
                 responsestream.ReadTimeout = DOWNLOAD_UPGRADEFILE_TIMEOUT;
