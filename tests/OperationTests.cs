@@ -202,6 +202,39 @@ namespace Tests
             return ":" + string.Concat(b.Select(x => x.ToString("X2")));
         }
 
+        static string Srec(int type, uint addr, byte[] data)
+        {
+            List<byte> b = new List<byte> { (byte)(data.Length + type + 2) };
+            for (int i = type; i >= 0; i--)
+                b.Add((byte)(addr >> (8 * i)));
+            b.AddRange(data);
+            b.Add((byte)~b.Sum(x => x));
+            return "S" + type + string.Concat(b.Select(x => x.ToString("X2")));
+        }
+
+        [Fact]
+        public void DownloadFilesLoadEachRecordLayoutWithItsBytesAndAddress()
+        {
+            CInfoStringName.SetResource("ElroNex.MainResource", typeof(MainResource));
+            byte[] data = Enumerable.Range(0, 0x11000).Select(i => (byte)(i * 7)).ToArray();
+            // S1 records from address zero, S2 records, S3 records of 28 bytes past 64 KiB, and an
+            // Intel HEX segment at 0x80000000, each opened as the operation page opens its files.
+            foreach (var (name, type, addr, length, step) in new[] { ("s1.s19", 1, 0u, 64, 16), ("s2.s19", 2, 0x12340u, 64, 16),
+                ("big.s19", 3, 0x08000000u, data.Length, 0x1C), ("high.hex", 0, 0x80000000u, 64, 16) })
+            {
+                var records = Enumerable.Range(0, (length + step - 1) / step).Select(i => data.Skip(i * step).Take(Math.Min(step, length - i * step)).ToArray());
+                SFileInfo info = new SFileInfo { FilePath = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "OperationTests")).FullName, name) };
+                File.WriteAllLines(info.FilePath, type == 0
+                    ? new[] { Ihex(4, 0, new[] { (byte)(addr >> 24), (byte)(addr >> 16) }) }.Concat(records.Select((r, i) => Ihex(0, (uint)(i * step), r))).Concat(new[] { ":00000001FF" })
+                    : records.Select((r, i) => Srec(type, addr + (uint)(i * step), r)));
+                bool opened = false;
+                Assert.Empty(Modal(() => opened = FormOperation.OpenDownloadFile(ref info)));
+                Assert.True(opened, name);
+                Assert.Equal(addr, info.StartAddress);
+                Assert.Equal(data.Take(length), info.partInfo.SelectMany(p => p.pData.Take(p.PartSize)));
+            }
+        }
+
         /// <summary>
         /// A file of 16 bytes at addr (a .bin has no address) in the format of its extension.
         /// </summary>

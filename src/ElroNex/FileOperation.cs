@@ -98,7 +98,7 @@ namespace ElroNex
                     return FILE_OPEN_EMPTY_ERROR;
                 }
                 int totalCount = 0;
-                int totalAdress = 0;
+                uint totalAdress = 0;
                 int sectionLength = 0;
                 uint nextAdress = 0;
 
@@ -116,7 +116,7 @@ namespace ElroNex
                         {
                             // An 04 record carries the upper 16 bits of the address. For example,
                             // ":020000040800F2" gives 0x0800 * 65536 = 0x08000000.
-                            totalAdress = Convert.ToInt32(ShareParameter.StringToInt32(allLines[allLinesIndex].Substring(9, 4), 16) * Math.Pow(2, 16));
+                            totalAdress = Convert.ToUInt32(ShareParameter.StringToInt32(allLines[allLinesIndex].Substring(9, 4), 16) * Math.Pow(2, 16));
 
                             // Looks ahead to the first 00 record after this 04 record, so the new
                             // part starts at that record's offset rather than at the segment base.
@@ -424,7 +424,7 @@ namespace ElroNex
                             }
 
                             //地址不连续或段已满时划分新段
-                            if ((curLineAdress - tempAddress) != 0 ||(sectionLength==65536))
+                            if ((curLineAdress - tempAddress) != 0 ||(sectionLength + realLength > 65536) || tempFileinfo.partInfo.Count == 0)
                             {
                                 if (tempFileinfo.partInfo.Count > 0)
                                 {
@@ -464,7 +464,7 @@ namespace ElroNex
                             tempAddress = curLineAdress;      
 
                             //截取
-                            arrayListData = ShareParameter.SplitLength(thisLine.Substring(12, realLength * 2), 2);    //按字节拆分
+                            arrayListData = ShareParameter.SplitLength(thisLine.Substring(4 + lineAdressBytCount, realLength * 2), 2);    //按字节拆分
 
                             List<byte> byteData = new List<byte>();
                             for (int dataNums = 0; dataNums < arrayListData.Count; dataNums++)
@@ -591,6 +591,7 @@ namespace ElroNex
             {
                 return FILE_OPEN_FORMAT_ERROR;
             }
+            FileStream fileStream = null;
             try
             {
                 int tempCheck = 0;
@@ -606,7 +607,6 @@ namespace ElroNex
                 byte[] tempDatas = new byte[65536];
                 int tempNums = 0;
                 //将BIN文件读出并赋值到tempFileinfo中
-                FileStream fileStream;
                 fileStream = new FileStream(tempFileinfo.FilePath, FileMode.Open, FileAccess.Read);
                 BinaryReader br;
                 br = new BinaryReader(fileStream);
@@ -615,6 +615,7 @@ namespace ElroNex
                 // An empty file is reported before any part is created.
                 if (dataNums == 0)
                 {
+                    fileStream.Close();
                     return FILE_OPEN_EMPTY_ERROR;
                 }
                 byte bData = 0;
@@ -667,6 +668,10 @@ namespace ElroNex
             }
             catch
             {
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
                 return FILE_OPEN_FORMAT_ERROR;
             }
             return FILE_OPERATION_SUCCESS;
