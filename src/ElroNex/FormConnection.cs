@@ -644,7 +644,7 @@ namespace ElroNex
             {
                 CConfig.SetPortName(comboBoxPortName.Text, false);
                 // Base-16 parse of the address box, e.g. "3C" becomes 60.
-                CConfig.SetI2CAddr(Convert.ToInt32(textBox_addr.Text, 16), false);
+                CConfig.SetI2CAddr(ShareParameter.StringToInt32(textBox_addr.Text, 16), false);
                 CConfig.SetI2Rate(CCom.m_LsSupiI2CRate[comboBox_rate.SelectedIndex], false);
                 // The duty cycle is stored as its combo index.
                 CConfig.SetI2DutyCycle(Convert.ToByte(comboBox_dutyCycle.SelectedIndex), false);
@@ -667,7 +667,7 @@ namespace ElroNex
         private bool Connect()
         {
             // Next stays disabled during the attempt. buttonNext_Click re-enables it when this
-            // returns false, and Connect(object) re-enables it on handshake failures.
+            // returns false, and Connect(object) re-enables it on its failures.
             EnableNextButton(false, false);
             ShowInfo("Info_Wait", false);
 
@@ -763,7 +763,7 @@ namespace ElroNex
                 List<uint> LsRateList = CCom.m_LsSupiI2CRate;
                 // The address is parsed from hex, the rate is looked up by combo index in
                 // m_LsSupiI2CRate, and the duty-cycle index is passed as the byte value.
-                m_obCCom.SetI2CSettings(Convert.ToUInt16(textBox_addr.Text, 16), LsRateList[comboBox_rate.SelectedIndex], (byte)comboBox_dutyCycle.SelectedIndex);
+                m_obCCom.SetI2CSettings((ushort)ShareParameter.StringToUInt32(textBox_addr.Text, 16), LsRateList[comboBox_rate.SelectedIndex], (byte)comboBox_dutyCycle.SelectedIndex);
                 // The non-USART links open with fixed settings: 115200, 8, third argument 2 (the
                 // value USART sends for parity index 1), and a 2000 timeout. Their own speed
                 // settings go through SetI2CSettings, SetCANSettings or SetSPISettings.
@@ -888,7 +888,7 @@ namespace ElroNex
             CCom obCCom = obConnectionParameter.m_obCCom;
             // m_autoEvent starts signalled and resets on each WaitOne, so this attempt and
             // comboBoxLanguage_SelectionChangeCommitted never hold it at the same time. The
-            // success path and the handshake-failure paths call Set to release it.
+            // success path and the failure paths from the handshake on call Set to release it.
             obConnectionParameter.m_autoEvent.WaitOne();
             int iRlt = 0;
             // If the port has no bootloader object, the handshake is skipped. The flow goes
@@ -919,6 +919,8 @@ namespace ElroNex
                     if (0 != iRlt)
                     {
                         ShowInfo(CResult.GetInfoStringName(iRlt), false);
+                        EnableNextButton(true, false);
+                        obConnectionParameter.m_autoEvent.Set();
                         return;
                     }
                 }
@@ -953,6 +955,8 @@ namespace ElroNex
                     if (0 != iRlt)
                     {
                         ShowInfo(CResult.GetInfoStringName(iRlt), false);
+                        EnableNextButton(true, false);
+                        obConnectionParameter.m_autoEvent.Set();
                         return;
                     }
                 }
@@ -976,6 +980,8 @@ namespace ElroNex
                     if (0 != iRlt)
                     {
                         ShowInfo(CResult.GetInfoStringName(iRlt), false);
+                        EnableNextButton(true, false);
+                        obConnectionParameter.m_autoEvent.Set();
                         return;
                     }
                 }
@@ -998,11 +1004,15 @@ namespace ElroNex
                     if (0 != iRlt)
                     {
                         ShowInfo(CResult.GetInfoStringName(iRlt), false);
+                        EnableNextButton(true, false);
+                        obConnectionParameter.m_autoEvent.Set();
                         return;
                     }
                 }
                 else
                 {
+                    EnableNextButton(true, false);
+                    obConnectionParameter.m_autoEvent.Set();
                     return;
                 }
             }
