@@ -346,6 +346,7 @@ namespace Tests
             Get<TextBox>(page, "textBox_SNAddr").Text = "0800F000";
             Get<TextBox>(page, "textBox_SNStep").Text = "";
             Assert.Equal(new[] { Text("Info_SN_Null_Error") }, Modal(() => Click(page, "buttonNext_Click")));
+            Get<TextBox>(page, "textBox_SNStep").Text = "1";
 
             Get<CheckBox>(page, "cbox_writeSN").Checked = false;
             Get<CheckBox>(page, "checkBox_EnableSlib").Checked = true;
