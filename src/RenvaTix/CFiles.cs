@@ -337,9 +337,9 @@ namespace RenvaTix
             {
                 return Type.UNKNOWN;
             }
-            string strPathLower = strPath.ToLower();
-            // Matching is by substring anywhere in the lower-cased path, tested in this order. So
-            // "fw.bin.hex" is BIN and "a.hexdump" is HEX, and ".srec" also maps to S19.
+            string strPathLower = System.IO.Path.GetExtension(strPath).ToLower();
+            // Matching is by substring in the lower-cased extension, tested in this order. So
+            // "fw.bin.hex" is HEX and "a.hexdump" is HEX, and ".srec" also maps to S19.
             if (strPathLower.IndexOf(".bin") != -1)
             {
                 return Type.BIN;

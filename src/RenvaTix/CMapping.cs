@@ -166,7 +166,7 @@ namespace RenvaTix
             if (0 == Files.FILES_GetMemoryMapping(strMapPath, out sNbSectors, sbName, out m_sPacketSize, m_ipMapping, out byAlternate))
             {
                 // Read back to pick up what the second call wrote into the unmanaged copy. If that
-                // call fails, m_AMappingSector keeps sNbSectors default entries.
+                // call fails, m_AMappingSector is null again and GetSectorNums returns -1.
                 m_scMapping = (Files.MAPPING)Marshal.PtrToStructure(m_ipMapping, typeof(Files.MAPPING));
                 m_StrName = sbName.ToString();
                 m_NAlternate = byAlternate;
@@ -176,6 +176,10 @@ namespace RenvaTix
                         m_scMapping.pSectors + i * Marshal.SizeOf(typeof(Files.MAPPINGSECTOR)),
                         typeof(Files.MAPPINGSECTOR));
                 }
+            }
+            else
+            {
+                m_AMappingSector = null;
             }
         }
     }

@@ -291,9 +291,8 @@ namespace RenvaTix
                     TypeName.Clear();
                     TypeValue.Clear();
                     TypeSize.Clear();
+                    return false;
                 }
-                // Returns true whenever the file exists, even if parsing failed and the lists were
-                // cleared; callers see an empty list, not false.
                 return true;
             }
             else
@@ -366,17 +365,22 @@ namespace RenvaTix
                     XmlNode nodeConfiguration = xmlDoc.SelectSingleNode("Configuration");
 
                     XmlNode nodeMemberList = nodeConfiguration.SelectSingleNode("Bank3TypeList");
+                    bool found = false;
                     foreach (XmlElement member in nodeMemberList.ChildNodes)
                     {
                         // Only the first member whose Name matches is changed; duplicates keep
-                        // their old size, and a name that is not found still saves and returns
-                        // true.
+                        // their old size, and a name that is not found returns false unsaved.
                         if (member.GetAttribute("Name").Equals(typeName))
                         {
                             //修改芯片大小信息
                             member.SetAttribute("Size", typeSize);
+                            found = true;
                             break;
                         }
+                    }
+                    if (!found)
+                    {
+                        return false;
                     }
                     xmlDoc.Save(ShareParameter.ConfigFilePath);
                     return true;
@@ -409,6 +413,7 @@ namespace RenvaTix
 
                     XmlNode nodeConfiguration = xmlDoc.SelectSingleNode("Configuration");
                     XmlNode nodeMemberList = nodeConfiguration.SelectSingleNode("Bank3TypeList");
+                    bool found = false;
                     foreach (XmlElement member in nodeMemberList.ChildNodes)
                     {
                         if (member.GetAttribute("Name").Equals(typeName))
@@ -417,8 +422,13 @@ namespace RenvaTix
                             // ChildNodes during foreach would break the enumeration; only the
                             // first duplicate is removed.
                             nodeMemberList.RemoveChild(member);
+                            found = true;
                             break;
                         }
+                    }
+                    if (!found)
+                    {
+                        return false;
                     }
                     xmlDoc.Save(ShareParameter.ConfigFilePath);
                     return true;
