@@ -374,12 +374,12 @@ namespace ElroNex
             {
                 // The size text must be in the "16MB" form, which stores 16384. The box is
                 // read-only, so its text only comes from the saved setting or ShowSPIMTypeEvent.
-                ObBootLoader.m_ObDevice.m_Bank3Szie = ShareParameter.StringToUInt32(
+                ObBootLoader.m_ObDevice.m_Bank3Size = ShareParameter.StringToUInt32(
                     textBoxBank3Size.Text.Substring(0, textBoxBank3Size.Text.IndexOf("MB")), 10) * 1024;
             }
             else
             {
-                ObBootLoader.m_ObDevice.m_Bank3Szie = 0;
+                ObBootLoader.m_ObDevice.m_Bank3Size = 0;
             }
 
             CConfig.SetEnBank3FlashTypeName(textBoxBank3Type.Text);

@@ -53,7 +53,7 @@ namespace ElroNex
             {
                 if (obBootLoader.m_ObDevice.m_haveBank3)
                 {
-                    mapingList.SetBank3Size((int)obBootLoader.m_ObDevice.m_Bank3Szie);
+                    mapingList.SetBank3Size((int)obBootLoader.m_ObDevice.m_Bank3Size);
                 }
                 mapingList.AddItems(obBootLoader);
             }

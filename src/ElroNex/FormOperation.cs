@@ -197,7 +197,7 @@ namespace ElroNex
         this.Height = panelHeight;
       this.bProtectEnable = false;
       this.m_haveBank3 = this.m_obBootLoader.m_ObDevice.m_haveBank3;
-      this.m_Bank3Szie = this.m_obBootLoader.m_ObDevice.m_Bank3Szie;
+      this.m_Bank3Szie = this.m_obBootLoader.m_ObDevice.m_Bank3Size;
       // Flash type code follows the bank 3 type reported by the device; only type 1 selects the
       // first code.
       if (this.m_obBootLoader.m_ObDevice.m_Bank3Type == 1)

@@ -24,7 +24,7 @@ namespace RenvaTix
             {
                 try
                 {
-                    m_Bank3Szie = (int)(m_obBootLoader.m_ObDevice.m_Bank3Szie);
+                    m_Bank3Szie = (int)(m_obBootLoader.m_ObDevice.m_Bank3Size);
                     m_haveBank3 = true;
                 }
                 catch

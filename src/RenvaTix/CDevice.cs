@@ -85,7 +85,7 @@ namespace RenvaTix
         /// <summary>
         /// Bank3的大小，单位为字节。
         /// </summary>
-        public uint m_Bank3Szie { get; set; }
+        public uint m_Bank3Size { get; set; }
 
         /// <summary>
         /// 编程Bank3开始的地址
@@ -180,7 +180,7 @@ namespace RenvaTix
             {
                 string strPIDTemp = string.Empty;
                 string strSerialTemp = string.Empty;
-                string strECCNPackage = string.Empty;
+                string strSectorSize = string.Empty;
                 // The folder is resolved against the current working directory, and GetFiles
                 // throws if it does not exist. The first file that matches wins; later files are
                 // never read.
@@ -188,7 +188,7 @@ namespace RenvaTix
                 {
                     strPIDTemp = ATmapReadValue("Product", "PID", NextFile.FullName);
                     strSerialTemp = ATmapReadValue("Product", "Serial", NextFile.FullName);
-                    strECCNPackage = ATmapReadValue("Sector0", "Size", NextFile.FullName);
+                    strSectorSize = ATmapReadValue("Sector0", "Size", NextFile.FullName);
                     // Both tests are substring matches, so a short strPID or strSerial can match
                     // several files and the directory order decides which one is used.
                     if (strPIDTemp.Contains(strPID) && -1 != strSerialTemp.IndexOf(strSerial, 0))
@@ -198,7 +198,7 @@ namespace RenvaTix
                         // decimal. An empty or absent entry in the matching file throws
                         // FormatException.
                         this.m_MCUSerials = (ShareParameter.MCUSERIALS)(int.Parse(strSerial, System.Globalization.NumberStyles.HexNumber));
-                        this.m_ISectorSize = UInt32.Parse(strECCNPackage, System.Globalization.NumberStyles.HexNumber);
+                        this.m_ISectorSize = UInt32.Parse(strSectorSize, System.Globalization.NumberStyles.HexNumber);
                         this.m_IFlashSize = iFlashSize;
                         this.m_StrBID = "NA";
                         this.m_StrName = ATmapReadValue("Product", "Name", NextFile.FullName);
