@@ -210,12 +210,12 @@ namespace Tests
             CBootLoader obBootLoader = Connect(0);
             obBootLoader.AccessProtect(1);
             Assert.Equal(0, obBootLoader.m_ObOperation.Start());
-            Assert.Equal(0, obBootLoader.GetAccessProtectiosStatus(out bool bProtected));
+            Assert.Equal(0, obBootLoader.GetAccessProtectionStatus(out bool bProtected));
             Assert.True(bProtected);
 
             obBootLoader.ReadoutUnProtect();
             Assert.Equal(0, obBootLoader.m_ObOperation.Start());
-            Assert.Equal(0, obBootLoader.GetAccessProtectiosStatus(out bProtected));
+            Assert.Equal(0, obBootLoader.GetAccessProtectionStatus(out bProtected));
             Assert.False(bProtected);
         }
 
@@ -291,7 +291,7 @@ namespace Tests
             try
             {
                 Assert.Equal(0, obBootLoader.m_ObOperation.Start());
-                Assert.Equal(0, obBootLoader.GetAccessProtectiosStatus(out bool bProtected));
+                Assert.Equal(0, obBootLoader.GetAccessProtectionStatus(out bool bProtected));
                 Assert.True(bProtected);
                 obBootLoader.FirmwareCRCCheck(new CFWCRC.CParameters { m_strDownPathFile = new List<string> { strPath }, m_uiStartAddress = new List<uint> { 0x08000000 }, m_fillData = 0xFF });
                 Assert.Equal(0, obBootLoader.m_ObOperation.Start());

@@ -399,7 +399,7 @@ namespace ElroNex
 
             // The settings are applied to the device object first. If the link needs reconnecting,
             // the user is sent back to the connection screen instead of the operation screen.
-            if (ObBootLoader.IsNeedReeonnect())
+            if (ObBootLoader.IsNeedReconnect())
             {
                 if (m_obMainForm != null)
                 {
@@ -435,7 +435,7 @@ namespace ElroNex
             {
                 return;
             }
-            if (ObBootLoader.IsNeedReeonnect() && m_obMainForm != null)
+            if (ObBootLoader.IsNeedReconnect() && m_obMainForm != null)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Disconnect_Error_Info"),
                     CInfoStringName.GetInfoString("Messagebox_Warning_Info"),
@@ -549,7 +549,7 @@ namespace ElroNex
             {
                 return;
             }
-            if (ObBootLoader.IsNeedReeonnect() && m_obMainForm != null)
+            if (ObBootLoader.IsNeedReconnect() && m_obMainForm != null)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Disconnect_Error_Info"),
                     CInfoStringName.GetInfoString("Messagebox_Warning_Info"),

@@ -46,7 +46,7 @@ namespace ElroNex
         private void ShowFlashStatus()
         {
             bool bEnabled = false;
-            if (0 != m_obCCom.m_ObBootLoader.GetAccessProtectiosStatus(out bEnabled))
+            if (0 != m_obCCom.m_ObBootLoader.GetAccessProtectionStatus(out bEnabled))
             {
                 textBoxInfo.Text = CInfoStringName.GetInfoString("Info_FlashStatus_FAP_Error");
             }

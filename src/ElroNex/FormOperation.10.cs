@@ -15,7 +15,7 @@ namespace ElroNex
             SaveConfigs();
             // If the link has to be re-established, the user is sent back to the connection page
             // instead of starting an operation.
-            if (m_obBootLoader.IsNeedReeonnect())
+            if (m_obBootLoader.IsNeedReconnect())
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Disconnect_Error_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 m_obMainForm?.SetChildForm(FormMain.ChildFormType.CONNECTION);

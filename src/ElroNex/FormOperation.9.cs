@@ -836,7 +836,7 @@ namespace ElroNex
 
             // A device that needs reconnecting sends the user back to the connection screen;
             // otherwise the device info screen is shown.
-            if (m_obBootLoader.IsNeedReeonnect()) // if reconnect-device, disconnect.
+            if (m_obBootLoader.IsNeedReconnect()) // if reconnect-device, disconnect.
             {
                 MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Disconnect_Error_Info"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 if (m_obMainForm != null)

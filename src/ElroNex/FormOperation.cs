@@ -429,7 +429,7 @@ namespace ElroNex
       this.OpenMultiFileForLoad();
       if (this.m_obBootLoader != null)
       {
-        this.m_obBootLoader.GetAccessProtectiosStatus(out this.bProtectEnable);
+        this.m_obBootLoader.GetAccessProtectionStatus(out this.bProtectEnable);
         // A read-protected chip only allows protection and the two CRC operations. A saved
         // operation of any other kind falls back to FWCRC.
         if (this.bProtectEnable)

@@ -105,7 +105,7 @@ namespace ElroNex
                     MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
 
-            if (m_obBootLoader.m_bHasJumpToUserProgram || m_obBootLoader.IsNeedReeonnect())
+            if (m_obBootLoader.m_bHasJumpToUserProgram || m_obBootLoader.IsNeedReconnect())
             {
                 m_obMainForm.SetChildForm(FormMain.ChildFormType.CONNECTION);
             }

@@ -505,12 +505,12 @@ namespace ElroNex
             // Without a boot loader the connection and protection checks are skipped.
             if (m_obBootLoader != null)
             {
-                if (m_obBootLoader.IsNeedReeonnect())
+                if (m_obBootLoader.IsNeedReconnect())
                 {
                     MessageBox.Show(CInfoStringName.GetInfoString("Disconnect_Error_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
                 }
-                m_obBootLoader.GetAccessProtectiosStatus(out Fap);
+                m_obBootLoader.GetAccessProtectionStatus(out Fap);
                 if (Fap)
                 {
                     MessageBox.Show(CInfoStringName.GetInfoString("Info_FlashStatus_FAP_Warning2"), CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -107,7 +107,7 @@ namespace ElroNex
             bool bEnable = false;
             // The R column shows the same value on every row. EPP indices are read only when
             // access protection is off; when it is on, every W cell starts as N.
-            obBootloader.GetAccessProtectiosStatus(out bEnable);
+            obBootloader.GetAccessProtectionStatus(out bEnable);
             strRStatus = bEnable ? "Y" : "N";
             Color colorRStatus = bEnable ? Color.OrangeRed : Color.Chartreuse;
 
@@ -216,7 +216,7 @@ namespace ElroNex
 
             string strRStatus = "N";
             bool bEnable = false;
-            obBootloader.GetAccessProtectiosStatus(out bEnable);
+            obBootloader.GetAccessProtectionStatus(out bEnable);
             strRStatus = bEnable ? "Y" : "N";
             Color colorRStatus = bEnable ? Color.OrangeRed : Color.Chartreuse;
 

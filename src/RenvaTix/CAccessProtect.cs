@@ -56,7 +56,7 @@ namespace RenvaTix
                 bool isFapProtected = false;
                 // Reads the status first so that an already protected chip is reported as done
                 // without writing the protection again.
-                iRet = m_obBootLoader.GetAccessProtectiosStatus(out isFapProtected);
+                iRet = m_obBootLoader.GetAccessProtectionStatus(out isFapProtected);
                 if(0 != iRet)
                 {
                     return CResult.Convert(iRet); 
@@ -85,7 +85,7 @@ namespace RenvaTix
             {
                 // 在2级保护之前，先读一次保护状态寄存器，如果是已经保护的MCU，则直接将进度更新为100，直接显示下载成功
                 bool isFapProtected = false;
-                iRet = m_obBootLoader.GetAccessProtectiosStatus(out isFapProtected);
+                iRet = m_obBootLoader.GetAccessProtectionStatus(out isFapProtected);
                 if(0 != iRet)
                 {
                     return CResult.Convert(iRet); 

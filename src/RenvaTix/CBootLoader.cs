@@ -44,11 +44,11 @@ namespace RenvaTix
             m_InterfaceType = typev;
         }
 
-        public void SetI2CSettings(ushort usAddr, uint uiRate, byte bDutyCylce)
+        public void SetI2CSettings(ushort usAddr, uint uiRate, byte bDutyCycle)
         {
             m_usAddr = usAddr;
             m_uiRate = uiRate;
-            m_bDutyCycle = bDutyCylce;
+            m_bDutyCycle = bDutyCycle;
         }
 
         public void SetCANSettings(uint uiSpeed)
@@ -121,7 +121,7 @@ namespace RenvaTix
 
             //get
             byte Version;
-            // This fills m_pCmds, which GetAccessProtectiosStatus later reads to tell a protected
+            // This fills m_pCmds, which GetAccessProtectionStatus later reads to tell a protected
             // chip from a failed read.
             Result = Get(out Version, out m_pCmds);
 
@@ -249,7 +249,7 @@ namespace RenvaTix
             }
 
             //Set Packet size
-            SetPaketSize(m_ObDevice.m_CMapping.m_SPacketSize);
+            SetPacketSize(m_ObDevice.m_CMapping.m_SPacketSize);
 
             //Get version
             string strVersion;
@@ -264,7 +264,7 @@ namespace RenvaTix
         /// Any failure to read the version counts as a lost link. A successful read also refreshes
         /// m_BID.
         /// </summary>
-        public bool IsNeedReeonnect()
+        public bool IsNeedReconnect()
         {
             string strV = null;
             string strB = null;
@@ -404,7 +404,7 @@ namespace RenvaTix
         /// code 19 while the command list from Connect has READ_CMD equal to 0x01. Any other
         /// failure is returned with bEnabled false.
         /// </summary>
-        public int GetAccessProtectiosStatus(out bool bEnabled)
+        public int GetAccessProtectionStatus(out bool bEnabled)
         {
             bEnabled = false;
             int Result = 0;
@@ -548,10 +548,10 @@ namespace RenvaTix
         /// <summary>
         /// The size is cast to byte, so values above 255 keep only their low 8 bits.
         /// </summary>
-        private int SetPaketSize(int WORD)
+        private int SetPacketSize(int packetSize)
         {
             //Set Packet size
-            return CResult.Convert((int)ATBLLIB.SetPaketSize(m_hHandle, (byte)WORD));
+            return CResult.Convert((int)ATBLLIB.SetPaketSize(m_hHandle, (byte)packetSize));
         }
 
         /// <summary>
@@ -1091,7 +1091,7 @@ namespace RenvaTix
         public int JumpToUserProgram(uint uiAddress)
         {
             bool bStatus = false;
-            GetAccessProtectiosStatus(out bStatus);
+            GetAccessProtectionStatus(out bStatus);
             if (bStatus)
             {
                 return 0x0F002005;
