@@ -70,7 +70,7 @@ namespace RenvaTix
         public const Int32 DFU_STATUS_ERROR_STALLEDPKT = (ERROR_OFFSET + DFU_STATUS_ERROR_OFFSET + 15);
         public const Int32 SYS_MEM_ERROR_OFFSET = 16;
         public const Int32 CANT_INIT_BL = (ERROR_OFFSET + SYS_MEM_ERROR_OFFSET + 1);
-        public const Int32 UNREOGNIZED_DEVICE = (ERROR_OFFSET + SYS_MEM_ERROR_OFFSET + 2);
+        public const Int32 UNRECOGNIZED_DEVICE = (ERROR_OFFSET + SYS_MEM_ERROR_OFFSET + 2);
         public const Int32 CMD_NOT_ALLOWED = (ERROR_OFFSET + SYS_MEM_ERROR_OFFSET + 3);
         public const Int32 CMD_FAIL = (ERROR_OFFSET + SYS_MEM_ERROR_OFFSET + 4);
         public const Int32 PROGRAM_ERROR_OFFSET = 32;

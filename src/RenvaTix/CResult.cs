@@ -110,7 +110,7 @@ namespace RenvaTix
         /// so they can only arrive already converted.
         /// </summary>
         public const int SYS_CANT_INIT_BL       = (SYS_MEM_ERROR_OFFSET | 0x0001);
-        public const int SYS_UNREOGNIZED_DEVICE = (SYS_MEM_ERROR_OFFSET | 0x0002);
+        public const int SYS_UNRECOGNIZED_DEVICE = (SYS_MEM_ERROR_OFFSET | 0x0002);
         //读写报文中GetID返回0x2B    
         public const int SYS_CMD_NOT_ALLOWED = (SYS_MEM_ERROR_OFFSET | 0x0003);
         //Command命令返回状态为0x1F
@@ -253,7 +253,7 @@ namespace RenvaTix
                     ret = SYS_CANT_INIT_BL;
                     break;
                 case 18:
-                    ret = SYS_UNREOGNIZED_DEVICE;
+                    ret = SYS_UNRECOGNIZED_DEVICE;
                     break;
 
                 //读写报文中GetID返回0x2B    
@@ -437,9 +437,7 @@ namespace RenvaTix
                     break;
 
                 default:
-                    // Equal to UNKNOWN_ERROR (0x0F000000), so callers comparing against that
-                    // constant still match.
-                    ret = 0x0f000000;
+                    ret = UNKNOWN_ERROR;
                     break;
             }
             return ret;
@@ -453,239 +451,239 @@ namespace RenvaTix
         /// </summary>
         public static  string GetInfoStringName(int iResult )
         {
-            string InfoSringName = null;
+            string InfoStringName = null;
             switch(iResult)
             {
                 case SUCCESS:
                     // These strings are lookup keys, so their spelling, including odd forms such
                     // as "Vendeor" and "BadSuffex", has to match wherever the keys are looked up.
                     // Correcting a spelling here alone would break the match.
-                    InfoSringName = "Info_Success";
+                    InfoStringName = "Info_Success";
                     break;
                 case UNKNOWN_ERROR:
-                    InfoSringName = "Info_UnknownError";
+                    InfoStringName = "Info_UnknownError";
                     break;
 
                 //Communication
                 case COM_NOT_OPENED:
-                    InfoSringName = "Info_Com_NotOpen";
+                    InfoStringName = "Info_Com_NotOpen";
                     break;
                 case COM_ALREADY_OPENED:
-                    InfoSringName = "Info_Com_AlreadyOpen";
+                    InfoStringName = "Info_Com_AlreadyOpen";
                     break;
                 case COM_CANT_OPEN_COM:
-                    InfoSringName = "Info_Com_CantOpen";
+                    InfoStringName = "Info_Com_CantOpen";
                     break;
                 case COM_SEND_FAIL:
-                    InfoSringName = "Info_Com_SendFail";
+                    InfoStringName = "Info_Com_SendFail";
                     break;
                 case COM_READ_FAIL:
                     // A read failure on the COM link is shown as "no response" rather than as a
                     // read failure.
-                    InfoSringName = "Info_NoResponse";
+                    InfoStringName = "Info_NoResponse";
                     break;
 
                 //I2C_Command
                 case I2C_UNRECOGNIZED_CMD:
-                    InfoSringName = "I2C_Uncognized_Command";
+                    InfoStringName = "I2C_Uncognized_Command";
                     break;
                 case I2C_INVALID_DATA_PARAM:
-                    InfoSringName = "I2C_Invalide_Data_Param";
+                    InfoStringName = "I2C_Invalide_Data_Param";
                     break;
                 case I2C_DEVICE_BUSY:
-                    InfoSringName = "I2C_Device_Busy";
+                    InfoStringName = "I2C_Device_Busy";
                     break;
                 case I2C_CMD_EXEC_ERROR:
-                    InfoSringName = "I2C_Command_Exec_Error";
+                    InfoStringName = "I2C_Command_Exec_Error";
                     break;
 
                 //CAN_Command
                 case CAN_UNRECOGNIZED_CMD:
-                    InfoSringName = "CAN_Uncognized_Command";
+                    InfoStringName = "CAN_Uncognized_Command";
                     break;
                 case CAN_INVALID_DATA_PARAM:
-                    InfoSringName = "CAN_Invalide_Data_Param";
+                    InfoStringName = "CAN_Invalide_Data_Param";
                     break;
                 case CAN_DEVICE_BUSY:
-                    InfoSringName = "CAN_Device_Busy";
+                    InfoStringName = "CAN_Device_Busy";
                     break;
                 case CAN_CMD_EXEC_ERROR:
-                    InfoSringName = "CAN_Command_Exec_Error";
+                    InfoStringName = "CAN_Command_Exec_Error";
                     break;
 
                 //Device Error
-                case SYS_UNREOGNIZED_DEVICE:
-                    InfoSringName = "Info_UnRecognizedDevice";
+                case SYS_UNRECOGNIZED_DEVICE:
+                    InfoStringName = "Info_UnRecognizedDevice";
                     break;
                 case SYS_ACCESS_PROTECTION:
-                    InfoSringName = "Info_AccessProtection";
+                    InfoStringName = "Info_AccessProtection";
                     break;
                 case SYS_ERASEPROGRAM_PROTECTION:
-                    InfoSringName = "Info_EraseProgramProtection";
+                    InfoStringName = "Info_EraseProgramProtection";
                     break;
                 case SYS_CMD_NOT_ALLOWED:
-                    InfoSringName = "Info_CMDNotAllowed";
+                    InfoStringName = "Info_CMDNotAllowed";
                     break;
 
                 //Programming action error
                 case PROGRAM_INPUT_PARAMS_ERROR:
-                    InfoSringName = "Info_Program_InputParamsError";
+                    InfoStringName = "Info_Program_InputParamsError";
                     break;
                 case PROGRAM_VERIFY_DATA_NOT_MATCHING:
-                    InfoSringName = "Info_Program_VerifyDataNotMatching";
+                    InfoStringName = "Info_Program_VerifyDataNotMatching";
                     break;
                 case FWCRC_CHECK_FAILED:
-                    InfoSringName = "Info_FWCRC_CheckFailed";
+                    InfoStringName = "Info_FWCRC_CheckFailed";
                     break;
 
                 //Files error
                 case FILES_BADSUFFIX:
-                    InfoSringName = "Info_Files_BadSuffex";
+                    InfoStringName = "Info_Files_BadSuffex";
                     break;
                 case FILES_UNABLETOOPENTEMPFILE:
-                    InfoSringName = "Info_Files_UNABLETOOPENTEMPFILE";
+                    InfoStringName = "Info_Files_UNABLETOOPENTEMPFILE";
                     break;
                 case FILES_UNABLETOOPENFILE:
-                    InfoSringName = "Info_Files_UNABLETOOPENFILE";
+                    InfoStringName = "Info_Files_UNABLETOOPENFILE";
                     break;
                 case FILES_BADFORMAT:
-                    InfoSringName = "Info_Files_BADFORMAT";
+                    InfoStringName = "Info_Files_BADFORMAT";
                     break;
                 case FILES_BADADDRESSRANGE:
-                    InfoSringName = "Info_Files_BADADDRESSRANGE";
+                    InfoStringName = "Info_Files_BADADDRESSRANGE";
                     break;
                 case FILES_BADPARAMETER:
-                    InfoSringName = "Info_Files_BADPARAMETER";
+                    InfoStringName = "Info_Files_BADPARAMETER";
                     break;
                 // Both the unexpected and the general file errors deliberately share the
                 // unknown-error key, so they appear the same to the user.
                 case FILES_UNEXPECTEDERROR:
-                    InfoSringName = "Info_UnknownError";
+                    InfoStringName = "Info_UnknownError";
                     break;
                 case FILES_FILEGENERALERROR:
-                    InfoSringName = "Info_UnknownError";
+                    InfoStringName = "Info_UnknownError";
                     break;
                 case FILES_NOTOPEN:
-                    InfoSringName = "Info_Files_NOTOPEN";
+                    InfoStringName = "Info_Files_NOTOPEN";
                     break;
                 case FILES_SETELEMENTFULL:
-                    InfoSringName = "Info_Files_SETELEMENTFULL";
+                    InfoStringName = "Info_Files_SETELEMENTFULL";
                     break;
                 case FILES_EMPTY:
-                    InfoSringName = "Info_Files_Empty";
+                    InfoStringName = "Info_Files_Empty";
                     break;
 
                 //DFU
                 case NO_DFU_AVAILABLE:
-                    InfoSringName = "Info_No_DFUDevice";
+                    InfoStringName = "Info_No_DFUDevice";
                     break;
                 case DFU_ALREADY_OPENED:
-                    InfoSringName = "Info_DFU_AlreadyOpen";
+                    InfoStringName = "Info_DFU_AlreadyOpen";
                     break;
                 case CANT_OPEN_DFU:
-                    InfoSringName = "Info_DFU_CantOpen";
+                    InfoStringName = "Info_DFU_CantOpen";
                     break;
                 case DFU_SEND_FAIL:
-                    InfoSringName = "Info_DFU_SendFail";
+                    InfoStringName = "Info_DFU_SendFail";
                     break;
                 case DFU_READ_FAIL:
-                    InfoSringName = "Info_DFU_ReadFail";
+                    InfoStringName = "Info_DFU_ReadFail";
                     break;
                 case DFU_ACCESS_PROTECT:
-                    InfoSringName = "Info_DFU_AccessProtect";
+                    InfoStringName = "Info_DFU_AccessProtect";
                     break;
                 case DFU_COMMUNICATION_FAIL:
-                    InfoSringName = "Info_DFU_CommunicationFail";
+                    InfoStringName = "Info_DFU_CommunicationFail";
                     break;
                 case DFU_NOT_DFUMODE:
-                    InfoSringName = "Info_DFU_NotDFUMode";
+                    InfoStringName = "Info_DFU_NotDFUMode";
                     break;
                 case DFU_TRANSFER_SIZE_ERROR:
-                    InfoSringName = "Info_DFU_TransferSizeError";
+                    InfoStringName = "Info_DFU_TransferSizeError";
                     break;
                 case DFU_STATUS_STATE_DFU_ERROR:
-                    InfoSringName = "Info_DFU_StateError";
+                    InfoStringName = "Info_DFU_StateError";
                     break;
 
                 //DFU_STATUS
                 case DFU_STATUS_ERROR_TARGET:
-                    InfoSringName = "Info_DFU_StatusError_Target";
+                    InfoStringName = "Info_DFU_StatusError_Target";
                     break;
                 case DFU_STATUS_ERROR_FILE:
-                    InfoSringName = "Info_DFU_StatusError_File";
+                    InfoStringName = "Info_DFU_StatusError_File";
                     break;
                 case DFU_STATUS_ERROR_WRITE:
-                    InfoSringName = "Info_DFU_StatusError_Write";
+                    InfoStringName = "Info_DFU_StatusError_Write";
                     break;
                 case DFU_STATUS_ERROR_ERASE:
-                    InfoSringName = "Info_DFU_StatusError_Erase";
+                    InfoStringName = "Info_DFU_StatusError_Erase";
                     break;
                 case DFU_STATUS_ERROR_CHECK_ERASED:
-                    InfoSringName = "Info_DFU_StatusError_CheckErase";
+                    InfoStringName = "Info_DFU_StatusError_CheckErase";
                     break;
                 case DFU_STATUS_ERROR_PROG:
-                    InfoSringName = "Info_DFU_StatusError_Prog";
+                    InfoStringName = "Info_DFU_StatusError_Prog";
                     break;
                 case DFU_STATUS_ERROR_VERIFY:
-                    InfoSringName = "Info_DFU_StatusError_Verify";
+                    InfoStringName = "Info_DFU_StatusError_Verify";
                     break;
                 case DFU_STATUS_ERROR_ADDRESS:
-                    InfoSringName = "Info_DFU_StatusError_Address";
+                    InfoStringName = "Info_DFU_StatusError_Address";
                     break;
                 case DFU_STATUS_ERROR_NOTDONE:
-                    InfoSringName = "Info_DFU_StatusError_Notdone";
+                    InfoStringName = "Info_DFU_StatusError_Notdone";
                     break;
                 case DFU_STATUS_ERROR_FIRMWARE:
-                    InfoSringName = "Info_DFU_StatusError_Firmware";
+                    InfoStringName = "Info_DFU_StatusError_Firmware";
                     break;
                 case DFU_STATUS_ERROR_VENDOR:
-                    InfoSringName = "Info_DFU_StatusError_Vendeor";
+                    InfoStringName = "Info_DFU_StatusError_Vendeor";
                     break;
                 case DFU_STATUS_ERROR_USBR:
-                    InfoSringName = "Info_DFU_StatusError_Usbr";
+                    InfoStringName = "Info_DFU_StatusError_Usbr";
                     break;
                 case DFU_STATUS_ERROR_POR:
-                    InfoSringName = "Info_DFU_StatusError_Por";
+                    InfoStringName = "Info_DFU_StatusError_Por";
                     break;
                 case DFU_STATUS_ERROR_UNKNOWN:
-                    InfoSringName = "Info_DFU_StatusError_Unknown";
+                    InfoStringName = "Info_DFU_StatusError_Unknown";
                     break;
                 case DFU_STATUS_ERROR_STALLEDPKT:
-                    InfoSringName = "Info_DFU_StatusError_Stalledpkt";
+                    InfoStringName = "Info_DFU_StatusError_Stalledpkt";
                     break;
 
                 //SLIB_DLL 
                 case SLIB_HASBEEN_ENABLE_ERROR:
-                    InfoSringName = "Info_SLIB_HASBEEN_ENABLE_ERROR";
+                    InfoStringName = "Info_SLIB_HASBEEN_ENABLE_ERROR";
                     break;
                 case SLIB_STARTSECTOR_ERROR:
-                    InfoSringName = "Info_SLIB_STARTSECTOR_ERROR";
+                    InfoStringName = "Info_SLIB_STARTSECTOR_ERROR";
                     break;
                 case SLIB_STARTDATASECTOR_ERROR:
-                    InfoSringName = "Info_SLIB_STARTDATASECTOR_ERROR";
+                    InfoStringName = "Info_SLIB_STARTDATASECTOR_ERROR";
                     break;
                 case SLIB_ENDSECTOR_ERROR:
-                    InfoSringName = "Info_SLIB_ENDSECTOR_ERROR";
+                    InfoStringName = "Info_SLIB_ENDSECTOR_ERROR";
                     break;
                 case SLIB_PASSWORD_ERROR:
-                    InfoSringName = "Info_SLIB_PASSWORD_ERROR";
+                    InfoStringName = "Info_SLIB_PASSWORD_ERROR";
                     break;
                 // The disable-password error reuses the enable-password key, so both password
                 // failures show one message.
                 case SLIB_DISABLE_PASSWORD_ERROR:
-                    InfoSringName = "Info_SLIB_PASSWORD_ERROR";
+                    InfoStringName = "Info_SLIB_PASSWORD_ERROR";
                     break;
                 case SLIB_DOWNLOADFILE_IN_SLIBSECTOR_ERROR:
-                    InfoSringName = "Info_Slib_DownloadFile_Sector_InSlib";
+                    InfoStringName = "Info_Slib_DownloadFile_Sector_InSlib";
                     break;
                 case SLIB_ENABLE_NOTSETEOPB0_ERROR:
-                    InfoSringName = "AT403A_EOPB0_Notset_Info";
+                    InfoStringName = "AT403A_EOPB0_Notset_Info";
                     break;
                 default:
-                    InfoSringName = "Info_UnknownError";
+                    InfoStringName = "Info_UnknownError";
                     break;
             }
-            return InfoSringName;
+            return InfoStringName;
         }
     }
 }
