@@ -245,7 +245,7 @@ namespace RenvaTix
             m_ObDevice = CDeviceManager.GetDevice(strPID, chipSeries.ToString("X2"), FlashSize);
             if (null == m_ObDevice)
             {
-                return CResult.Convert(18);
+                return CResult.Convert(ATBLLIB.UNRECOGNIZED_DEVICE);
             }
 
             //Set Packet size
@@ -291,7 +291,7 @@ namespace RenvaTix
             uint Result = 0;
 
             //Get supported commands
-            Result = (uint)ATBLLIB.ATBL_GET(m_hHandle, out Version, out pCmds);
+            Result = ATBLLIB.ATBL_GET(m_hHandle, out Version, out pCmds);
 
             return CResult.Convert((int)Result);
         }
@@ -381,7 +381,7 @@ namespace RenvaTix
         {
             if (bUID == null || bUID.Length < 12)
             {
-                return 33;
+                return ATBLLIB.INPUT_PARAMS_ERROR;
             }
 
             uint Address = 0x1FFFF7E8;
@@ -428,13 +428,13 @@ namespace RenvaTix
                 uiFlashSizeAddress = CDeviceManager.GetFlashSizeAddress(strPID, chipSeries.ToString("X2"));
                 if (0 == uiFlashSizeAddress)
                 {
-                    return 18;
+                    return ATBLLIB.UNRECOGNIZED_DEVICE;
                 }
             }
             int iFlashSize = 0;
             Result = GetFlashSize(uiFlashSizeAddress, out iFlashSize);
 
-            if (CResult.Convert(19) == Result && m_pCmds.READ_CMD == 0x01)
+            if (CResult.Convert(ATBLLIB.CMD_NOT_ALLOWED) == Result && m_pCmds.READ_CMD == 0x01)
             {
                 Result = 0;
                 bEnabled = true;
@@ -464,7 +464,7 @@ namespace RenvaTix
             else
             {
                 // The highest requested index plus one is passed as the bound.
-                int MaximumValue = aSectorIndexs.ToArray().Max() + 1;
+                int MaximumValue = aSectorIndexs.Max() + 1;
                 aErasingSectorIndex = m_ObUserSystemData.GetEPPMapSectorIndex(MaximumValue);
             }
 
@@ -480,7 +480,7 @@ namespace RenvaTix
                 }
                 else
                 {
-                    if (aErasingSectorIndex.Intersect(aSectorIndexs).ToArray().Count() != 0)
+                    if (aErasingSectorIndex.Intersect(aSectorIndexs).Count() != 0)
                     {
                         return true;
                     }
@@ -499,11 +499,11 @@ namespace RenvaTix
             ChipSeries = 0x02;
             int Result;
             byte LengthPID = 0;
-            Result = (int)ATBLLIB.ATBL_GET_ID(m_hHandle, out LengthPID, null);
+            Result = ATBLLIB.ATBL_GET_ID(m_hHandle, out LengthPID, null);
             if (0 == Result)
             {
                 byte[] bPID = new byte[LengthPID];
-                Result = (int)ATBLLIB.ATBL_GET_ID(m_hHandle, out LengthPID, bPID);
+                Result = ATBLLIB.ATBL_GET_ID(m_hHandle, out LengthPID, bPID);
                 if (0 == Result)
                 {
                     // Two bytes {0x12, 0x34} give "1234" with series 0x02. Five bytes {0x11, 0x22,
@@ -533,7 +533,7 @@ namespace RenvaTix
                     else
                     {
                         // Any other length returns 5 without conversion.
-                        return 5;
+                        return ATBLLIB.READ_FAIL;
                     }
                 }
             }
@@ -613,7 +613,7 @@ namespace RenvaTix
         {
             int Result = 0;
 
-            Result = (int)ATBLLIB.ATBL_ACCESS_PERM_UNPROTECT(m_hHandle);
+            Result = ATBLLIB.ATBL_ACCESS_PERM_UNPROTECT(m_hHandle);
 
             if (0 != Result)
             {
@@ -810,7 +810,7 @@ namespace RenvaTix
             CFiles.CImageElement ElementVal = m_ObUserSystemDataFile.GetElement();
             if (null == ElementVal)
             {
-                return 0x0F000000;
+                return CResult.UNKNOWN_ERROR;
             }
 
             if (null == m_ObUserSystemData)
@@ -824,7 +824,7 @@ namespace RenvaTix
 
             if (m_ObUserSystemData.GetElementData().Length < (long)ElementVal.scElement.dwDataLength)
             {
-                return 0x0F000000;
+                return CResult.UNKNOWN_ERROR;
             }
 
             Marshal.Copy(m_ObUserSystemData.GetElementData(), 0, ElementVal.scElement.Data, (int)ElementVal.scElement.dwDataLength);
@@ -862,7 +862,7 @@ namespace RenvaTix
             CFiles.CImageElement ElementVal = m_ObUserSystemDataFile.GetElement();
             if (null == ElementVal)
             {
-                return 0x0F008010;
+                return CResult.FILES_EMPTY;
             }
 
             if (null == m_ObUserSystemData)
@@ -875,16 +875,16 @@ namespace RenvaTix
             }
             if (ElementVal.scElement.dwDataLength > 4096)
             {
-                return 0x0F008008;
+                return CResult.FILES_BADPARAMETER;
             }
             if (ElementVal.scElement.dwDataLength < 48)
             {
-                return 0x0F008008;
+                return CResult.FILES_BADPARAMETER;
             }
 
             if (false == m_ObUserSystemData.SetElementData(ElementVal))
             {
-                return 0x0F008008;
+                return CResult.FILES_BADPARAMETER;
             }
 
             return Result;
@@ -908,7 +908,7 @@ namespace RenvaTix
             CFiles.CImageElement ElementVal = m_ObUserSystemDataFile.GetElement();
             if (null == ElementVal)
             {
-                return 0x0F008010;
+                return CResult.FILES_EMPTY;
             }
 
             if (null == m_ObUserSystemData)
@@ -921,15 +921,15 @@ namespace RenvaTix
             }
             if (ElementVal.scElement.dwDataLength > 4096)
             {
-                return 0x0F008008;
+                return CResult.FILES_BADPARAMETER;
             }
             if (ElementVal.scElement.dwDataLength < 48)
             {
-                return 0x0F008008;
+                return CResult.FILES_BADPARAMETER;
             }
             if (false == m_ObUserSystemData.SetElementData(ElementVal))
             {
-                return 0x0F008008;
+                return CResult.FILES_BADPARAMETER;
             }
 
             Result = SetUserSystemData();
@@ -959,7 +959,7 @@ namespace RenvaTix
             CFiles.CImageElement ElementVal = m_ObUserSystemDataFile.GetElement();
             if (null == ElementVal)
             {
-                return 0x0F008010;
+                return CResult.FILES_EMPTY;
             }
 
             if (null == m_ObUserSystemData)
@@ -972,15 +972,15 @@ namespace RenvaTix
             }
             if (ElementVal.scElement.dwDataLength > 4096)
             {
-                return 0x0F008008;
+                return CResult.FILES_BADPARAMETER;
             }
             if (ElementVal.scElement.dwDataLength < 48)
             {
-                return 0x0F008008;
+                return CResult.FILES_BADPARAMETER;
             }
             if (false == m_ObUserSystemData.SetElementData(ElementVal))
             {
-                return 0x0F008008;
+                return CResult.FILES_BADPARAMETER;
             }
 
             byte[] Value = new byte[ElementVal.scElement.dwDataLength];
@@ -1007,7 +1007,7 @@ namespace RenvaTix
         {
             if (null == usersystemdata)
             {
-                return 0x0F008010;
+                return CResult.FILES_EMPTY;
             }
 
             int Result = 0;
@@ -1023,11 +1023,11 @@ namespace RenvaTix
             }
             if (null == m_ObUserSystemData)
             {
-                return 0x0F000000;
+                return CResult.UNKNOWN_ERROR;
             }
             if (usersystemdata.Length > 4096)
             {
-                return 0x0F008008;
+                return CResult.FILES_BADPARAMETER;
             }
 
             m_ObUserSystemData.SetElementData(usersystemdata);
@@ -1041,7 +1041,7 @@ namespace RenvaTix
         {
             if (null == usersystemdata)
             {
-                return 0x0F008010;
+                return CResult.FILES_EMPTY;
             }
 
             int Result = 0;
@@ -1057,15 +1057,15 @@ namespace RenvaTix
             }
             if (null == m_ObUserSystemData)
             {
-                return 0x0F000000;
+                return CResult.UNKNOWN_ERROR;
             }
             if (usersystemdata.Length > 4096)
             {
-                return 0x0F008008;
+                return CResult.FILES_BADPARAMETER;
             }
             if (usersystemdata.Length < 48)
             {
-                return 0x0F008008;
+                return CResult.FILES_BADPARAMETER;
             }
 
             // Works on a copy, so the caller's array is left unchanged.
@@ -1094,7 +1094,7 @@ namespace RenvaTix
             GetAccessProtectionStatus(out bStatus);
             if (bStatus)
             {
-                return 0x0F002005;
+                return CResult.SYS_ACCESS_PROTECTION;
             }
             int Result = ATBLLIB.ATBL_GO(m_hHandle, uiAddress);
             if (0 != Result)
