@@ -72,7 +72,7 @@ namespace RenvaTix
             int Result = 0;
 
             //init
-            if (0 == m_InterfaceType)  //USART
+            if (Protocol.SERIAL_BL == m_InterfaceType)  //USART
             {
                 m_hCCOM.SetBootOption();
 
@@ -83,7 +83,7 @@ namespace RenvaTix
                 }
                 Result = ATBLLIB.ATBL_AT32ISP_TOOL(m_hHandle);
             }
-            else if (2 == m_InterfaceType) //I2C
+            else if (Protocol.IIC_BL == m_InterfaceType) //I2C
             {
                 m_hCCOM.SetBootOption();
 
@@ -93,7 +93,7 @@ namespace RenvaTix
                     return CResult.Convert(Result);
                 }
             }
-            else if (3 == m_InterfaceType) //CAN
+            else if (Protocol.CAN_BL == m_InterfaceType) //CAN
             {
                 // The CAN speed is not passed here; the separate call below sets it once init
                 // succeeds.
@@ -110,7 +110,7 @@ namespace RenvaTix
                 }
 
             }
-            else if (4 == m_InterfaceType) //SPI
+            else if (Protocol.SPI_BL == m_InterfaceType) //SPI
             {
                 Result = ATBLLIB.ATBL_Init_BL(m_hHandle, 0, m_uiSPISpeed, 0);
                 if (0 != Result)
