@@ -205,173 +205,173 @@ namespace RenvaTix
             {
                 // Zero is the only raw value that gives SUCCESS. Gaps in the raw numbering, such
                 // as 14 to 16 and 21 to 32, fall to UNKNOWN_ERROR.
-                case 0:
+                case ATBLLIB.SUCCESS:
                     ret = SUCCESS;
                     break;
-                case 1:
+                case ATBLLIB.NO_COM_AVAILABLE:
                     ret = COM_NOT_OPENED;
                     break;
-                case 2:
+                case ATBLLIB.COM_ALREADY_OPENED:
                     ret = COM_ALREADY_OPENED;
                     break;
-                case 3:
+                case ATBLLIB.CANT_OPEN_COM:
                     ret = COM_CANT_OPEN_COM;
                     break;
-                case 4:
+                case ATBLLIB.SEND_FAIL:
                     ret = COM_SEND_FAIL;
                     break;
-                case 5:
+                case ATBLLIB.READ_FAIL:
                     ret = COM_READ_FAIL;
                     break;
-                case 6:
+                case ATBLLIB.I2C_UNRECOGNIZED_CMD:
                     ret = I2C_UNRECOGNIZED_CMD;
                     break;
-                case 7:
+                case ATBLLIB.I2C_INVALID_DATA_PARAM:
                     ret = I2C_INVALID_DATA_PARAM;
                     break;
-                case 8:
+                case ATBLLIB.I2C_DEVICE_BUSY:
                     ret = I2C_DEVICE_BUSY;
                     break;
-                case 9:
+                case ATBLLIB.I2C_CMD_EXEC_ERROR:
                     ret = I2C_CMD_EXEC_ERROR;
                     break;
 
-                case 10:
+                case ATBLLIB.CAN_UNRECOGNIZED_CMD:
                     ret = CAN_UNRECOGNIZED_CMD;
                     break;
-                case 11:
+                case ATBLLIB.CAN_INVALID_DATA_PARAM:
                     ret = CAN_INVALID_DATA_PARAM;
                     break;
-                case 12:
+                case ATBLLIB.CAN_DEVICE_BUSY:
                     ret = CAN_DEVICE_BUSY;
                     break;
-                case 13:
+                case ATBLLIB.CAN_CMD_EXEC_ERROR:
                     ret = CAN_CMD_EXEC_ERROR;
                     break;
 
-                case 17:
+                case ATBLLIB.CANT_INIT_BL:
                     ret = SYS_CANT_INIT_BL;
                     break;
-                case 18:
+                case ATBLLIB.UNRECOGNIZED_DEVICE:
                     ret = SYS_UNRECOGNIZED_DEVICE;
                     break;
 
                 //读写报文中GetID返回0x2B    
-                case 19:
+                case ATBLLIB.CMD_NOT_ALLOWED:
                     ret = SYS_CMD_NOT_ALLOWED;
                     break;
                  //Command命令返回状态为0x1F
-                case 20:
+                case ATBLLIB.CMD_FAIL:
                     ret = SYS_CMD_FAIL;
                     break;
-                case 33:
+                case ATBLLIB.INPUT_PARAMS_ERROR:
                     ret = PROGRAM_INPUT_PARAMS_ERROR;
                     break;
 
-                case 34:
+                case ATBLLIB.INPUT_PARAMS_MEMORY_ALLOCATION_ERROR:
                     ret = PROGRAM_INPUT_PARAMS_MEMORY_ALLOCATION_ERROR;
                     break;
-                case 35:
+                case ATBLLIB.LIB_LOADING_ERROR:
                     ret = PROGRAM_LIB_LOADING_ERROR;
                     break;
 
                
                 //DFU返回错误
-                case 81:
+                case ATBLLIB.NO_DFU_AVAILABLE:
                     ret = NO_DFU_AVAILABLE;
                     break;
-                case 82:
+                case ATBLLIB.DFU_ALREADY_OPENED:
                     ret = DFU_ALREADY_OPENED;
                     break;
-                case 83:
+                case ATBLLIB.CANT_OPEN_DFU:
                     ret = CANT_OPEN_DFU;
                     break;
-                case 84:
+                case ATBLLIB.DFU_SEND_FAIL:
                     ret = DFU_SEND_FAIL;
                     break;
-                case 85:
+                case ATBLLIB.DFU_READ_FAIL:
                     ret = DFU_READ_FAIL;
                     break;
-                case 86:
+                case ATBLLIB.DFU_ACCESS_PROTECT:
                     ret = DFU_ACCESS_PROTECT;
                     break;
-                case 87:
+                case ATBLLIB.DFU_COMMUNICATION_FAIL:
                     ret = DFU_COMMUNICATION_FAIL;
                     break;
-                case 88:
+                case ATBLLIB.DFU_NOT_DFUMODE:
                     ret = DFU_NOT_DFUMODE;
                     break;
-                case 89:
+                case ATBLLIB.DFU_TRANSFER_SIZE_ERROR:
                     ret = DFU_TRANSFER_SIZE_ERROR;
                     break;
-                case 90:
+                case ATBLLIB.DFU_STATUS_STATE_DFU_ERROR:
                     ret = DFU_STATUS_STATE_DFU_ERROR;
                     break;
                     
-                case 161:
+                case ATBLLIB.DFU_STATUS_ERROR_TARGET:
                     ret = DFU_STATUS_ERROR_TARGET;
                     break;
-                case 162:
+                case ATBLLIB.DFU_STATUS_ERROR_FILE:
                     ret = DFU_STATUS_ERROR_FILE;
                     break;
-                case 163:
+                case ATBLLIB.DFU_STATUS_ERROR_WRITE:
                     ret = DFU_STATUS_ERROR_WRITE;
                     break;
-                case 164:
+                case ATBLLIB.DFU_STATUS_ERROR_ERASE:
                     ret = DFU_STATUS_ERROR_ERASE;
                     break;
-                case 165:
+                case ATBLLIB.DFU_STATUS_ERROR_CHECK_ERASED:
                     ret = DFU_STATUS_ERROR_CHECK_ERASED;
                     break;
-                case 166:
+                case ATBLLIB.DFU_STATUS_ERROR_PROG:
                     ret = DFU_STATUS_ERROR_PROG;
                     break;
-                case 167:
+                case ATBLLIB.DFU_STATUS_ERROR_VERIFY:
                     ret = DFU_STATUS_ERROR_VERIFY;
                     break;
-                case 168:
+                case ATBLLIB.DFU_STATUS_ERROR_ADDRESS:
                     ret = DFU_STATUS_ERROR_ADDRESS;
                     break;
-                case 169:
+                case ATBLLIB.DFU_STATUS_ERROR_NOTDONE:
                     ret = DFU_STATUS_ERROR_NOTDONE;
                     break;
-                case 170:
+                case ATBLLIB.DFU_STATUS_ERROR_FIRMWARE:
                     ret = DFU_STATUS_ERROR_FIRMWARE;
                     break;
-                case 171:
+                case ATBLLIB.DFU_STATUS_ERROR_VENDOR:
                     ret = DFU_STATUS_ERROR_VENDOR;
                     break;
-                case 172:
+                case ATBLLIB.DFU_STATUS_ERROR_USBR:
                     ret = DFU_STATUS_ERROR_USBR;
                     break;
-                case 173:
+                case ATBLLIB.DFU_STATUS_ERROR_POR:
                     ret = DFU_STATUS_ERROR_POR;
                     break;
-                case 174:
+                case ATBLLIB.DFU_STATUS_ERROR_UNKNOWN:
                     ret = DFU_STATUS_ERROR_UNKNOWN;
                     break;
-                case 175:
+                case ATBLLIB.DFU_STATUS_ERROR_STALLEDPKT:
                     ret = DFU_STATUS_ERROR_STALLEDPKT;
                     break;
                 
                 //Slib library return flag
-                case 49:
+                case ATBLLIB.SLIB_HASBEEN_ENABLE_ERROR:
                      ret = SLIB_HASBEEN_ENABLE_ERROR;
                     break;
-                case 50:
+                case ATBLLIB.SLIB_STARTSECTOR_ERROR:
                      ret = SLIB_STARTSECTOR_ERROR;
                     break;  
-                case 51:
+                case ATBLLIB.SLIB_STARTDATASECTOR_ERROR:
                      ret = SLIB_STARTDATASECTOR_ERROR;
                     break;           
-                case 52:
+                case ATBLLIB.SLIB_ENDSECTOR_ERROR:
                      ret = SLIB_ENDSECTOR_ERROR;
                     break;        
-                case 53:
+                case ATBLLIB.SLIB_PASSWORD_ERROR:
                     ret = SLIB_PASSWORD_ERROR;
                     break;
                     
-                case 65:
+                case ATBLLIB.SLIB_DISABLE_PASSWORD_ERROR:
                      ret = SLIB_DISABLE_PASSWORD_ERROR;
                     break;
                 // This also catches negative values and unlisted codes. A caller cannot tell an
