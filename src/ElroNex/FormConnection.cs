@@ -645,9 +645,9 @@ namespace ElroNex
                 CConfig.SetPortName(comboBoxPortName.Text, false);
                 // Base-16 parse of the address box, e.g. "3C" becomes 60.
                 CConfig.SetI2CAddr(ShareParameter.StringToInt32(textBox_addr.Text, 16), false);
-                CConfig.SetI2Rate(CCom.m_LsSupiI2CRate[comboBox_rate.SelectedIndex], false);
+                CConfig.SetI2CRate(CCom.m_LsSupiI2CRate[comboBox_rate.SelectedIndex], false);
                 // The duty cycle is stored as its combo index.
-                CConfig.SetI2DutyCycle(Convert.ToByte(comboBox_dutyCycle.SelectedIndex), false);
+                CConfig.SetI2CDutyCycle(Convert.ToByte(comboBox_dutyCycle.SelectedIndex), false);
             }
             else if (comboBox_PortType.SelectedIndex == (int)ISPInterfaceType.IT_CAN)
             {

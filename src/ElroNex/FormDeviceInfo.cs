@@ -210,7 +210,7 @@ namespace ElroNex
             }
 
             // Exactly one remap option is checked, and Remap1 means remap on.
-            if (CConfig.GetSPIMRemapFlash() == "true")
+            if (CConfig.GetSPIMRemapFlag() == "true")
             {
                 this.radioButton_Remap0.Checked = false;
                 this.radioButton_Remap1.Checked = true;
@@ -388,12 +388,12 @@ namespace ElroNex
 
             if (this.radioButton_Remap1.Checked)
             {
-                CConfig.SetSPIMRemapFlash("true");
+                CConfig.SetSPIMRemapFlag("true");
                 ObBootLoader.m_ObDevice.m_Bank3RemapFlag = true;
             }
             else
             {
-                CConfig.SetSPIMRemapFlash("false");
+                CConfig.SetSPIMRemapFlag("false");
                 ObBootLoader.m_ObDevice.m_Bank3RemapFlag = false;
             }
 
@@ -561,12 +561,12 @@ namespace ElroNex
             // The remap choice is saved before the chooser opens.
             if (this.radioButton_Remap1.Checked)
             {
-                CConfig.SetSPIMRemapFlash("true");
+                CConfig.SetSPIMRemapFlag("true");
                 ObBootLoader.m_ObDevice.m_Bank3RemapFlag = true;
             }
             else
             {
-                CConfig.SetSPIMRemapFlash("false");
+                CConfig.SetSPIMRemapFlag("false");
                 ObBootLoader.m_ObDevice.m_Bank3RemapFlag = false;
             }
 

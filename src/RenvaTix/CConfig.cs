@@ -322,7 +322,7 @@ namespace RenvaTix
         /// <summary>
         /// Writes under "I2CRate", the same key GetI2CRate reads.
         /// </summary>
-        public static void SetI2Rate(UInt64 iI2CRate, bool bSavedImmediately = false)
+        public static void SetI2CRate(UInt64 iI2CRate, bool bSavedImmediately = false)
         {
             if (CConfig.m_Config.AppSettings.Settings["I2CRate"] == null)
             {
@@ -351,7 +351,7 @@ namespace RenvaTix
         /// <summary>
         /// Writes under "I2CDutyCycle", the key GetI2CDutyCycle reads.
         /// </summary>
-        public static void SetI2DutyCycle(byte iI2CDutyCycle, bool bSavedImmediately = false)
+        public static void SetI2CDutyCycle(byte iI2CDutyCycle, bool bSavedImmediately = false)
         {
             if (CConfig.m_Config.AppSettings.Settings["I2CDutyCycle"] == null)
             {
@@ -689,17 +689,16 @@ namespace RenvaTix
         }
         
         /// <summary>
-        /// The parameter takes an int even though its name starts with b. The value is written as
-        /// its decimal text.
+        /// The value is written as its decimal text.
         /// </summary>
-        public static void SetDownloadEnableFAPLevel(int bDownloadEnableFAPLevel, bool bSavedImmediately = false)
+        public static void SetDownloadEnableFAPLevel(int iDownloadEnableFAPLevel, bool bSavedImmediately = false)
         {
             if (CConfig.m_Config.AppSettings.Settings["DownloadEnableFAPLevel"] == null)
             {
                 return;
             }
             
-            CConfig.m_Config.AppSettings.Settings["DownloadEnableFAPLevel"].Value = bDownloadEnableFAPLevel.ToString();
+            CConfig.m_Config.AppSettings.Settings["DownloadEnableFAPLevel"].Value = iDownloadEnableFAPLevel.ToString();
             
             if (bSavedImmediately)
             {
@@ -967,10 +966,9 @@ namespace RenvaTix
         }
 
         /// <summary>
-        /// Reads the key "SPIMRemapFlag", not "SPIMRemapFlash". The file entry must use that
-        /// spelling.
+        /// Reads the key "SPIMRemapFlag".
         /// </summary>
-        public static String GetSPIMRemapFlash()
+        public static String GetSPIMRemapFlag()
         {
             if (CConfig.m_Config.AppSettings.Settings["SPIMRemapFlag"] == null)
             {
@@ -981,9 +979,9 @@ namespace RenvaTix
 
 
         /// <summary>
-        /// Writes the same "SPIMRemapFlag" key that GetSPIMRemapFlash reads.
+        /// Writes the same "SPIMRemapFlag" key that GetSPIMRemapFlag reads.
         /// </summary>
-        public static void SetSPIMRemapFlash(String strSPIMRemapFlag, bool bSavedImmediately = false)
+        public static void SetSPIMRemapFlag(String strSPIMRemapFlag, bool bSavedImmediately = false)
         {
             if (CConfig.m_Config.AppSettings.Settings["SPIMRemapFlag"] == null)
             {
@@ -1032,13 +1030,13 @@ namespace RenvaTix
             return CConfig.m_Config.AppSettings.Settings["EnBank3FlashTypeName"].Value;
         }
 
-        public static void SetEnBank3FlashTypeName(String strEnBank3FlashType, bool bSavedImmediately = false)
+        public static void SetEnBank3FlashTypeName(String strEnBank3FlashTypeName, bool bSavedImmediately = false)
         {
             if (CConfig.m_Config.AppSettings.Settings["EnBank3FlashTypeName"] == null)
             {
                 return;
             }
-            CConfig.m_Config.AppSettings.Settings["EnBank3FlashTypeName"].Value = strEnBank3FlashType;
+            CConfig.m_Config.AppSettings.Settings["EnBank3FlashTypeName"].Value = strEnBank3FlashTypeName;
             if (bSavedImmediately)
             {
                 Save();
