@@ -196,9 +196,9 @@ namespace RenvaTix
         /// The sector size, sectors-per-bit and array lengths must all be set before Set runs,
         /// because Set indexes DATA and EPP at their family lengths.
         /// </summary>
-        public CUserSystemData(ShareParameter.MCUSERIALS MCUSerials, int BIDVersion, CDevice obDevce, byte[] optinByte)
+        public CUserSystemData(ShareParameter.MCUSERIALS MCUSerials, int BIDVersion, CDevice obDevice, byte[] optionByte)
         {
-            m_ObDevice = obDevce;
+            m_ObDevice = obDevice;
             m_nSectorNums = m_ObDevice.m_CMapping.GetSectorNums();
 
             m_MCUSerials = MCUSerials;
@@ -219,9 +219,9 @@ namespace RenvaTix
             DATA = new byte[GetUserSystemDataDATALength(m_MCUSerials, m_BIDVersion, m_SectorSize)];
             m_nUserSystemDataLen = GetUserSystemDataLength(m_MCUSerials, m_BIDVersion, m_SectorSize);
             EPP = new byte[GetUserSystemDataEPPLength(m_MCUSerials)];
-            // If optinByte is shorter than this family's option length, Set returns without
+            // If optionByte is shorter than this family's option length, Set returns without
             // change. The object then keeps all-zero fields.
-            Set(optinByte);
+            Set(optionByte);
         }
 
         /// <summary>
@@ -705,250 +705,250 @@ namespace RenvaTix
         /// the family length returns with every field unchanged. Longer input is accepted, and only
         /// the first family-length bytes are read.
         /// </summary>
-        public void Set(byte[] optinByte)
+        public void Set(byte[] optionByte)
         {
-            if (optinByte.Length < GetUserSystemDataLength(m_MCUSerials, m_BIDVersion, m_SectorSize)) {
+            if (optionByte.Length < GetUserSystemDataLength(m_MCUSerials, m_BIDVersion, m_SectorSize)) {
                 return;
             }
 
             int nDATALen = GetUserSystemDataDATALength(m_MCUSerials, m_BIDVersion, m_SectorSize);
             if (m_MCUSerials == ShareParameter.MCUSERIALS.AT32F415 || m_MCUSerials == ShareParameter.MCUSERIALS.AT32WB415) {
-                FAP = optinByte[0];
-                SSB = optinByte[1];
-                DATA[0] = optinByte[2];
-                DATA[1] = optinByte[3];
+                FAP = optionByte[0];
+                SSB = optionByte[1];
+                DATA[0] = optionByte[2];
+                DATA[1] = optionByte[3];
 
-                EPP[0] = optinByte[4];
-                EPP[1] = optinByte[5];
-                EPP[2] = optinByte[6];
-                EPP[3] = optinByte[7];
+                EPP[0] = optionByte[4];
+                EPP[1] = optionByte[5];
+                EPP[2] = optionByte[6];
+                EPP[3] = optionByte[7];
 
                 // F415 _A copies 8 tail bytes (8..15 into DATA[2..9]), and _B copies 504 bytes.
                 for (int nIndex = 2; nIndex < nDATALen; nIndex++) {
-                    DATA[nIndex] = optinByte[8 + nIndex - 2];
+                    DATA[nIndex] = optionByte[8 + nIndex - 2];
                 }
             } else if (m_MCUSerials == ShareParameter.MCUSERIALS.AT32F421 || m_MCUSerials == ShareParameter.MCUSERIALS.AT32F425 || m_MCUSerials == ShareParameter.MCUSERIALS.AT32L021) {
                 // This second check is already covered by the length guard above, since these
                 // families have length 256.
-                if (optinByte.Length < OTP2_LENGTH_AT32F421) {
+                if (optionByte.Length < OTP2_LENGTH_AT32F421) {
                     return;
                 }
 
-                FAP = optinByte[0];
-                SSB = optinByte[1];
-                DATA[0] = optinByte[2];
-                DATA[1] = optinByte[3];
+                FAP = optionByte[0];
+                SSB = optionByte[1];
+                DATA[0] = optionByte[2];
+                DATA[1] = optionByte[3];
 
-                EPP[0] = optinByte[4];
-                EPP[1] = optinByte[5];
-                EPP[2] = optinByte[6];
-                EPP[3] = optinByte[7];
+                EPP[0] = optionByte[4];
+                EPP[1] = optionByte[5];
+                EPP[2] = optionByte[6];
+                EPP[3] = optionByte[7];
 
                 for (int nIndex = 2; nIndex < nDATALen; nIndex++) {
-                    DATA[nIndex] = optinByte[8 + nIndex - 2];
+                    DATA[nIndex] = optionByte[8 + nIndex - 2];
                 }
             } else if (m_MCUSerials == ShareParameter.MCUSERIALS.AT32F423 || m_MCUSerials == ShareParameter.MCUSERIALS.AT32A423) {
-                if (optinByte.Length < OTP2_LENGTH_AT32F423) {
+                if (optionByte.Length < OTP2_LENGTH_AT32F423) {
                     return;
                 }
 
-                FAP = optinByte[0];
-                SSB = optinByte[1];
-                DATA[0] = optinByte[2];
-                DATA[1] = optinByte[3];
+                FAP = optionByte[0];
+                SSB = optionByte[1];
+                DATA[0] = optionByte[2];
+                DATA[1] = optionByte[3];
 
-                EPP[0] = optinByte[4];
-                EPP[1] = optinByte[5];
-                EPP[2] = optinByte[6];
-                EPP[3] = optinByte[7];
+                EPP[0] = optionByte[4];
+                EPP[1] = optionByte[5];
+                EPP[2] = optionByte[6];
+                EPP[3] = optionByte[7];
 
                 for (int nIndex = 2; nIndex < nDATALen; nIndex++) {
-                    DATA[nIndex] = optinByte[8 + nIndex - 2];
+                    DATA[nIndex] = optionByte[8 + nIndex - 2];
                 }
             } else if (m_MCUSerials == ShareParameter.MCUSERIALS.AT32F405 || m_MCUSerials == ShareParameter.MCUSERIALS.AT32F402 || m_MCUSerials == ShareParameter.MCUSERIALS.AT32F490) {
-                if (optinByte.Length < OTP2_LENGTH_AT32F405_402) {
+                if (optionByte.Length < OTP2_LENGTH_AT32F405_402) {
                     return;
                 }
 
                 int nIndex = 0;
                 int nIndex1 = 0;
 
-                FAP = optinByte[nIndex++];
-                SSB = optinByte[nIndex++];
-                DATA[nIndex1++] = optinByte[nIndex++];
-                DATA[nIndex1++] = optinByte[nIndex++];
+                FAP = optionByte[nIndex++];
+                SSB = optionByte[nIndex++];
+                DATA[nIndex1++] = optionByte[nIndex++];
+                DATA[nIndex1++] = optionByte[nIndex++];
 
-                EPP[0] = optinByte[nIndex++];
-                EPP[1] = optinByte[nIndex++];
-                EPP[2] = optinByte[nIndex++];
-                EPP[3] = optinByte[nIndex++];
+                EPP[0] = optionByte[nIndex++];
+                EPP[1] = optionByte[nIndex++];
+                EPP[2] = optionByte[nIndex++];
+                EPP[3] = optionByte[nIndex++];
 
                 // This skips pad bytes 8..25 to reach BANK3KEY0 at byte 26.
                 nIndex += 18;
 
-                BANK3KEY0 = optinByte[nIndex++];
-                BANK3KEY1 = optinByte[nIndex++];
-                BANK3KEY2 = optinByte[nIndex++];
-                BANK3KEY3 = optinByte[nIndex++];
+                BANK3KEY0 = optionByte[nIndex++];
+                BANK3KEY1 = optionByte[nIndex++];
+                BANK3KEY2 = optionByte[nIndex++];
+                BANK3KEY3 = optionByte[nIndex++];
 
                 // This skips pad bytes 30..37, so DATA[2..] starts at byte 38 as in Get.
                 nIndex += 8;
 
                 for (; nIndex < OTP2_LENGTH_AT32F405_402; nIndex++) {
-                    DATA[nIndex1++] = optinByte[nIndex];
+                    DATA[nIndex1++] = optionByte[nIndex];
                 }
             } else if (m_MCUSerials == ShareParameter.MCUSERIALS.AT32F455 || m_MCUSerials == ShareParameter.MCUSERIALS.AT32F456 || m_MCUSerials == ShareParameter.MCUSERIALS.AT32F457) {
-                if (optinByte.Length < OTP2_LENGTH_AT32F455_456_457) {
+                if (optionByte.Length < OTP2_LENGTH_AT32F455_456_457) {
                     return;
                 }
 
                 int nIndex = 0;
                 int nIndex1 = 0;
 
-                FAP = optinByte[nIndex++];
-                SSB = optinByte[nIndex++];
-                DATA[nIndex1++] = optinByte[nIndex++];
-                DATA[nIndex1++] = optinByte[nIndex++];
+                FAP = optionByte[nIndex++];
+                SSB = optionByte[nIndex++];
+                DATA[nIndex1++] = optionByte[nIndex++];
+                DATA[nIndex1++] = optionByte[nIndex++];
 
-                EPP[0] = optinByte[nIndex++];
-                EPP[1] = optinByte[nIndex++];
-                EPP[2] = optinByte[nIndex++];
-                EPP[3] = optinByte[nIndex++];
+                EPP[0] = optionByte[nIndex++];
+                EPP[1] = optionByte[nIndex++];
+                EPP[2] = optionByte[nIndex++];
+                EPP[3] = optionByte[nIndex++];
 
                 // This skips pad bytes 8..37, so BOOT_KEY1 is read from byte 38 as in Get.
                 nIndex += 30;
 
-                BOOT_KEY1 = optinByte[nIndex++];
-                BOOT_KEY2 = optinByte[nIndex++];
-                BOOT_EN1 = optinByte[nIndex++];
-                BOOT_EN2 = optinByte[nIndex++];
+                BOOT_KEY1 = optionByte[nIndex++];
+                BOOT_KEY2 = optionByte[nIndex++];
+                BOOT_EN1 = optionByte[nIndex++];
+                BOOT_EN2 = optionByte[nIndex++];
 
                 for (; nIndex < OTP2_LENGTH_AT32F455_456_457; nIndex++) {
-                    DATA[nIndex1++] = optinByte[nIndex];
+                    DATA[nIndex1++] = optionByte[nIndex];
                 }
             } else if (m_MCUSerials == ShareParameter.MCUSERIALS.AT32F435 || m_MCUSerials == ShareParameter.MCUSERIALS.AT32F437) {
-                FAP = optinByte[0];
-                SSB = optinByte[1];
-                DATA[0] = optinByte[2];
-                DATA[1] = optinByte[3];
-                EPP[0] = optinByte[4];
-                EPP[1] = optinByte[5];
-                EPP[2] = optinByte[6];
-                EPP[3] = optinByte[7];
-                EOPB0 = optinByte[8];
-                RES1 = optinByte[9];
-                EPP[4] = optinByte[10];
-                EPP[5] = optinByte[11];
-                EPP[6] = optinByte[12];
-                EPP[7] = optinByte[13];
-                EPP[8] = optinByte[14];
-                EPP[9] = optinByte[15];
-                EPP[10] = optinByte[16];
-                EPP[11] = optinByte[17];
-                EPP[12] = optinByte[18];
-                EPP[13] = optinByte[19];
-                EPP[14] = optinByte[20];
-                EPP[15] = optinByte[21];
-                EPP[16] = optinByte[22];
-                EPP[17] = optinByte[23];
-                EPP[18] = optinByte[24];
-                EPP[19] = optinByte[25];
-                BANK3KEY0 = optinByte[26];
-                BANK3KEY1 = optinByte[27];
-                BANK3KEY2 = optinByte[28];
-                BANK3KEY3 = optinByte[29];
-                BANK3KEY4 = optinByte[30];
-                BANK3KEY5 = optinByte[31];
-                BANK3KEY6 = optinByte[32];
-                BANK3KEY7 = optinByte[33];
+                FAP = optionByte[0];
+                SSB = optionByte[1];
+                DATA[0] = optionByte[2];
+                DATA[1] = optionByte[3];
+                EPP[0] = optionByte[4];
+                EPP[1] = optionByte[5];
+                EPP[2] = optionByte[6];
+                EPP[3] = optionByte[7];
+                EOPB0 = optionByte[8];
+                RES1 = optionByte[9];
+                EPP[4] = optionByte[10];
+                EPP[5] = optionByte[11];
+                EPP[6] = optionByte[12];
+                EPP[7] = optionByte[13];
+                EPP[8] = optionByte[14];
+                EPP[9] = optionByte[15];
+                EPP[10] = optionByte[16];
+                EPP[11] = optionByte[17];
+                EPP[12] = optionByte[18];
+                EPP[13] = optionByte[19];
+                EPP[14] = optionByte[20];
+                EPP[15] = optionByte[21];
+                EPP[16] = optionByte[22];
+                EPP[17] = optionByte[23];
+                EPP[18] = optionByte[24];
+                EPP[19] = optionByte[25];
+                BANK3KEY0 = optionByte[26];
+                BANK3KEY1 = optionByte[27];
+                BANK3KEY2 = optionByte[28];
+                BANK3KEY3 = optionByte[29];
+                BANK3KEY4 = optionByte[30];
+                BANK3KEY5 = optionByte[31];
+                BANK3KEY6 = optionByte[32];
+                BANK3KEY7 = optionByte[33];
 
                 // Option bytes 34..37 are not read for F435/F437, and DATA[2..] starts at 38.
                 for (int nIndex = 2; nIndex < nDATALen; nIndex++) {
-                    DATA[nIndex] = optinByte[38 + nIndex - 2];
+                    DATA[nIndex] = optionByte[38 + nIndex - 2];
                 }
             } else if (m_MCUSerials == ShareParameter.MCUSERIALS.AT32F403E || m_MCUSerials == ShareParameter.MCUSERIALS.AT32F407E) {
-                FAP = optinByte[0];
-                SSB = optinByte[1];
-                DATA[0] = optinByte[2];
-                DATA[1] = optinByte[3];
-                EPP[0] = optinByte[4];
-                EPP[1] = optinByte[5];
-                EPP[2] = optinByte[6];
-                EPP[3] = optinByte[7];
-                EOPB0 = optinByte[8];
-                RES1 = optinByte[9];
-                EPP[4] = optinByte[10];
-                EPP[5] = optinByte[11];
-                EPP[6] = optinByte[12];
-                EPP[7] = optinByte[13];
-                BOOT_KEY1 = optinByte[14];
-                BOOT_KEY2 = optinByte[15];
-                BOOT_EN1 = optinByte[16];
-                BOOT_EN2 = optinByte[17];
+                FAP = optionByte[0];
+                SSB = optionByte[1];
+                DATA[0] = optionByte[2];
+                DATA[1] = optionByte[3];
+                EPP[0] = optionByte[4];
+                EPP[1] = optionByte[5];
+                EPP[2] = optionByte[6];
+                EPP[3] = optionByte[7];
+                EOPB0 = optionByte[8];
+                RES1 = optionByte[9];
+                EPP[4] = optionByte[10];
+                EPP[5] = optionByte[11];
+                EPP[6] = optionByte[12];
+                EPP[7] = optionByte[13];
+                BOOT_KEY1 = optionByte[14];
+                BOOT_KEY2 = optionByte[15];
+                BOOT_EN1 = optionByte[16];
+                BOOT_EN2 = optionByte[17];
 
                 for (int nIndex = 2; nIndex < nDATALen; nIndex++) {
-                    DATA[nIndex] = optinByte[18 + nIndex - 2];
+                    DATA[nIndex] = optionByte[18 + nIndex - 2];
                 }
             } else if (m_MCUSerials == ShareParameter.MCUSERIALS.AT32M412 || m_MCUSerials == ShareParameter.MCUSERIALS.AT32M416 || m_MCUSerials == ShareParameter.MCUSERIALS.AT32G412) {
-                FAP = optinByte[0];
-                SSB = optinByte[1];
-                DATA[0] = optinByte[2];
-                DATA[1] = optinByte[3];
-                EPP[0] = optinByte[4];
-                EPP[1] = optinByte[5];
-                EPP[2] = optinByte[6];
-                EPP[3] = optinByte[7];
+                FAP = optionByte[0];
+                SSB = optionByte[1];
+                DATA[0] = optionByte[2];
+                DATA[1] = optionByte[3];
+                EPP[0] = optionByte[4];
+                EPP[1] = optionByte[5];
+                EPP[2] = optionByte[6];
+                EPP[3] = optionByte[7];
 
                 for (int nIndex = 2; nIndex < nDATALen; nIndex++) {
-                    DATA[nIndex] = optinByte[8 + nIndex - 2];
+                    DATA[nIndex] = optionByte[8 + nIndex - 2];
                 }
             } else if (m_MCUSerials == ShareParameter.MCUSERIALS.AT32F422 || m_MCUSerials == ShareParameter.MCUSERIALS.AT32F426) {
-                FAP = optinByte[0];
-                SSB = optinByte[1];
-                SSB1 = optinByte[2];
-                DATA[0] = optinByte[3];
-                EPP[0] = optinByte[4];
-                EPP[1] = optinByte[5];
-                EPP[2] = optinByte[6];
-                EPP[3] = optinByte[7];
-                BOOT_KEY1 = optinByte[8];
-                BOOT_KEY2 = optinByte[9];
-                BOOT_EN1 = optinByte[10];
-                BOOT_EN2 = optinByte[11];
+                FAP = optionByte[0];
+                SSB = optionByte[1];
+                SSB1 = optionByte[2];
+                DATA[0] = optionByte[3];
+                EPP[0] = optionByte[4];
+                EPP[1] = optionByte[5];
+                EPP[2] = optionByte[6];
+                EPP[3] = optionByte[7];
+                BOOT_KEY1 = optionByte[8];
+                BOOT_KEY2 = optionByte[9];
+                BOOT_EN1 = optionByte[10];
+                BOOT_EN2 = optionByte[11];
 
                 // F422/F426 hold DATA[0] at byte 3, so the tail fills DATA[1..244] from bytes
                 // 12..255.
                 for (int nIndex = 1; nIndex < nDATALen; nIndex++) {
-                    DATA[nIndex] = optinByte[12 + nIndex - 1];
+                    DATA[nIndex] = optionByte[12 + nIndex - 1];
                 }
             } else {
-                FAP = optinByte[0];
-                SSB = optinByte[1];
-                DATA[0] = optinByte[2];
-                DATA[1] = optinByte[3];
+                FAP = optionByte[0];
+                SSB = optionByte[1];
+                DATA[0] = optionByte[2];
+                DATA[1] = optionByte[3];
 
-                EPP[0] = optinByte[4];
-                EPP[1] = optinByte[5];
-                EPP[2] = optinByte[6];
-                EPP[3] = optinByte[7];
+                EPP[0] = optionByte[4];
+                EPP[1] = optionByte[5];
+                EPP[2] = optionByte[6];
+                EPP[3] = optionByte[7];
 
-                EOPB0 = optinByte[8];
-                RES1 = optinByte[9];
-                DATA[2] = optinByte[10];
-                DATA[3] = optinByte[11];
-                DATA[4] = optinByte[12];
-                DATA[5] = optinByte[13];
-                DATA[6] = optinByte[14];
-                DATA[7] = optinByte[15];
+                EOPB0 = optionByte[8];
+                RES1 = optionByte[9];
+                DATA[2] = optionByte[10];
+                DATA[3] = optionByte[11];
+                DATA[4] = optionByte[12];
+                DATA[5] = optionByte[13];
+                DATA[6] = optionByte[14];
+                DATA[7] = optionByte[15];
 
-                BANK3KEY0 = optinByte[16];
-                BANK3KEY1 = optinByte[17];
-                BANK3KEY2 = optinByte[18];
-                BANK3KEY3 = optinByte[19];
-                BANK3KEY4 = optinByte[20];
-                BANK3KEY5 = optinByte[21];
-                BANK3KEY6 = optinByte[22];
-                BANK3KEY7 = optinByte[23];
+                BANK3KEY0 = optionByte[16];
+                BANK3KEY1 = optionByte[17];
+                BANK3KEY2 = optionByte[18];
+                BANK3KEY3 = optionByte[19];
+                BANK3KEY4 = optionByte[20];
+                BANK3KEY5 = optionByte[21];
+                BANK3KEY6 = optionByte[22];
+                BANK3KEY7 = optionByte[23];
             }
 
             //WDT_ATO_EN
@@ -1940,9 +1940,9 @@ namespace RenvaTix
                             // reported.
                             if ((EPP[index1] & (0x01 << EPPBit)) == 0) {
                                 for (int index2=0; index2<EPPValue; index2++) {
-                                    int secotrIndex = (EPPBit + index1 * 8) * EPPValue + index2;
-                                    if (secotrIndex < m_nSectorNums) {
-                                        _epp.Add(secotrIndex);
+                                    int sectorIndex = (EPPBit + index1 * 8) * EPPValue + index2;
+                                    if (sectorIndex < m_nSectorNums) {
+                                        _epp.Add(sectorIndex);
                                     }
                                 }
                             }
@@ -1957,9 +1957,9 @@ namespace RenvaTix
                                 for (int index2=0; index2<EPPValue; index2++) {
                                     // Each bit in EPP[4..] stands for EPPValue sectors, counted
                                     // after the first 128 KB.
-                                    int secotrIndex = nEPP + (EPPBit + (index1 - 4) * 8) * EPPValue + index2;
-                                    if (secotrIndex < m_nSectorNums) {
-                                        _epp.Add(secotrIndex);
+                                    int sectorIndex = nEPP + (EPPBit + (index1 - 4) * 8) * EPPValue + index2;
+                                    if (sectorIndex < m_nSectorNums) {
+                                        _epp.Add(sectorIndex);
                                     }
                                 }
                             }
@@ -1973,9 +1973,9 @@ namespace RenvaTix
                 for (; EPPBit < 8; EPPBit++) {
                     if ((EPP[0] & (0x01 << EPPBit)) == 0) {
                         for (int index=0; index<EPPValue; index++) {
-                            int secotrIndex = EPPBit * EPPValue + index;
-                            if (secotrIndex < m_nSectorNums) {
-                                _epp.Add(secotrIndex);
+                            int sectorIndex = EPPBit * EPPValue + index;
+                            if (sectorIndex < m_nSectorNums) {
+                                _epp.Add(sectorIndex);
                             }
                         }
                     }
@@ -1987,9 +1987,9 @@ namespace RenvaTix
                 for (; EPPBit < 8; EPPBit++) {
                     if ((EPP[1] & (0x01 << EPPBit)) == 0) {
                         for (int index=0; index<EPPValue; index++) {
-                            int secotrIndex = (EPPBit + 8) * EPPValue + index;
-                            if (secotrIndex < m_nSectorNums) {
-                                _epp.Add(secotrIndex);
+                            int sectorIndex = (EPPBit + 8) * EPPValue + index;
+                            if (sectorIndex < m_nSectorNums) {
+                                _epp.Add(sectorIndex);
                             }
                         }
                     }
@@ -2001,9 +2001,9 @@ namespace RenvaTix
                 for (; EPPBit < 8; EPPBit++) {
                     if ((EPP[2] & (0x01 << EPPBit)) == 0) {
                         for (int index=0; index<EPPValue; index++) {
-                            int secotrIndex = (EPPBit + 16) * EPPValue + index;
-                            if (secotrIndex < m_nSectorNums) {
-                                _epp.Add(secotrIndex);
+                            int sectorIndex = (EPPBit + 16) * EPPValue + index;
+                            if (sectorIndex < m_nSectorNums) {
+                                _epp.Add(sectorIndex);
                             }
                         }
                     }
@@ -2017,9 +2017,9 @@ namespace RenvaTix
                 for (; EPPBit < 7; EPPBit++) {
                     if ((EPP[3] & (0x01 << EPPBit)) == 0) {
                         for (int index=0; index<EPPValue; index++) {
-                            int secotrIndex = (EPPBit + 24) * EPPValue + index;
-                            if (secotrIndex < m_nSectorNums) {
-                                _epp.Add(secotrIndex);
+                            int sectorIndex = (EPPBit + 24) * EPPValue + index;
+                            if (sectorIndex < m_nSectorNums) {
+                                _epp.Add(sectorIndex);
                             }
                         }
                     }
@@ -2067,9 +2067,9 @@ namespace RenvaTix
 
                         if (nSectorIndex >= (EPPValue * 8 * index) && nSectorIndex <= (EPPValue * 8 * (index + 1) - 1)) {
                             for (int _index=0; _index<EPPValue; _index++) {
-                                int secotrIndex = (EPPBit + index * 8) * EPPValue + _index;
-                                if (secotrIndex < m_nSectorNums) {
-                                    _epp.Add(secotrIndex);
+                                int sectorIndex = (EPPBit + index * 8) * EPPValue + _index;
+                                if (sectorIndex < m_nSectorNums) {
+                                    _epp.Add(sectorIndex);
                                 }
                             }
                             break;
@@ -2083,9 +2083,9 @@ namespace RenvaTix
 
                         if (_nSectorIndex >= (EPPValue * 8 * (index - 4)) && _nSectorIndex <= (EPPValue * 8 * (index - 4 + 1) - 1)) {
                             for (int _index=0; _index<EPPValue; _index++) {
-                                int secotrIndex = nEPP + (EPPBit + (index - 4) * 8) * EPPValue + _index;
-                                if (secotrIndex < m_nSectorNums) {
-                                    _epp.Add(secotrIndex);
+                                int sectorIndex = nEPP + (EPPBit + (index - 4) * 8) * EPPValue + _index;
+                                if (sectorIndex < m_nSectorNums) {
+                                    _epp.Add(sectorIndex);
                                 }
                             }
                             break;
