@@ -262,12 +262,11 @@ namespace RenvaTix
 
                 case ShareParameter.MCUSERIALS.AT32F435:
                 case ShareParameter.MCUSERIALS.AT32F437: {
-                    // With 4 KB sectors the length is 2048. Otherwise it is 256, which the code
-                    // takes from the F421 constant.
+                    // With 4 KB sectors the length is 2048. Otherwise it is 256.
                     if(flashSectorSize == (4*1024)) {
                         nOtpDataLen = OTP2_LENGTH_AT32F435F437_2;
                     } else {
-                        nOtpDataLen = OTP2_LENGTH_AT32F421;
+                        nOtpDataLen = OTP2_LENGTH_AT32F435F437_1;
                     }
                 } break;
 
@@ -563,7 +562,7 @@ namespace RenvaTix
                 _otp2Data[nIndex++] = BOOT_EN1;
                 _otp2Data[nIndex++] = BOOT_EN2;
                 
-                for(; nIndex<256; nIndex++) {
+                for(; nIndex<OTP2_LENGTH_AT32F455_456_457; nIndex++) {
                     _otp2Data[nIndex] = DATA[nIndex1++];
                 }
             } else if (m_MCUSerials == ShareParameter.MCUSERIALS.AT32F435 || m_MCUSerials == ShareParameter.MCUSERIALS.AT32F437) {
@@ -1860,7 +1859,7 @@ namespace RenvaTix
                                 // the four used bits and bit 7.
                                 EPP[index] = (byte)((int)0x7f >> nBitNum << nBitNum);
                             } else {
-                                EPP[index] = (byte)((int)0xFF >> nBitNum << nBitNum);
+                                EPP[index] = (byte)(0xFF >> nBitNum << nBitNum);
                             }
                         } else {
                             if (bank3Flag == true) {
@@ -1871,7 +1870,7 @@ namespace RenvaTix
                         int nBitNum=0;
                         if (IsEPPnUsed(index, out nBitNum)) {
                             // For example, nBitNum 8 gives 0x00 and nBitNum 3 gives 0xF8.
-                            EPP[index] = (byte)((int)0xFF >> nBitNum << nBitNum);
+                            EPP[index] = (byte)(0xFF >> nBitNum << nBitNum);
                         }
                     }
                 }
@@ -1892,7 +1891,7 @@ namespace RenvaTix
                 int nBitNum=0;
                 if (index == 3) {
                     if (IsEPPnUsed(index, out nBitNum)) {
-                        byte eppData = (byte)((int)0xFF >> nBitNum << nBitNum);
+                        byte eppData = (byte)(0xFF >> nBitNum << nBitNum);
 
                         if (bank3Flag == true) {
                             eppData &= 0x7F;
@@ -1909,7 +1908,7 @@ namespace RenvaTix
                     }
                 } else  {
                     if (IsEPPnUsed(index, out nBitNum)) {
-                        byte eppData = (byte)((int)0xFF >> nBitNum << nBitNum);
+                        byte eppData = (byte)(0xFF >> nBitNum << nBitNum);
                         if ((byte)(EPP[index] | eppData) != eppData) {
                             return false;
                         }
