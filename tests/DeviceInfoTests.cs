@@ -171,7 +171,7 @@ namespace Tests
 
             FormOperation operation = Page<FormOperation>();
             Assert.Equal(new object[] { true, 8192u, 0x1000u, true },
-                new[] { "m_haveBank3", "m_Bank3Szie", "m_FlashDA", "m_RemapFlag" }.Select(f => typeof(FormOperation).GetField(f, Any).GetValue(operation)));
+                new[] { "m_haveBank3", "m_Bank3Size", "m_FlashDA", "m_RemapFlag" }.Select(f => typeof(FormOperation).GetField(f, Any).GetValue(operation)));
             List<string> names = new List<string>(), sizes = new List<string>();
             List<int> values = new List<int>();
             OperateXML.GetFlashTypeFromXml(ref names, ref values, ref sizes);

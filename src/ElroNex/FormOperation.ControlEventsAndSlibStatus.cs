@@ -114,7 +114,7 @@ namespace ElroNex
                 return;
             // The sector dialog opens only after an upload file was chosen. It receives the
             // current security-library sector values and status.
-            FormFlashMapping formFlashMapping = new FormFlashMapping(m_obBootLoader, FormFlashMapping.FormType.UPLOAD, m_SlibStartSector, m_SlibStartDataSector, m_SlibEndSector, m_SlibStaus);
+            FormFlashMapping formFlashMapping = new FormFlashMapping(m_obBootLoader, FormFlashMapping.FormType.UPLOAD, m_SlibStartSector, m_SlibStartDataSector, m_SlibEndSector, m_SlibStatus);
             formFlashMapping.ShowInTaskbar = false;
             formFlashMapping.Owner = this;
             formFlashMapping.ShowDialog();
@@ -184,7 +184,7 @@ namespace ElroNex
             // No dialog is opened without a bootloader object.
             if (m_obBootLoader == null)
                 return;
-            FormFlashMapping formFlashMapping = new FormFlashMapping(m_obBootLoader, FormFlashMapping.FormType.ERASE, m_SlibStartSector, m_SlibStartDataSector, m_SlibEndSector, m_SlibStaus);
+            FormFlashMapping formFlashMapping = new FormFlashMapping(m_obBootLoader, FormFlashMapping.FormType.ERASE, m_SlibStartSector, m_SlibStartDataSector, m_SlibEndSector, m_SlibStatus);
             formFlashMapping.ShowInTaskbar = false;
             formFlashMapping.Owner = this;
             formFlashMapping.ShowDialog();
@@ -194,7 +194,7 @@ namespace ElroNex
         {
             if (m_obBootLoader == null)
                 return;
-            FormFlashMapping formFlashMapping = new FormFlashMapping(m_obBootLoader, FormFlashMapping.FormType.BLOCKERASE, m_SlibStartSector, m_SlibStartDataSector, m_SlibEndSector, m_SlibStaus);
+            FormFlashMapping formFlashMapping = new FormFlashMapping(m_obBootLoader, FormFlashMapping.FormType.BLOCKERASE, m_SlibStartSector, m_SlibStartDataSector, m_SlibEndSector, m_SlibStatus);
             formFlashMapping.ShowInTaskbar = false;
             formFlashMapping.Owner = this;
             formFlashMapping.ShowDialog();
@@ -528,11 +528,11 @@ namespace ElroNex
             if (m_obBootLoader == null)
                 return false;
             // Every shown value is reset to "not available" before the read. A failed read
-            // therefore returns false without leaving values from an earlier chip. m_SlibStaus
+            // therefore returns false without leaving values from an earlier chip. m_SlibStatus
             // uses 0 for disabled, 1 for enabled and 2 for unknown.
             label_SlibStatusInfo.Text = "NA";
             label_SlibStatusInfo.ForeColor = Color.Black;
-            m_SlibStaus = 2;
+            m_SlibStatus = 2;
             label_SlibCount2.Text = "NA";
             m_SlibRemainTimes = 0;
             m_SlibStartSector = -1;
@@ -557,17 +557,17 @@ namespace ElroNex
                 case 0:
                     label_SlibStatusInfo.Text = CInfoStringName.GetInfoString("Info_Disable");
                     label_SlibStatusInfo.ForeColor = Color.Black;
-                    m_SlibStaus = 0;
+                    m_SlibStatus = 0;
                     return true;
                 case 1:
                     label_SlibStatusInfo.Text = CInfoStringName.GetInfoString("Info_Enable");
                     label_SlibStatusInfo.ForeColor = Color.Green;
-                    m_SlibStaus = 1;
+                    m_SlibStatus = 1;
                     break;
                 default:
                     label_SlibStatusInfo.Text = "NA";
                     label_SlibStatusInfo.ForeColor = Color.Black;
-                    m_SlibStaus = 2;
+                    m_SlibStatus = 2;
                     return true;
             }
             // HoldSector packs three fields. Bits 0-10 hold the start sector, bits 11-21 the start
@@ -635,7 +635,7 @@ namespace ElroNex
                 return false;
             label_SlibStatusInfo.Text = "NA";
             label_SlibStatusInfo.ForeColor = Color.Black;
-            m_SlibStaus = 2;
+            m_SlibStatus = 2;
             label_SlibCount2.Text = "NA";
             m_SlibRemainTimes = 0;
             m_SlibStartSector = -1;
@@ -654,17 +654,17 @@ namespace ElroNex
                 case 0:
                     label_SlibStatusInfo.Text = CInfoStringName.GetInfoString("Info_Disable");
                     label_SlibStatusInfo.ForeColor = Color.Black;
-                    m_SlibStaus = 0;
+                    m_SlibStatus = 0;
                     return true;
                 case 1:
                     label_SlibStatusInfo.Text = CInfoStringName.GetInfoString("Info_Enable");
                     label_SlibStatusInfo.ForeColor = Color.Green;
-                    m_SlibStaus = 1;
+                    m_SlibStatus = 1;
                     break;
                 default:
                     label_SlibStatusInfo.Text = "NA";
                     label_SlibStatusInfo.ForeColor = Color.Black;
-                    m_SlibStaus = 2;
+                    m_SlibStatus = 2;
                     return true;
             }
             // The extended call gives 16-bit fields. The start sector is in the low half of

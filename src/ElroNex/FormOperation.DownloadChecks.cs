@@ -41,7 +41,7 @@ namespace ElroNex
                 // Sizes are held in KB and converted to bytes here. For example, 256 gives 262144,
                 // so main flash ends just before 0x08040000.
                 int nowFlash_Num = (int)this.m_obBootLoader.m_ObDevice.m_IFlashSize * 1024;//获取现在chip的flash大小
-                int nowBank3_Num = (int)this.m_Bank3Szie * 1024;//获取Bank3的flash大小
+                int nowBank3_Num = (int)this.m_Bank3Size * 1024;//获取Bank3的flash大小
 
                 UInt32 DownLoadAddress = m_listStartAddress[index] ;//指定的编程地址
                 UInt32 FileStartAddress = 0;

@@ -19,8 +19,8 @@ namespace ElroNex
             }
             if (radioButtonAll.Checked == true)
             {
-                // When m_SlibStaus is 1, a full erase asks for confirmation first, and No aborts.
-                if (m_SlibStaus == 1)
+                // When m_SlibStatus is 1, a full erase asks for confirmation first, and No aborts.
+                if (m_SlibStatus == 1)
                 {
                     if (MessageBox.Show(CInfoStringName.GetInfoString("Info_Slib_No_Erase"), CInfoStringName.GetInfoString("Messagebox_Confirm_Info"),
                        MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)

@@ -60,9 +60,9 @@ namespace ElroNex
                     // numbers. Combo indices still continue straight after the mapped sectors.
                     index = 32768;
 
-                    // m_Bank3Szie is in KB and each Bank3 sector is 4 KB. For example, 16 gives 4
+                    // m_Bank3Size is in KB and each Bank3 sector is 4 KB. For example, 16 gives 4
                     // sectors at 0x08400000, 0x08401000, 0x08402000 and 0x08403000.
-                    int Bank3_Section_Num = (int)m_Bank3Szie / 4;
+                    int Bank3_Section_Num = (int)m_Bank3Size / 4;
                     UInt32 Bank3_Address = 0;
 
                     for (int i = 0; i < Bank3_Section_Num; i++)
@@ -94,7 +94,7 @@ namespace ElroNex
                 if (m_haveBank3)
                 {
                     index = 32768;
-                    int Bank3_Section_Num = (int)m_Bank3Szie / 4;
+                    int Bank3_Section_Num = (int)m_Bank3Size / 4;
                     UInt32 Bank3_Address = 0;
                     for (int i = 0; i < Bank3_Section_Num; i++)
                     {

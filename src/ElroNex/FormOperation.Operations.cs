@@ -64,10 +64,10 @@ namespace ElroNex
                 return false;
             }
 
-            // The SLIB checks run only when m_SlibStaus is 1; any other status skips them. The
+            // The SLIB checks run only when m_SlibStatus is 1; any other status skips them. The
             // checks on file and SN placement inside SLIB come before the EOPB0 checks in the next
             // block.
-            if (m_SlibStaus == 1) // SLIB-unloaded
+            if (m_SlibStatus == 1) // SLIB-unloaded
             {
                 if (!DownloadFileInSlibCheck())
                 {
@@ -80,7 +80,7 @@ namespace ElroNex
                 }
             }
 
-            if (m_SlibStaus == 1) // SLIB-unloaded
+            if (m_SlibStatus == 1) // SLIB-unloaded
             {
                 if (!ISWriteEOPB0_F403A())
                 {
@@ -214,7 +214,7 @@ namespace ElroNex
             if (m_haveBank3)
             {
                 obDownloadParameters.m_bEnBank3 = true;
-                obDownloadParameters.m_uiFlashSize = m_Bank3Szie;
+                obDownloadParameters.m_uiFlashSize = m_Bank3Size;
                 obDownloadParameters.m_bFlashType = m_bFlashType;
                 obDownloadParameters.m_uiFlashDA = m_FlashDA;
                 obDownloadParameters.m_bNeedRemap = m_NeedRemap;
@@ -275,9 +275,9 @@ namespace ElroNex
 
             obUploadParameters.m_strUploadPathFile = m_UploadPathText;
             obUploadParameters.m_aSectorIndexs = m_aUploadSectorIndexs;
-            // m_Bank3Szie is passed whether or not the device has bank3, unlike in
+            // m_Bank3Size is passed whether or not the device has bank3, unlike in
             // DownloadToDevice.
-            obUploadParameters.m_bank3Size=(int)m_Bank3Szie;
+            obUploadParameters.m_bank3Size=(int)m_Bank3Size;
 
             m_obBootLoader.UploadFromDevice(obUploadParameters);
 
@@ -323,7 +323,7 @@ namespace ElroNex
                 // Flash sizes are held in KB. A 256 KB main flash gives 262144 bytes, so its limit
                 // is 0x08000000 + 0x40000 = 0x08040000.
                 int iUserMainFlashSizeByte = m_obBootLoader.m_ObDevice.m_IFlashSize * 1024;
-                int iUserBank3FlashSizeByte = (int)m_Bank3Szie * 1024;
+                int iUserBank3FlashSizeByte = (int)m_Bank3Size * 1024;
                 uint UiStartAddress = m_listStartAddress[i];
                 uint StartAddress = 0;
                 ISResult = obProgramFile.GetStartAddress(out StartAddress);
@@ -486,7 +486,7 @@ namespace ElroNex
             // the user only has to confirm.
             if (m_HaveSlibFlag)
             {
-                if (m_SlibStaus == 1) //SLIB-unloaded
+                if (m_SlibStatus == 1) //SLIB-unloaded
                 {
                     if (IsSlibSectorAndOtherSectorMixed((int)uiBeginSector, (int)uiEndSector, m_SlibStartSector, m_SlibEndSector))
                     {
@@ -496,7 +496,7 @@ namespace ElroNex
                         return false;
                     }
                 }
-                else if (m_SlibStaus == 2) //SLIB-loaded
+                else if (m_SlibStatus == 2) //SLIB-loaded
                 {
                     if (MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_FlashCRC_Slib_Confirm"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.Cancel)
                     {
@@ -576,7 +576,7 @@ namespace ElroNex
             }
 
             // Bank3 size is stored in KB and passed to the library in bytes.
-            if (ATBLLIB.ATBL_EnableBank3(m_obBootLoader.m_hHandle, m_bFlashType, m_Bank3Szie * 1024, m_FlashDA) != 0)
+            if (ATBLLIB.ATBL_EnableBank3(m_obBootLoader.m_hHandle, m_bFlashType, m_Bank3Size * 1024, m_FlashDA) != 0)
             {
                 return false;
             }
@@ -613,7 +613,7 @@ namespace ElroNex
                     }
                     // With SLIB unloaded, a second confirmation is needed before read protection
                     // is removed.
-                    if(m_SlibStaus==1)
+                    if(m_SlibStatus==1)
                     {
                         if(MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Slib_No_Erase"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                         {

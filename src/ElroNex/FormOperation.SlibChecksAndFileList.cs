@@ -44,13 +44,13 @@ namespace ElroNex
                 return false;
             // Status 2 means the state could not be read. Disabling is refused both then and when
             // the region is already disabled (0).
-            if (m_SlibStaus == 2)
+            if (m_SlibStatus == 2)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Info_Slib_Status_Null"),
                                                CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
-            else if (m_SlibStaus == 0)
+            else if (m_SlibStatus == 0)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Info_Slib_Hasbeen_Disable"),
                                                CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -83,13 +83,13 @@ namespace ElroNex
         private bool EnableSlibParameterCheck()
         {
             // Enabling is refused when the status is unknown (2) or already enabled (1).
-            if (m_SlibStaus == 2)
+            if (m_SlibStatus == 2)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Info_Slib_Status_Null"),
                 CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
-            else if (m_SlibStaus == 1)
+            else if (m_SlibStatus == 1)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Info_SLIB_HASBEEN_ENABLE_ERROR"),
                                                CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -360,7 +360,7 @@ namespace ElroNex
                 }
                 int elementCount = progFile.GetElementCount();
                 int flashSize = m_obBootLoader.m_ObDevice.m_IFlashSize;
-                int bank3Size = (int)m_Bank3Szie;
+                int bank3Size = (int)m_Bank3Size;
                 // m_listStartAddress[i] must belong to listFileInfo[i]. Every add and delete
                 // changes both lists at the same index.
                 uint curaddress = m_listStartAddress[i];

@@ -17,7 +17,7 @@ namespace ElroNex
     private int[] m_aEPPSectorIndexs;
     private int[] m_aUploadSectorIndexs;
     private bool m_haveBank3;
-    private uint m_Bank3Szie;
+    private uint m_Bank3Size;
     private uint m_FlashDA;
     private byte m_bFlashType;
     private bool m_RemapFlag;
@@ -30,7 +30,7 @@ namespace ElroNex
     /// </summary>
     private const int USERSYSTEMDATA_PATH_MAXLEN = 53;
     private const int UPLOAD_PATH_MAXLEN = 55;
-    private int m_SlibStaus;
+    private int m_SlibStatus;
     private int m_SlibRemainTimes;
     private int m_SlibStartSector;
     private int m_SlibStartDataSector;
@@ -197,7 +197,7 @@ namespace ElroNex
         this.Height = panelHeight;
       this.bProtectEnable = false;
       this.m_haveBank3 = this.m_obBootLoader.m_ObDevice.m_haveBank3;
-      this.m_Bank3Szie = this.m_obBootLoader.m_ObDevice.m_Bank3Szie;
+      this.m_Bank3Size = this.m_obBootLoader.m_ObDevice.m_Bank3Szie;
       // Flash type code follows the bank 3 type reported by the device; only type 1 selects the
       // first code.
       if (this.m_obBootLoader.m_ObDevice.m_Bank3Type == 1)
@@ -248,7 +248,7 @@ namespace ElroNex
             case ShareParameter.MCUSERIALS.AT32WB415:
               this.m_NeedRemap = false;
               this.m_haveBank3 = false;
-              this.m_Bank3Szie = 0U;
+              this.m_Bank3Size = 0U;
               break;
             case ShareParameter.MCUSERIALS.AT32F421:
             case ShareParameter.MCUSERIALS.AT32F425:
@@ -268,7 +268,7 @@ namespace ElroNex
             case ShareParameter.MCUSERIALS.AT32F426:
               this.m_NeedRemap = false;
               this.m_haveBank3 = false;
-              this.m_Bank3Szie = 0U;
+              this.m_Bank3Size = 0U;
               break;
             case ShareParameter.MCUSERIALS.AT32F403A:
             case ShareParameter.MCUSERIALS.AT32F407:
@@ -290,19 +290,19 @@ namespace ElroNex
             case ShareParameter.MCUSERIALS.AT32F407E:
               this.m_NeedRemap = false;
               this.m_haveBank3 = false;
-              this.m_Bank3Szie = 0U;
+              this.m_Bank3Size = 0U;
               break;
             default:
               this.m_NeedRemap = false;
               this.m_haveBank3 = false;
-              this.m_Bank3Szie = 0U;
+              this.m_Bank3Size = 0U;
               break;
           }
         }
         catch
         {
           this.m_NeedRemap = false;
-          this.m_Bank3Szie = 0U;
+          this.m_Bank3Size = 0U;
           this.m_haveBank3 = false;
         }
       }
@@ -310,7 +310,7 @@ namespace ElroNex
       {
         this.m_NeedRemap = false;
         this.m_haveBank3 = false;
-        this.m_Bank3Szie = 0U;
+        this.m_Bank3Size = 0U;
       }
       this.Init();
     }
