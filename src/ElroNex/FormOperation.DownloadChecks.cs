@@ -317,8 +317,8 @@ namespace ElroNex
         /// </summary>
         private bool FAPLevelWarning()
         {
-            RenvaTix.ShareParameter.MCUSERIALS SerchipIndex = this.m_obBootLoader.m_ObDevice.m_MCUSerials;
-            switch (SerchipIndex)
+            RenvaTix.ShareParameter.MCUSERIALS mcuSeries = this.m_obBootLoader.m_ObDevice.m_MCUSerials;
+            switch (mcuSeries)
             {
                 case RenvaTix.ShareParameter.MCUSERIALS.AT32F425:
                 case RenvaTix.ShareParameter.MCUSERIALS.AT32L021:
@@ -380,11 +380,11 @@ namespace ElroNex
                 {
                     if (FAPStatusInFile() == false)
                     {
-                        FAPMessageBox fAPMessageFalg = new FAPMessageBox();
-                        fAPMessageFalg.ShowDialog();
-                        m_FAPMessageShowFlag = fAPMessageFalg.m_showAgainFlag;
+                        FAPMessageBox fapMessageBox = new FAPMessageBox();
+                        fapMessageBox.ShowDialog();
+                        m_FAPMessageShowFlag = fapMessageBox.m_showAgainFlag;
                         CConfig.SetFAPMessageShow(m_FAPMessageShowFlag, true);
-                        return fAPMessageFalg.m_continueFlag;
+                        return fapMessageBox.m_continueFlag;
                     }
                     else
                     {

@@ -13,7 +13,7 @@ namespace ElroNex
         private void InitProtection()
         {
             DisableAll();
-            RenvaTix.ShareParameter.MCUSERIALS SerchipIndex = m_obBootLoader.m_ObDevice.m_MCUSerials;
+            RenvaTix.ShareParameter.MCUSERIALS mcuSeries = m_obBootLoader.m_ObDevice.m_MCUSerials;
             // With bProtectEnable set, each combo offers one fixed entry at index 0, and saved
             // choices are ignored. This branch never enables buttonDlgProtection.
             if (bProtectEnable)
@@ -59,7 +59,7 @@ namespace ElroNex
                 // its selection must be set before this switch. Enable (1) gives Level1, Level2
                 // and erase/program protect (3 items). Disable gives access protect and
                 // erase/program protect (2 items).
-                switch (SerchipIndex)
+                switch (mcuSeries)
                 {
                     case RenvaTix.ShareParameter.MCUSERIALS.AT32F403_1:
                     case RenvaTix.ShareParameter.MCUSERIALS.AT32F403_2:
@@ -123,7 +123,7 @@ namespace ElroNex
                 // erase/program protect. That is index 1 for the first and default groups and
                 // index 2 for the second. The family lists here must match the switch above, or
                 // the button follows the wrong index.
-                switch (SerchipIndex)
+                switch (mcuSeries)
                 {
                     //SystemData不能选择fap
                     case RenvaTix.ShareParameter.MCUSERIALS.AT32F403_1:

@@ -71,9 +71,9 @@ namespace ElroNex
                                                CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
-            CDisableSlib.CParameters paraters = new CDisableSlib.CParameters();
-            paraters.m_uiPassword = UInt32.Parse(textBox_SlibPassword.Text, System.Globalization.NumberStyles.HexNumber);
-            m_obBootLoader.DisableSlib(paraters);
+            CDisableSlib.CParameters parameters = new CDisableSlib.CParameters();
+            parameters.m_uiPassword = UInt32.Parse(textBox_SlibPassword.Text, System.Globalization.NumberStyles.HexNumber);
+            m_obBootLoader.DisableSlib(parameters);
             return true;
         }
         /// <summary>
@@ -364,8 +364,8 @@ namespace ElroNex
                 // m_listStartAddress[i] must belong to listFileInfo[i]. Every add and delete
                 // changes both lists at the same index.
                 uint curaddress = m_listStartAddress[i];
-                uint Croraddress = 0;
-                iResult = progFile.GetStartAddress(out Croraddress);
+                uint fileStartAddress = 0;
+                iResult = progFile.GetStartAddress(out fileStartAddress);
                 if (iResult != CResult.SUCCESS)
                 {
                     return false;
@@ -374,7 +374,7 @@ namespace ElroNex
                 // subtraction wraps, and adding it back wraps again, so a move downwards also
                 // works. File start 0x08001000 with chosen 0x08000000 gives offset 0xFFFFF000, and
                 // element 0x08001200 maps to 0x08000200.
-                uint offsetaddress = curaddress - Croraddress;
+                uint offsetaddress = curaddress - fileStartAddress;
                 progFile.ResetElement();
                 for (int j = 0; j < elementCount; j++)
                 {
