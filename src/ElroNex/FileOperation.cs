@@ -18,7 +18,7 @@ namespace ElroNex
     {
         public const int FILE_OPERATION_SUCCESS = 0;
 
-        public const int FILE_OPEN_NOT_EXISTES_ERROR = 1;
+        public const int FILE_OPEN_NOT_EXISTS_ERROR = 1;
         public const int FILE_OPEN_EMPTY_ERROR = 2;
         public const int FILE_OPEN_FORMAT_ERROR = 3;
 
@@ -67,7 +67,7 @@ namespace ElroNex
         {
             if (!File.Exists(tempFileinfo.FilePath))
             {
-                return FILE_OPEN_NOT_EXISTES_ERROR; //文件不存在
+                return FILE_OPEN_NOT_EXISTS_ERROR; //文件不存在
             }
             if (tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.Length - 3, 3).ToUpper() != "HEX" &&
                 tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.Length - 4, 4).ToUpper() != "HENC") //文档格式错误
@@ -77,7 +77,7 @@ namespace ElroNex
             try
             {
                 ArrayList arrayListData = new ArrayList();
-                string curAdress = "";
+                string curAddress = "";
                 int tempCheck = 0;
                 int wholeCheck = 0;
                 if (tempFileinfo.partInfo == null)
@@ -98,9 +98,9 @@ namespace ElroNex
                     return FILE_OPEN_EMPTY_ERROR;
                 }
                 int totalCount = 0;
-                uint totalAdress = 0;
+                uint totalAddress = 0;
                 int sectionLength = 0;
-                uint nextAdress = 0;
+                uint nextAddress = 0;
 
                 //检查第一行必须为04记录
                 if (allLines[0].Substring(7, 2) != "04")
@@ -116,22 +116,22 @@ namespace ElroNex
                         {
                             // An 04 record carries the upper 16 bits of the address. For example,
                             // ":020000040800F2" gives 0x0800 * 65536 = 0x08000000.
-                            totalAdress = Convert.ToUInt32(ShareParameter.StringToInt32(allLines[allLinesIndex].Substring(9, 4), 16) * Math.Pow(2, 16));
+                            totalAddress = Convert.ToUInt32(ShareParameter.StringToInt32(allLines[allLinesIndex].Substring(9, 4), 16) * Math.Pow(2, 16));
 
                             // Looks ahead to the first 00 record after this 04 record, so the new
                             // part starts at that record's offset rather than at the segment base.
                             // A second 04 record before any data is a format error. If no data
                             // record follows, totalCount keeps its previous value.
-                            for (int tempAdress = 1; tempAdress < allLines.Length - allLinesIndex; tempAdress++)
+                            for (int lineOffset = 1; lineOffset < allLines.Length - allLinesIndex; lineOffset++)
                             {
-                                if (!string.IsNullOrEmpty(allLines[allLinesIndex + tempAdress]))
+                                if (!string.IsNullOrEmpty(allLines[allLinesIndex + lineOffset]))
                                 {
-                                    if (allLines[allLinesIndex + tempAdress].Substring(7, 2) == "00")
+                                    if (allLines[allLinesIndex + lineOffset].Substring(7, 2) == "00")
                                     {
-                                        totalCount = ShareParameter.StringToInt32(allLines[allLinesIndex + tempAdress].Substring(3, 4), 16);
+                                        totalCount = ShareParameter.StringToInt32(allLines[allLinesIndex + lineOffset].Substring(3, 4), 16);
                                         break;
                                     }
-                                    else if (allLines[allLinesIndex + tempAdress].Substring(7, 2) == "04")
+                                    else if (allLines[allLinesIndex + lineOffset].Substring(7, 2) == "04")
                                     {
                                         return FILE_OPEN_FORMAT_ERROR;
                                     }
@@ -145,13 +145,13 @@ namespace ElroNex
                             // inherit the previous part's bytes and sum.
                             if (tempFileinfo.partInfo.Count > 0)
                             {
-                                if (curAdress == string.Empty)
+                                if (curAddress == string.Empty)
                                 {
                                     tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = 0;
                                 }
                                 else
                                 {
-                                    tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = (uint)ShareParameter.IntParse(curAdress, System.Globalization.NumberStyles.HexNumber);
+                                    tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = (uint)ShareParameter.IntParse(curAddress, System.Globalization.NumberStyles.HexNumber);
                                 }
                                 tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartSize = tempNums;
                                 Array.Copy(tempDatas, tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].pData, tempNums);
@@ -165,13 +165,13 @@ namespace ElroNex
                                 tempNums = 0;
                             }
 
-                            // nextAdress is the absolute address the next data byte must have to
+                            // nextAddress is the absolute address the next data byte must have to
                             // continue this part, and the gap check on data records compares
                             // against it.
-                            nextAdress = (uint)(totalCount + totalAdress);
-                            curAdress = (totalCount + totalAdress).ToString("X8");
+                            nextAddress = (uint)(totalCount + totalAddress);
+                            curAddress = (totalCount + totalAddress).ToString("X8");
                             HEXFILEPARTINFO FileInfo = new HEXFILEPARTINFO();
-                            FileInfo.PartStartAddress = (uint)ShareParameter.IntParse(curAdress, System.Globalization.NumberStyles.HexNumber);
+                            FileInfo.PartStartAddress = (uint)ShareParameter.IntParse(curAddress, System.Globalization.NumberStyles.HexNumber);
                             FileInfo.PartEndAddress = 0;
                             FileInfo.PartSize = 0;
                             tempFileinfo.partInfo.Add(FileInfo);
@@ -182,13 +182,13 @@ namespace ElroNex
                             // An 01 end-of-file record closes the current part.
                             if (tempFileinfo.partInfo.Count > 0)
                             {
-                                if (curAdress == string.Empty)
+                                if (curAddress == string.Empty)
                                 {
                                     tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = 0;
                                 }
                                 else
                                 {
-                                    tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = (uint)ShareParameter.IntParse(curAdress, System.Globalization.NumberStyles.HexNumber);
+                                    tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = (uint)ShareParameter.IntParse(curAddress, System.Globalization.NumberStyles.HexNumber);
                                 }
                                 tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartSize = tempNums;
                                 Array.Copy(tempDatas, tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].pData, tempNums);
@@ -217,19 +217,19 @@ namespace ElroNex
                             totalCount = ShareParameter.StringToInt32(allLines[allLinesIndex].Substring(3, 4), 16);
                             // A record that does not start where the previous data ended closes
                             // the current part and opens a new one at its own address. For
-                            // example, 16 bytes at 0x08000000 leave nextAdress at 0x08000010, so a
+                            // example, 16 bytes at 0x08000000 leave nextAddress at 0x08000010, so a
                             // record at 0x08000020 starts a new part.
-                            if ((totalCount + totalAdress) != nextAdress)
+                            if ((totalCount + totalAddress) != nextAddress)
                             {
                                 if (tempFileinfo.partInfo.Count > 0)
                                 {
-                                    if (curAdress == string.Empty)
+                                    if (curAddress == string.Empty)
                                     {
                                         tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = 0;
                                     }
                                     else
                                     {
-                                        tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = (uint)ShareParameter.IntParse(curAdress, System.Globalization.NumberStyles.HexNumber);
+                                        tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = (uint)ShareParameter.IntParse(curAddress, System.Globalization.NumberStyles.HexNumber);
                                     }
                                     tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartSize = tempNums;
                                     Array.Copy(tempDatas, tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].pData, tempNums);
@@ -240,10 +240,10 @@ namespace ElroNex
                                     tempCheck = 0;
                                     tempNums = 0;
                                 }
-                                nextAdress = (uint)(totalCount + totalAdress);
-                                curAdress = (totalCount + totalAdress).ToString("X8");
+                                nextAddress = (uint)(totalCount + totalAddress);
+                                curAddress = (totalCount + totalAddress).ToString("X8");
                                 HEXFILEPARTINFO FileInfo = new HEXFILEPARTINFO();
-                                FileInfo.PartStartAddress = (uint)ShareParameter.IntParse(curAdress, System.Globalization.NumberStyles.HexNumber);
+                                FileInfo.PartStartAddress = (uint)ShareParameter.IntParse(curAddress, System.Globalization.NumberStyles.HexNumber);
                                 FileInfo.PartEndAddress = 0;
                                 FileInfo.PartSize = 0;
                                 tempFileinfo.partInfo.Add(FileInfo);
@@ -265,7 +265,7 @@ namespace ElroNex
                                 tempCheck += ShareParameter.StringToInt32(arrayListData[dataNums].ToString(), 16);
                                 tempDatas[tempNums] = Convert.ToByte(arrayListData[dataNums].ToString(), 16);
                                 tempNums++;
-                                nextAdress++;
+                                nextAddress++;
                             }
 
                             // A data record on the last line also closes the part, so a file
@@ -274,13 +274,13 @@ namespace ElroNex
                             {
                                 if (tempFileinfo.partInfo.Count > 0)
                                 {
-                                    if (curAdress == string.Empty)
+                                    if (curAddress == string.Empty)
                                     {
                                         tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = 0;
                                     }
                                     else
                                     {
-                                        tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = (uint)ShareParameter.IntParse(curAdress, System.Globalization.NumberStyles.HexNumber);
+                                        tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = (uint)ShareParameter.IntParse(curAddress, System.Globalization.NumberStyles.HexNumber);
                                     }
                                     tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartSize = tempNums;
                                     Array.Copy(tempDatas, tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].pData, tempNums);
@@ -346,7 +346,7 @@ namespace ElroNex
         {
             if (!File.Exists(tempFileinfo.FilePath))
             {
-                return FILE_OPEN_NOT_EXISTES_ERROR; //文件不存在
+                return FILE_OPEN_NOT_EXISTS_ERROR; //文件不存在
             }
             if (tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.Length - 4, 4).ToUpper() != "SREC" &&
                 tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.Length - 3, 3).ToUpper() != "S19"&&
@@ -357,7 +357,7 @@ namespace ElroNex
             try
             {
                 ArrayList arrayListData = new ArrayList();
-                string curAdress = "";
+                string curAddress = "";
                 int tempCheck = 0;
                 int wholeCheck = 0;
                 if (tempFileinfo.partInfo == null)
@@ -376,9 +376,9 @@ namespace ElroNex
                     return FILE_OPEN_EMPTY_ERROR;
                 }
                 int sectionLength = 0;              
-                uint currentAdress = 0;
+                uint currentAddress = 0;
                 uint tempAddress = 0;
-                uint curLineAdress = 0;
+                uint curLineAddress = 0;
                 for (int allLinesIndex = 0; allLinesIndex < allLines.Length; allLinesIndex++)
                 {
                     if (!string.IsNullOrEmpty(allLines[allLinesIndex]))
@@ -395,28 +395,28 @@ namespace ElroNex
                             thisLine.Substring(0, 2).ToUpper() == "S1")  //数据记录
                         {
                             //确认当前行地址
-                            int lineAdressBytCount=0;
-                            curLineAdress = 0;
+                            int lineAddressCharCount=0;
+                            curLineAddress = 0;
                             if (thisLine.Substring(0, 2).ToUpper() == "S1")
                             {
-                                lineAdressBytCount = 4;
+                                lineAddressCharCount = 4;
                             }
                             else if (thisLine.Substring(0, 2).ToUpper() == "S2")
                             {
-                                lineAdressBytCount = 6;
+                                lineAddressCharCount = 6;
                             }
                             else
                             {
-                                lineAdressBytCount = 8;
+                                lineAddressCharCount = 8;
                             }
                             // S1, S2 and S3 records carry a 2, 3 or 4 byte address, read as 4, 6
                             // or 8 hex characters after the type and count.
-                            curLineAdress = ShareParameter.StringToUInt32(thisLine.Substring(4, lineAdressBytCount), 16);
+                            curLineAddress = ShareParameter.StringToUInt32(thisLine.Substring(4, lineAddressCharCount), 16);
                             int curLineDataLength = ShareParameter.StringToInt32(thisLine.Substring(2, 2), 16);
                             // The count covers the address bytes, the data bytes and one checksum
                             // byte. For example, "S113..." announces 0x13 = 19 bytes; minus 2
                             // address bytes and 1 checksum byte, that leaves 16 data bytes.
-                            int realLength = curLineDataLength - lineAdressBytCount / 2 - 1;
+                            int realLength = curLineDataLength - lineAddressCharCount / 2 - 1;
                             // The line must hold at least every byte the count announces.
                             if (thisLine.Length < 4 + curLineDataLength * 2)
                             {
@@ -424,17 +424,17 @@ namespace ElroNex
                             }
 
                             //地址不连续或段已满时划分新段
-                            if ((curLineAdress - tempAddress) != 0 ||(sectionLength + realLength > 65536) || tempFileinfo.partInfo.Count == 0)
+                            if ((curLineAddress - tempAddress) != 0 ||(sectionLength + realLength > 65536) || tempFileinfo.partInfo.Count == 0)
                             {
                                 if (tempFileinfo.partInfo.Count > 0)
                                 {
-                                    if (curAdress == string.Empty)
+                                    if (curAddress == string.Empty)
                                     {
                                         tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = 0;
                                     }
                                     else
                                     {
-                                        tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = (uint)ShareParameter.IntParse(curAdress, System.Globalization.NumberStyles.HexNumber);
+                                        tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = (uint)ShareParameter.IntParse(curAddress, System.Globalization.NumberStyles.HexNumber);
                                     }
                                     tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartSize = tempNums;
                                     Array.Copy(tempDatas, tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].pData, tempNums);
@@ -446,10 +446,10 @@ namespace ElroNex
                                     tempNums = 0;
                                 }
 
-                                currentAdress = curLineAdress;
-                                curAdress = currentAdress.ToString("X8");
+                                currentAddress = curLineAddress;
+                                curAddress = currentAddress.ToString("X8");
                                 HEXFILEPARTINFO FileInfo = new HEXFILEPARTINFO();
-                                FileInfo.PartStartAddress = (uint)ShareParameter.IntParse(curAdress, System.Globalization.NumberStyles.HexNumber);
+                                FileInfo.PartStartAddress = (uint)ShareParameter.IntParse(curAddress, System.Globalization.NumberStyles.HexNumber);
                                 FileInfo.PartEndAddress = 0;
                                 FileInfo.PartSize = 0;
                                 tempFileinfo.partInfo.Add(FileInfo);
@@ -461,10 +461,10 @@ namespace ElroNex
                             sectionLength += realLength;
                             // tempAddress is stepped once per data byte below, so it ends at the
                             // address the next contiguous record must have.
-                            tempAddress = curLineAdress;      
+                            tempAddress = curLineAddress;      
 
                             //截取
-                            arrayListData = ShareParameter.SplitLength(thisLine.Substring(4 + lineAdressBytCount, realLength * 2), 2);    //按字节拆分
+                            arrayListData = ShareParameter.SplitLength(thisLine.Substring(4 + lineAddressCharCount, realLength * 2), 2);    //按字节拆分
 
                             List<byte> byteData = new List<byte>();
                             for (int dataNums = 0; dataNums < arrayListData.Count; dataNums++)
@@ -481,13 +481,13 @@ namespace ElroNex
                             {
                                 if (tempFileinfo.partInfo.Count > 0)
                                 {
-                                    if (curAdress == string.Empty)
+                                    if (curAddress == string.Empty)
                                     {
                                         tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = 0;
                                     }
                                     else
                                     {
-                                        tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = (uint)ShareParameter.IntParse(curAdress, System.Globalization.NumberStyles.HexNumber);
+                                        tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = (uint)ShareParameter.IntParse(curAddress, System.Globalization.NumberStyles.HexNumber);
                                     }
                                     tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartSize = tempNums;
                                     Array.Copy(tempDatas, tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].pData, tempNums);
@@ -507,13 +507,13 @@ namespace ElroNex
                             // An S7, S8 or S9 termination record closes the current part.
                             if (tempFileinfo.partInfo.Count > 0)
                             {
-                                if (curAdress == string.Empty)
+                                if (curAddress == string.Empty)
                                 {
                                     tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = 0;
                                 }
                                 else
                                 {
-                                    tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = (uint)ShareParameter.IntParse(curAdress, System.Globalization.NumberStyles.HexNumber);
+                                    tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartStartAddress = (uint)ShareParameter.IntParse(curAddress, System.Globalization.NumberStyles.HexNumber);
                                 }
                                 tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].PartSize = tempNums;
                                 Array.Copy(tempDatas, tempFileinfo.partInfo[tempFileinfo.partInfo.Count - 1].pData, tempNums);
@@ -584,7 +584,7 @@ namespace ElroNex
         {
             if (!File.Exists(tempFileinfo.FilePath))
             {
-                return FILE_OPEN_NOT_EXISTES_ERROR; //文件不存在
+                return FILE_OPEN_NOT_EXISTS_ERROR; //文件不存在
             }
             if (tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.Length - 3, 3).ToUpper() != "BIN" &&
                 tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.Length - 4, 4).ToUpper() != "BENC") //文档格式错误
