@@ -206,7 +206,7 @@ namespace ElroNex
                             // what follows the two-character length, four-character offset and
                             // two-character type, minus the two-character line checksum at the
                             // end. For example, ":0400100001020304E2" yields "01020304".
-                            string[] tempLine = System.Text.RegularExpressions.Regex.Split(allLines[allLinesIndex], ":");
+                            string[] tempLine = Regex.Split(allLines[allLinesIndex], ":");
                             string temp = tempLine[1];
                             string lenString = temp.Substring(0, 2);
                             string tempDatalines = temp.Substring(8, temp.Length - 2 - 8);
@@ -257,7 +257,6 @@ namespace ElroNex
                                 return FILE_OPEN_FORMAT_ERROR;
                             }
                             sectionLength += lineLength;
-                            List<byte> byteData = new List<byte>();
                             for (int dataNums = 0; dataNums < arrayListData.Count; dataNums++)
                             {
                                 // A part can hold at most the 65536 bytes of tempDatas. One more
@@ -466,7 +465,6 @@ namespace ElroNex
                             //截取
                             arrayListData = ShareParameter.SplitLength(thisLine.Substring(4 + lineAddressCharCount, realLength * 2), 2);    //按字节拆分
 
-                            List<byte> byteData = new List<byte>();
                             for (int dataNums = 0; dataNums < arrayListData.Count; dataNums++)
                             {
                                 tempCheck += ShareParameter.StringToInt32(arrayListData[dataNums].ToString(), 16);

@@ -425,7 +425,7 @@ namespace ElroNex
                     }
                     if (endOfRange)
                         break;
-                    comboBox_StartSector.Items.Add((object) ("Sector" + sectorNumber.ToString() + "--0x" + mappingsector.dwStartAddress.ToString("X")));
+                    comboBox_StartSector.Items.Add("Sector" + sectorNumber.ToString() + "--0x" + mappingsector.dwStartAddress.ToString("X"));
                     ++sectorNumber;
                 }
                 // Nothing is preselected here. GetSlibStatus_* picks the entries from the chip's
@@ -470,13 +470,13 @@ namespace ElroNex
                     }
                     if (endOfRange)
                         break;
-                    comboBox_StartDataSector.Items.Add((object) ("Sector" + sectorNumber.ToString() + "--0x" + mappingsector.dwStartAddress.ToString("X")));
+                    comboBox_StartDataSector.Items.Add("Sector" + sectorNumber.ToString() + "--0x" + mappingsector.dwStartAddress.ToString("X"));
                     ++sectorNumber;
                 }
                 // When present, "None" is always the last entry. The "no data sector" values in
                 // GetSlibStatus_* select it by that position.
                 if (comboBox_StartDataSector.Items.Count > 0)
-                    comboBox_StartDataSector.Items.Add((object) "None");
+                    comboBox_StartDataSector.Items.Add("None");
                 comboBox_StartDataSector.SelectedIndex = -1;
             }
             sectorNumber = sectorOffset;
@@ -517,7 +517,7 @@ namespace ElroNex
                 }
                 if (endOfRange)
                     break;
-                comboBox_EndSector.Items.Add((object) ("Sector" + sectorNumber.ToString() + "--0x" + mappingsector.dwStartAddress.ToString("X")));
+                comboBox_EndSector.Items.Add("Sector" + sectorNumber.ToString() + "--0x" + mappingsector.dwStartAddress.ToString("X"));
                 ++sectorNumber;
             }
             comboBox_EndSector.SelectedIndex = -1;

@@ -62,7 +62,7 @@ namespace ElroNex
                 {
                     if (DownLoadAddress < 0x08400000)
                     {
-                        if ((UInt32)(DownLoadAddress + pProgFile.m_UiFileSize) > (0x08000000 + nowFlash_Num))
+                        if ((DownLoadAddress + pProgFile.m_UiFileSize) > (0x08000000 + nowFlash_Num))
                         {
                             MessageBox.Show(CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             return false;
@@ -70,7 +70,7 @@ namespace ElroNex
                     }
                     else
                     {
-                        if ((UInt32)(DownLoadAddress + pProgFile.m_UiFileSize) > (0x08400000 + nowBank3_Num))
+                        if ((DownLoadAddress + pProgFile.m_UiFileSize) > (0x08400000 + nowBank3_Num))
                         {
                             MessageBox.Show(CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             return false;
@@ -95,7 +95,7 @@ namespace ElroNex
                                     MessageBox.Show(CInfoStringName.GetInfoString("Not_UserBank3_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                     return false;
                                 }
-                                if ((UInt32)(j.scElement.dwAddress + j.scElement.dwDataLength) > (0x08400000 + nowBank3_Num))
+                                if ((j.scElement.dwAddress + j.scElement.dwDataLength) > (0x08400000 + nowBank3_Num))
                                 {
                                     MessageBox.Show(CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                     return false;
@@ -103,7 +103,7 @@ namespace ElroNex
                             }
                             else
                             {
-                                if ((UInt32)(j.scElement.dwAddress + j.scElement.dwDataLength) > (0x08000000 + nowFlash_Num))
+                                if ((j.scElement.dwAddress + j.scElement.dwDataLength) > (0x08000000 + nowFlash_Num))
                                 {
                                     MessageBox.Show(CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                     return false;

@@ -234,7 +234,7 @@ namespace ElroNex
                     // two items and falls to -1, meaning nothing selected.
                     if (CConfig.GetProtectionReadWrite() < comboBoxProtectionRW.Items.Count)
                     {
-                        comboBoxProtectionRW.SelectedIndex = (int)CConfig.GetProtectionReadWrite();
+                        comboBoxProtectionRW.SelectedIndex = CConfig.GetProtectionReadWrite();
                     }
                     else
                     {
@@ -350,7 +350,7 @@ namespace ElroNex
         {
             // The screen mouse position is converted to the combo box's client coordinates, so the
             // hint appears at the cursor.
-            Point point = this.comboBoxProtectionRW.PointToClient(System.Windows.Forms.Control.MousePosition);
+            Point point = this.comboBoxProtectionRW.PointToClient(Control.MousePosition);
             // Three items with comboBoxProtectionED at index 1 matches the list built with two
             // levels, where index 1 is the level 2 entry.
             if (comboBoxProtectionRW.SelectedIndex == 1 && comboBoxProtectionRW.Items.Count == 3
@@ -375,7 +375,7 @@ namespace ElroNex
 
         private void comboBox_ProtectLevel_MouseHover(object sender, EventArgs e)
         {
-            Point point = this.comboBox_ProtectLevel.PointToClient(System.Windows.Forms.Control.MousePosition);
+            Point point = this.comboBox_ProtectLevel.PointToClient(Control.MousePosition);
             if (comboBox_ProtectLevel.SelectedIndex == 1)//Level 2 protection interface
             {
                 this.toolTip1.Show(CInfoStringName.GetInfoString("Senior_Protection_Info"), this.comboBox_ProtectLevel, new Point(point.X, point.Y));

@@ -344,7 +344,7 @@ namespace ElroNex
                     // 0x10000 with 64 KB of flash is allowed.
                     if (UiStartAddress < 0x08400000)
                     {
-                        if ((uint)(UiStartAddress + obProgramFile.m_UiFileSize) > 0x08000000 + iUserMainFlashSizeByte)
+                        if ((UiStartAddress + obProgramFile.m_UiFileSize) > 0x08000000 + iUserMainFlashSizeByte)
                         {
                             MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             return false;
@@ -352,7 +352,7 @@ namespace ElroNex
                     }
                     else
                     {
-                        if ((uint)(UiStartAddress + obProgramFile.m_UiFileSize) > 0x08400000 + iUserBank3FlashSizeByte)
+                        if ((UiStartAddress + obProgramFile.m_UiFileSize) > 0x08400000 + iUserBank3FlashSizeByte)
                         {
                             MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             return false;
@@ -380,14 +380,14 @@ namespace ElroNex
                                 }
                                 else
                                 {
-                                    if ((uint)(element.scElement.dwAddress + element.scElement.dwDataLength) > 0x08400000 + iUserBank3FlashSizeByte)
+                                    if ((element.scElement.dwAddress + element.scElement.dwDataLength) > 0x08400000 + iUserBank3FlashSizeByte)
                                     {
                                         MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                         return false;
                                     }
                                 }
                             }
-                            else if ((uint)(element.scElement.dwAddress + element.scElement.dwDataLength) > 0x08000000 + iUserMainFlashSizeByte)
+                            else if ((element.scElement.dwAddress + element.scElement.dwDataLength) > 0x08000000 + iUserMainFlashSizeByte)
                             {
                                 MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                 return false;
@@ -448,14 +448,14 @@ namespace ElroNex
             MatchCollection mc1 = Regex.Matches(StartSectorText, pattern, RegexOptions.Singleline);
             foreach (Match ma1 in mc1)
             {
-                uiBeginSector = ShareParameter.StringToUInt32(ma1.Groups[1].Value.ToString(), 10);
-                StartAddress = ShareParameter.StringToUInt32(ma1.Groups[2].Value.ToString(), 16);
+                uiBeginSector = ShareParameter.StringToUInt32(ma1.Groups[1].Value, 10);
+                StartAddress = ShareParameter.StringToUInt32(ma1.Groups[2].Value, 16);
                 break;
             }
             MatchCollection mc2 = Regex.Matches(EndSectorText, pattern, RegexOptions.Singleline);
             foreach (Match ma2 in mc2)
             {
-                uiEndSector = ShareParameter.StringToUInt32(ma2.Groups[1].Value.ToString(), 10);
+                uiEndSector = ShareParameter.StringToUInt32(ma2.Groups[1].Value, 10);
                 break;
             }
 
@@ -475,7 +475,7 @@ namespace ElroNex
             }
 
             // The F413 length limit applies only to ranges below sector 32768.
-            if (((RenvaTix.ShareParameter.MCUSERIALS)(m_obBootLoader.m_ObDevice.m_MCUSerials) == ShareParameter.MCUSERIALS.AT32F413)
+            if ((m_obBootLoader.m_ObDevice.m_MCUSerials == ShareParameter.MCUSERIALS.AT32F413)
                 && (uiEndSector < 32768) && (uiEndSector - uiBeginSector + 1 > AT32F413_MAINFLASHCRC_MAX_SECTORNUM))
             {
                 MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("CRC_F413MainFlash_MaxLeng_Warning_Info"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);

@@ -360,7 +360,6 @@ namespace ElroNex
                 }
                 int elementCount = progFile.GetElementCount();
                 int flashSize = m_obBootLoader.m_ObDevice.m_IFlashSize;
-                int bank3Size = (int)m_Bank3Size;
                 // m_listStartAddress[i] must belong to listFileInfo[i]. Every add and delete
                 // changes both lists at the same index.
                 uint curaddress = m_listStartAddress[i];
@@ -422,7 +421,7 @@ namespace ElroNex
                 // Above main flash, sectors are counted in 4 KB steps starting at 32768, so
                 // 0x08401000 gives 32769. With a main sector size of at least 128 bytes, the two
                 // ranges never share an index.
-                return 32768 + (int)(n / 0x1000);
+                return 32768 + n / 0x1000;
             }
             // Addresses below 0x08000000 give -1. A range check against m_SlibStartSector treats
             // them as outside unless that start is negative.
@@ -446,7 +445,7 @@ namespace ElroNex
             openDlg.RestoreDirectory = true;
             // The filter picked last time is offered again on the next add.
             openDlg.FilterIndex = m_DownloadFilterIndex;
-            if (openDlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (openDlg.ShowDialog() == DialogResult.OK)
             {
                 m_DownloadFilterIndex = openDlg.FilterIndex;
                 string filePath = openDlg.FileName;

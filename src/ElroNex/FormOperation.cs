@@ -457,7 +457,6 @@ namespace ElroNex
         }
         else
         {
-          CConfig.GetOperationType();
           switch (CConfig.GetOperationType())
           {
             case "Erase":
@@ -511,8 +510,7 @@ namespace ElroNex
         if (filePath.Length < maxLen)
             return filePath;
       string str = filePath;
-      char[] chArray = new char[1]{ System.IO.Path.DirectorySeparatorChar };
-      string[] strArray = str.Split(chArray);
+      string[] strArray = str.Split(System.IO.Path.DirectorySeparatorChar);
       // Index counted from the end: 2 is the parent directory of the file name, 3 its parent, and
       // so on, one segment per pass.
       int index1 = 2;
