@@ -32,7 +32,7 @@ namespace ElroNex
                 int iRet = pProgFile.Open(fileit.FilePath,this.m_obBootLoader.m_ObDevice);
                 if (iRet != 0)
                 {
-                    MessageBox.Show(CInfoStringName.GetInfoString(RenvaTix.CResult.GetInfoStringName(iRet)), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show(CInfoStringName.GetInfoString(CResult.GetInfoStringName(iRet)), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
 
@@ -317,19 +317,19 @@ namespace ElroNex
         /// </summary>
         private bool FAPLevelWarning()
         {
-            RenvaTix.ShareParameter.MCUSERIALS mcuSeries = this.m_obBootLoader.m_ObDevice.m_MCUSerials;
+            ShareParameter.MCUSERIALS mcuSeries = this.m_obBootLoader.m_ObDevice.m_MCUSerials;
             switch (mcuSeries)
             {
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F425:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32L021:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F423:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32A423:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F405:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F402:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F490:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F455:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F456:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F457:
+                case ShareParameter.MCUSERIALS.AT32F425:
+                case ShareParameter.MCUSERIALS.AT32L021:
+                case ShareParameter.MCUSERIALS.AT32F423:
+                case ShareParameter.MCUSERIALS.AT32A423:
+                case ShareParameter.MCUSERIALS.AT32F405:
+                case ShareParameter.MCUSERIALS.AT32F402:
+                case ShareParameter.MCUSERIALS.AT32F490:
+                case ShareParameter.MCUSERIALS.AT32F455:
+                case ShareParameter.MCUSERIALS.AT32F456:
+                case ShareParameter.MCUSERIALS.AT32F457:
                     if (checkBoxEnableFAP.Checked && (byte)(this.comboBox_ProtectLevel.SelectedIndex + 1) == 2)
                     {
                         HighLevelFAPMessageForm messageformdlg = new HighLevelFAPMessageForm();

@@ -43,14 +43,14 @@ namespace ElroNex
             // is checked before the file-versus-checkbox conflict below.
             if ((FAPStatusInFile() || this.checkBoxEnableFAP.Checked) && (this.checkBoxJump.Checked == true)) 
             {
-                MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_FAP_Jump_Error"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(CInfoStringName.GetInfoString("Info_FAP_Jump_Error"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return false;
             }
 
             // FAP may come from the file or from the checkbox, but not from both.
             if (FAPStatusInFile() && this.checkBoxEnableFAP.Checked)
             {
-                MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_FAP_Conflict_Error"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(CInfoStringName.GetInfoString("Info_FAP_Conflict_Error"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return false;
             }
 
@@ -151,16 +151,16 @@ namespace ElroNex
                 // sector 7.
                 uint ISectorAddCount = 0;
 
-                RenvaTix.ShareParameter.MCUSERIALS OperationDeviceSerial = m_obBootLoader.m_ObDevice.m_MCUSerials;
+                ShareParameter.MCUSERIALS OperationDeviceSerial = m_obBootLoader.m_ObDevice.m_MCUSerials;
 
-                if ((OperationDeviceSerial == RenvaTix.ShareParameter.MCUSERIALS.AT32F403_1) ||
-                    (OperationDeviceSerial == RenvaTix.ShareParameter.MCUSERIALS.AT32F403_2) ||
-                    (OperationDeviceSerial == RenvaTix.ShareParameter.MCUSERIALS.AT32F403A) ||
-                    (OperationDeviceSerial == RenvaTix.ShareParameter.MCUSERIALS.AT32F407) ||
-                    (OperationDeviceSerial == RenvaTix.ShareParameter.MCUSERIALS.AT32A403A) ||
-                    (OperationDeviceSerial == RenvaTix.ShareParameter.MCUSERIALS.AT32F413) ||
-                    (OperationDeviceSerial == RenvaTix.ShareParameter.MCUSERIALS.AT32F415) ||
-                    (OperationDeviceSerial == RenvaTix.ShareParameter.MCUSERIALS.AT32WB415))
+                if ((OperationDeviceSerial == ShareParameter.MCUSERIALS.AT32F403_1) ||
+                    (OperationDeviceSerial == ShareParameter.MCUSERIALS.AT32F403_2) ||
+                    (OperationDeviceSerial == ShareParameter.MCUSERIALS.AT32F403A) ||
+                    (OperationDeviceSerial == ShareParameter.MCUSERIALS.AT32F407) ||
+                    (OperationDeviceSerial == ShareParameter.MCUSERIALS.AT32A403A) ||
+                    (OperationDeviceSerial == ShareParameter.MCUSERIALS.AT32F413) ||
+                    (OperationDeviceSerial == ShareParameter.MCUSERIALS.AT32F415) ||
+                    (OperationDeviceSerial == ShareParameter.MCUSERIALS.AT32WB415))
                 {
                     if (m_obBootLoader.m_ObDevice.m_ISectorSize == 1024)
                     {
@@ -183,8 +183,8 @@ namespace ElroNex
                 // index plus offset. That value is 0xffff for F435/F437 and 2047 for all others.
                 if (comboBox_StartDataSector.SelectedIndex == comboBox_StartDataSector.Items.Count - 1)
                 {
-                    if (OperationDeviceSerial == RenvaTix.ShareParameter.MCUSERIALS.AT32F435 ||
-                        OperationDeviceSerial == RenvaTix.ShareParameter.MCUSERIALS.AT32F437)
+                    if (OperationDeviceSerial == ShareParameter.MCUSERIALS.AT32F435 ||
+                        OperationDeviceSerial == ShareParameter.MCUSERIALS.AT32F437)
                     {
                         obDownloadParameters.m_usStartDataSector = 0xffff;
                     }
@@ -260,13 +260,13 @@ namespace ElroNex
 
             if (m_UploadPathText == "")
             {
-                MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Operation_Upload_File"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(CInfoStringName.GetInfoString("Info_Operation_Upload_File"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return false;
             }
 
             if (m_aUploadSectorIndexs == null)
             {
-                MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Operation_Upload_Sector"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(CInfoStringName.GetInfoString("Info_Operation_Upload_Sector"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return false;
             }
 
@@ -297,7 +297,7 @@ namespace ElroNex
 
             if (listFileInfo.Count == 0)
             {
-                MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Operation_FWCRC_File"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(CInfoStringName.GetInfoString("Info_Operation_FWCRC_File"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return false;
             }
 
@@ -308,7 +308,7 @@ namespace ElroNex
                 // m_listStartAddress[i].
                 if (String.IsNullOrEmpty(sFileInfo.FilePath) || (File.Exists(sFileInfo.FilePath) == false))
                 {
-                    MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Operation_FWCRC_File"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    MessageBox.Show(CInfoStringName.GetInfoString("Info_Operation_FWCRC_File"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return false;
                 }
                 // make suer programfile and address is correct!
@@ -316,7 +316,7 @@ namespace ElroNex
                 int ISResult = obProgramFile.Open(sFileInfo.FilePath, m_obBootLoader.m_ObDevice);
                 if (ISResult != 0)
                 {
-                    MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString(CResult.GetInfoStringName(ISResult)), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    MessageBox.Show(CInfoStringName.GetInfoString(CResult.GetInfoStringName(ISResult)), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return false;
                 }
                 int iElementCount = obProgramFile.GetElementCount();
@@ -346,7 +346,7 @@ namespace ElroNex
                     {
                         if ((UiStartAddress + obProgramFile.m_UiFileSize) > 0x08000000 + iUserMainFlashSizeByte)
                         {
-                            MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            MessageBox.Show(CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             return false;
                         }
                     }
@@ -354,7 +354,7 @@ namespace ElroNex
                     {
                         if ((UiStartAddress + obProgramFile.m_UiFileSize) > 0x08400000 + iUserBank3FlashSizeByte)
                         {
-                            MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            MessageBox.Show(CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             return false;
                         }
                     }
@@ -366,7 +366,7 @@ namespace ElroNex
                     obProgramFile.ResetElement();
                     for (int ElementIndex = 0; ElementIndex < iElementCount; ElementIndex++)
                     {
-                        RenvaTix.CFiles.CImageElement element = obProgramFile.GetElement();
+                        CFiles.CImageElement element = obProgramFile.GetElement();
                         if (element != null)
                         {
                             // Any element at or above 0x08400000 needs bank3, so a device without
@@ -375,21 +375,21 @@ namespace ElroNex
                             {
                                 if(m_haveBank3==false)
                                 {
-                                    MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Not_UserBank3_Info"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                                    MessageBox.Show(CInfoStringName.GetInfoString("Not_UserBank3_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                     return false;
                                 }
                                 else
                                 {
                                     if ((element.scElement.dwAddress + element.scElement.dwDataLength) > 0x08400000 + iUserBank3FlashSizeByte)
                                     {
-                                        MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                                        MessageBox.Show(CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                         return false;
                                     }
                                 }
                             }
                             else if ((element.scElement.dwAddress + element.scElement.dwDataLength) > 0x08000000 + iUserMainFlashSizeByte)
                             {
-                                MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                                MessageBox.Show(CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                 return false;
                             }
                         }
@@ -401,7 +401,7 @@ namespace ElroNex
             // string.
             if (textBoxFillData.Text.ToCharArray().Count() == 0)
             {
-                MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Sector_fill_error"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(CInfoStringName.GetInfoString("Sector_fill_error"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return false;
             }
             
@@ -432,7 +432,7 @@ namespace ElroNex
 
             if (comboBox_CRC_StartSector.SelectedIndex == -1 || comboBox_CRC_EndSector.SelectedIndex == -1)
             {
-                MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_FlashCRC_SectorSelect_Error"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(CInfoStringName.GetInfoString("Info_FlashCRC_SectorSelect_Error"), CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
 
@@ -463,14 +463,14 @@ namespace ElroNex
             // 4 to 7 give 4.
             if (uiBeginSector > uiEndSector)
             {
-                MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Sector_Select_Error1"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(CInfoStringName.GetInfoString("Info_Sector_Select_Error1"), CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
 
             // Mainflash not support SPIM-Flash-Crc
             if ((uiBeginSector < 32768) && (uiEndSector >= 32768))
             {
-                MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_FlashCRC_Flash_SPIM_Error"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(CInfoStringName.GetInfoString("Info_FlashCRC_Flash_SPIM_Error"), CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
 
@@ -478,7 +478,7 @@ namespace ElroNex
             if ((m_obBootLoader.m_ObDevice.m_MCUSerials == ShareParameter.MCUSERIALS.AT32F413)
                 && (uiEndSector < 32768) && (uiEndSector - uiBeginSector + 1 > AT32F413_MAINFLASHCRC_MAX_SECTORNUM))
             {
-                MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("CRC_F413MainFlash_MaxLeng_Warning_Info"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(CInfoStringName.GetInfoString("CRC_F413MainFlash_MaxLeng_Warning_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
@@ -492,13 +492,13 @@ namespace ElroNex
                     {
                         string tempString = string.Empty;
                         tempString = "Sector" + m_SlibStartSector.ToString() + "--" + "Sector" + m_SlibEndSector.ToString();
-                        MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("CRC_inSlibOrOtherArea_MixedError_Info") + tempString, RenvaTix.CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(CInfoStringName.GetInfoString("CRC_inSlibOrOtherArea_MixedError_Info") + tempString, CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return false;
                     }
                 }
                 else if (m_SlibStatus == 2) //SLIB-loaded
                 {
-                    if (MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_FlashCRC_Slib_Confirm"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.Cancel)
+                    if (MessageBox.Show(CInfoStringName.GetInfoString("Info_FlashCRC_Slib_Confirm"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.Cancel)
                     {
                         return false;
                     }
@@ -599,7 +599,7 @@ namespace ElroNex
 
             if (comboBoxProtectionED.SelectedIndex < 0 || comboBoxProtectionRW.SelectedIndex < 0)
             {
-                MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Protection_Selection_Error_Info"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(CInfoStringName.GetInfoString("Protection_Selection_Error_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return false;
             }
 
@@ -607,7 +607,7 @@ namespace ElroNex
             {
                 if (comboBoxProtectionRW.SelectedIndex == 0)
                 {
-                    if (MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Operation_RP_D_Message"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+                    if (MessageBox.Show(CInfoStringName.GetInfoString("Info_Operation_RP_D_Message"), CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                     {
                         return false;
                     }
@@ -615,7 +615,7 @@ namespace ElroNex
                     // is removed.
                     if(m_SlibStatus==1)
                     {
-                        if(MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Slib_No_Erase"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+                        if(MessageBox.Show(CInfoStringName.GetInfoString("Info_Slib_No_Erase"), CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                         {
                             return false;
                         }
@@ -624,7 +624,7 @@ namespace ElroNex
                 }
                 else if (comboBoxProtectionRW.SelectedIndex == 1)
                 {
-                    if (MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Operation_WP_D_Message"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+                    if (MessageBox.Show(CInfoStringName.GetInfoString("Info_Operation_WP_D_Message"), CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                     {
                         return false;
                     }
@@ -635,7 +635,7 @@ namespace ElroNex
             {
                 if (comboBoxProtectionRW.SelectedIndex == 0)
                 {
-                    if (MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Operation_RP_E_Message"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+                    if (MessageBox.Show(CInfoStringName.GetInfoString("Info_Operation_RP_E_Message"), CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                     {
                         return false;
                     }
@@ -662,7 +662,7 @@ namespace ElroNex
                                 }
                             }
                         }
-                        else if (MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Operation_RP_E_Message"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+                        else if (MessageBox.Show(CInfoStringName.GetInfoString("Info_Operation_RP_E_Message"), CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                         {
                             return false;
                         }
@@ -670,7 +670,7 @@ namespace ElroNex
                     }
                     else
                     {
-                        if (MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Operation_WP_E_Message"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+                        if (MessageBox.Show(CInfoStringName.GetInfoString("Info_Operation_WP_E_Message"), CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                         {
                             return false;
                         }
@@ -678,7 +678,7 @@ namespace ElroNex
                         // The sector selection is checked only after the user has confirmed.
                         if (m_aEPPSectorIndexs == null)
                         {
-                            MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Operation_EPP_Sector"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            MessageBox.Show(CInfoStringName.GetInfoString("Info_Operation_EPP_Sector"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             return false;
                         }
                         m_obBootLoader.EraseProgramProtect(m_aEPPSectorIndexs);
@@ -686,14 +686,14 @@ namespace ElroNex
                 }
                 else
                 {
-                    if (MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Operation_WP_E_Message"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+                    if (MessageBox.Show(CInfoStringName.GetInfoString("Info_Operation_WP_E_Message"), CInfoStringName.GetInfoString("Messagebox_Confirm_Info"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                     {
                         return false;
                     }
 
                     if (m_aEPPSectorIndexs == null)
                     {
-                        MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Info_Operation_EPP_Sector"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(CInfoStringName.GetInfoString("Info_Operation_EPP_Sector"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
                     m_obBootLoader.EraseProgramProtect(m_aEPPSectorIndexs);
@@ -707,7 +707,7 @@ namespace ElroNex
         private void SaveConfigs()
         {
             //filePath
-            RenvaTix.OperateXML.AddMultiFileInfo(listFileInfo);
+            OperateXML.AddMultiFileInfo(listFileInfo);
 
             //OperationType
             if(radioButtonErase.Checked)
@@ -825,7 +825,7 @@ namespace ElroNex
             // Combo indexes are stored, not the sector numbers parsed from their text.
             CConfig.SetFlashCRCEndSectorIndex(comboBox_CRC_EndSector.SelectedIndex);
             
-            RenvaTix.CConfig.Save();
+            CConfig.Save();
            
         }
         
@@ -838,7 +838,7 @@ namespace ElroNex
             // otherwise the device info screen is shown.
             if (m_obBootLoader.IsNeedReeonnect()) // if reconnect-device, disconnect.
             {
-                MessageBox.Show(RenvaTix.CInfoStringName.GetInfoString("Disconnect_Error_Info"), RenvaTix.CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(CInfoStringName.GetInfoString("Disconnect_Error_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 if (m_obMainForm != null)
                 {
                     m_obMainForm.SetChildForm(FormMain.ChildFormType.CONNECTION);

@@ -13,7 +13,7 @@ namespace ElroNex
         private void InitProtection()
         {
             DisableAll();
-            RenvaTix.ShareParameter.MCUSERIALS mcuSeries = m_obBootLoader.m_ObDevice.m_MCUSerials;
+            ShareParameter.MCUSERIALS mcuSeries = m_obBootLoader.m_ObDevice.m_MCUSerials;
             // With bProtectEnable set, each combo offers one fixed entry at index 0, and saved
             // choices are ignored. This branch never enables buttonDlgProtection.
             if (bProtectEnable)
@@ -44,7 +44,7 @@ namespace ElroNex
                 // leaves nothing selected.
                 if (CConfig.GetProtectionEnableDisable() < comboBoxProtectionED.Items.Count)
                 {
-                    this.comboBoxProtectionED.SelectedIndex = RenvaTix.CConfig.GetProtectionEnableDisable();
+                    this.comboBoxProtectionED.SelectedIndex = CConfig.GetProtectionEnableDisable();
                 }
                 else
                 {
@@ -61,36 +61,36 @@ namespace ElroNex
                 // erase/program protect (2 items).
                 switch (mcuSeries)
                 {
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F403_1:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F403_2:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F413:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F403A:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F407:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F435:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F437:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32A403A:
+                    case ShareParameter.MCUSERIALS.AT32F403_1:
+                    case ShareParameter.MCUSERIALS.AT32F403_2:
+                    case ShareParameter.MCUSERIALS.AT32F413:
+                    case ShareParameter.MCUSERIALS.AT32F403A:
+                    case ShareParameter.MCUSERIALS.AT32F407:
+                    case ShareParameter.MCUSERIALS.AT32F435:
+                    case ShareParameter.MCUSERIALS.AT32F437:
+                    case ShareParameter.MCUSERIALS.AT32A403A:
                         comboBoxProtectionRW.Items.Add(CInfoStringName.GetInfoString("Info_AccessProtect"));
                         break;
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F415:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F421:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F425:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32L021:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32WB415:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F423:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F405:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F402:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F455:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F456:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F457:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32M412:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32M416:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32G412:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32A423:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F490:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F422:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F426:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F403E:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F407E:
+                    case ShareParameter.MCUSERIALS.AT32F415:
+                    case ShareParameter.MCUSERIALS.AT32F421:
+                    case ShareParameter.MCUSERIALS.AT32F425:
+                    case ShareParameter.MCUSERIALS.AT32L021:
+                    case ShareParameter.MCUSERIALS.AT32WB415:
+                    case ShareParameter.MCUSERIALS.AT32F423:
+                    case ShareParameter.MCUSERIALS.AT32F405:
+                    case ShareParameter.MCUSERIALS.AT32F402:
+                    case ShareParameter.MCUSERIALS.AT32F455:
+                    case ShareParameter.MCUSERIALS.AT32F456:
+                    case ShareParameter.MCUSERIALS.AT32F457:
+                    case ShareParameter.MCUSERIALS.AT32M412:
+                    case ShareParameter.MCUSERIALS.AT32M416:
+                    case ShareParameter.MCUSERIALS.AT32G412:
+                    case ShareParameter.MCUSERIALS.AT32A423:
+                    case ShareParameter.MCUSERIALS.AT32F490:
+                    case ShareParameter.MCUSERIALS.AT32F422:
+                    case ShareParameter.MCUSERIALS.AT32F426:
+                    case ShareParameter.MCUSERIALS.AT32F403E:
+                    case ShareParameter.MCUSERIALS.AT32F407E:
                         if (comboBoxProtectionED.SelectedIndex == 0)
                         {
                             comboBoxProtectionRW.Items.Add(CInfoStringName.GetInfoString("Info_AccessProtect"));
@@ -113,7 +113,7 @@ namespace ElroNex
                 // family and invalid for another.
                 if (CConfig.GetProtectionReadWrite() < comboBoxProtectionRW.Items.Count)
                 {
-                    this.comboBoxProtectionRW.SelectedIndex = RenvaTix.CConfig.GetProtectionReadWrite();
+                    this.comboBoxProtectionRW.SelectedIndex = CConfig.GetProtectionReadWrite();
                 }
                 else
                 {
@@ -126,14 +126,14 @@ namespace ElroNex
                 switch (mcuSeries)
                 {
                     //SystemData不能选择fap
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F403_1:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F403_2:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F413:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F403A:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F407:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F435:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F437:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32A403A:
+                    case ShareParameter.MCUSERIALS.AT32F403_1:
+                    case ShareParameter.MCUSERIALS.AT32F403_2:
+                    case ShareParameter.MCUSERIALS.AT32F413:
+                    case ShareParameter.MCUSERIALS.AT32F403A:
+                    case ShareParameter.MCUSERIALS.AT32F407:
+                    case ShareParameter.MCUSERIALS.AT32F435:
+                    case ShareParameter.MCUSERIALS.AT32F437:
+                    case ShareParameter.MCUSERIALS.AT32A403A:
                         if ((this.comboBoxProtectionED.SelectedIndex == 1) && (this.comboBoxProtectionRW.SelectedIndex == 1))
                         {
                             this.buttonDlgProtection.Enabled = true;
@@ -144,26 +144,26 @@ namespace ElroNex
                         }
                         break;
                     //可选择fap
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F415:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F421:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F425:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32L021:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32WB415:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F423:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F405:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F402:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F455:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F456:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F457:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32M412:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32M416:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32G412:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32A423:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F490:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F422:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F426:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F403E:
-                    case RenvaTix.ShareParameter.MCUSERIALS.AT32F407E:
+                    case ShareParameter.MCUSERIALS.AT32F415:
+                    case ShareParameter.MCUSERIALS.AT32F421:
+                    case ShareParameter.MCUSERIALS.AT32F425:
+                    case ShareParameter.MCUSERIALS.AT32L021:
+                    case ShareParameter.MCUSERIALS.AT32WB415:
+                    case ShareParameter.MCUSERIALS.AT32F423:
+                    case ShareParameter.MCUSERIALS.AT32F405:
+                    case ShareParameter.MCUSERIALS.AT32F402:
+                    case ShareParameter.MCUSERIALS.AT32F455:
+                    case ShareParameter.MCUSERIALS.AT32F456:
+                    case ShareParameter.MCUSERIALS.AT32F457:
+                    case ShareParameter.MCUSERIALS.AT32M412:
+                    case ShareParameter.MCUSERIALS.AT32M416:
+                    case ShareParameter.MCUSERIALS.AT32G412:
+                    case ShareParameter.MCUSERIALS.AT32A423:
+                    case ShareParameter.MCUSERIALS.AT32F490:
+                    case ShareParameter.MCUSERIALS.AT32F422:
+                    case ShareParameter.MCUSERIALS.AT32F426:
+                    case ShareParameter.MCUSERIALS.AT32F403E:
+                    case ShareParameter.MCUSERIALS.AT32F407E:
                         if ((this.comboBoxProtectionED.SelectedIndex == 1) && (this.comboBoxProtectionRW.SelectedIndex == 2))
                         {
                             this.buttonDlgProtection.Enabled = true;
