@@ -30,7 +30,7 @@ namespace ElroNex
                 }
                 CProgramFile pProgFile=new CProgramFile();
                 int iRet = pProgFile.Open(fileit.FilePath,this.m_obBootLoader.m_ObDevice);
-                if (iRet != 0)
+                if (iRet != CResult.SUCCESS)
                 {
                     MessageBox.Show(CInfoStringName.GetInfoString(CResult.GetInfoStringName(iRet)), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
@@ -46,7 +46,7 @@ namespace ElroNex
                 UInt32 DownLoadAddress = m_listStartAddress[index] ;//指定的编程地址
                 UInt32 FileStartAddress = 0;
                 iRet = pProgFile.GetStartAddress(out FileStartAddress);
-                if (iRet!=0)
+                if (iRet!=CResult.SUCCESS)
                 {
                     // Fails without a message.
                     return false;
@@ -203,7 +203,7 @@ namespace ElroNex
 
             CUserSystemDataFile pProgFile = new CUserSystemDataFile();
             int iRet = pProgFile.Open(m_UserSystemDataPathText, null);
-            if (iRet != 0)
+            if (iRet != CResult.SUCCESS)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Info_Operation_UserSystemData_File"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
@@ -243,7 +243,7 @@ namespace ElroNex
 
             CUserSystemDataFile pProgFile = new CUserSystemDataFile();
             int iRet = pProgFile.Open(m_UserSystemDataPathText, null);
-            if (iRet != 0)
+            if (iRet != CResult.SUCCESS)
             {
                 return false;
             }
@@ -288,7 +288,7 @@ namespace ElroNex
 
             CUserSystemDataFile pProgFile = new CUserSystemDataFile();
             int iRet = pProgFile.Open(usersystemdataPath, null);
-            if (iRet != 0)
+            if (iRet != CResult.SUCCESS)
             {
                 return null;
             }

@@ -314,7 +314,7 @@ namespace ElroNex
                 // make suer programfile and address is correct!
                 CProgramFile obProgramFile = new CProgramFile();
                 int ISResult = obProgramFile.Open(sFileInfo.FilePath, m_obBootLoader.m_ObDevice);
-                if (ISResult != 0)
+                if (ISResult != CResult.SUCCESS)
                 {
                     MessageBox.Show(CInfoStringName.GetInfoString(CResult.GetInfoStringName(ISResult)), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return false;
@@ -328,7 +328,7 @@ namespace ElroNex
                 uint StartAddress = 0;
                 ISResult = obProgramFile.GetStartAddress(out StartAddress);
                 // This failure returns false without showing a message.
-                if (ISResult != 0)
+                if (ISResult != CResult.SUCCESS)
                 {
                     return false;
                 }

@@ -621,19 +621,19 @@ namespace ElroNex
             }
             // Codes 1, 2 and 3 are reported and rejected. Any other value counts as success.
             int iResult = FileOperation.OpenFile(ref tempFileinfo);
-            if (iResult == 1)
+            if (iResult == FileOperation.FILE_OPEN_NOT_EXISTS_ERROR)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Info_Files_Empty"),
                     CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, messageBoxOptions);
                 return false;
             }
-            else if (iResult == 2)
+            else if (iResult == FileOperation.FILE_OPEN_EMPTY_ERROR)
             {
                 MessageBox.Show(tempFileinfo.FilePath + " " + CInfoStringName.GetInfoString("File_Empty_Error_Info"),
                    CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, messageBoxOptions);
                 return false;
             }
-            else if (iResult == 3)
+            else if (iResult == FileOperation.FILE_OPEN_FORMAT_ERROR)
             {
                 MessageBox.Show(tempFileinfo.FilePath + " " + CInfoStringName.GetInfoString("Info_Files_BADFORMAT"),
                                                        CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, messageBoxOptions);
