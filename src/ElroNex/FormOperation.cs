@@ -509,36 +509,36 @@ namespace ElroNex
     {
         if (filePath.Length < maxLen)
             return filePath;
-      string str = filePath;
-      string[] strArray = str.Split(System.IO.Path.DirectorySeparatorChar);
+      string shortPath = filePath;
+      string[] segments = shortPath.Split(System.IO.Path.DirectorySeparatorChar);
       // Index counted from the end: 2 is the parent directory of the file name, 3 its parent, and
       // so on, one segment per pass.
-      int index1 = 2;
-      while (str.Length > maxLen)
+      int fromEnd = 2;
+      while (shortPath.Length > maxLen)
       {
-        int index2 = str.Length - maxLen;
-        if (index1 == strArray.Count<string>())
+        int excess = shortPath.Length - maxLen;
+        if (fromEnd == segments.Count())
         {
-          if (index2 + 2 > strArray[strArray.Count<string>() - 1].Length)
+          if (excess + 2 > segments[segments.Count() - 1].Length)
             return filePath;
-          strArray[strArray.Count<string>() - 1] = strArray[strArray.Count<string>() - 1].Substring(index2 + 2);
-          strArray[strArray.Count<string>() - 1] = ".." + strArray[strArray.Count<string>() - 1];
+          segments[segments.Count() - 1] = segments[segments.Count() - 1].Substring(excess + 2);
+          segments[segments.Count() - 1] = ".." + segments[segments.Count() - 1];
         }
         else
-          strArray[strArray.Count<string>() - index1] = "..";
+          segments[segments.Count() - fromEnd] = "..";
         // The string is rebuilt from all segments each pass, so earlier ".." replacements remain
         // and each counts three characters with its separator.
-        str = string.Empty;
-        for (int index3 = 0; index3 < strArray.Count<string>(); ++index3)
+        shortPath = string.Empty;
+        for (int i = 0; i < segments.Count(); ++i)
         {
-          if (index3 + 1 == strArray.Count<string>())
-            str += strArray[index3];
+          if (i + 1 == segments.Count())
+            shortPath += segments[i];
           else
-            str = str + strArray[index3] + System.IO.Path.DirectorySeparatorChar;
+            shortPath = shortPath + segments[i] + System.IO.Path.DirectorySeparatorChar;
         }
-        ++index1;
+        ++fromEnd;
       }
-      return str;
+      return shortPath;
     }
 
     private void InitErase()
