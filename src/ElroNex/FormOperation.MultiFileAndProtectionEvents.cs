@@ -5,7 +5,6 @@ using System.IO;
 using RenvaTix;
 using System.Security.Cryptography;
 using System.Drawing;
-using ElroNex;
 
 namespace ElroNex
 {

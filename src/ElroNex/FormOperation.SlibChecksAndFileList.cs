@@ -9,10 +9,6 @@ namespace ElroNex
 {
     public partial class FormOperation : Form
     {
-        #region Local Variables
-
-        #endregion
-
         #region 扇区保护
 
         //Get SLIB Status
