@@ -17,7 +17,7 @@ namespace ElroNex
     private int[] m_aEPPSectorIndexs;
     private int[] m_aUploadSectorIndexs;
     private bool m_haveBank3;
-    private uint m_Bank3Szie;
+    private uint m_Bank3Size;
     private uint m_FlashDA;
     private byte m_bFlashType;
     private bool m_RemapFlag;
@@ -30,7 +30,7 @@ namespace ElroNex
     /// </summary>
     private const int USERSYSTEMDATA_PATH_MAXLEN = 53;
     private const int UPLOAD_PATH_MAXLEN = 55;
-    private int m_SlibStaus;
+    private int m_SlibStatus;
     private int m_SlibRemainTimes;
     private int m_SlibStartSector;
     private int m_SlibStartDataSector;
@@ -197,7 +197,7 @@ namespace ElroNex
         this.Height = panelHeight;
       this.bProtectEnable = false;
       this.m_haveBank3 = this.m_obBootLoader.m_ObDevice.m_haveBank3;
-      this.m_Bank3Szie = this.m_obBootLoader.m_ObDevice.m_Bank3Size;
+      this.m_Bank3Size = this.m_obBootLoader.m_ObDevice.m_Bank3Size;
       // Flash type code follows the bank 3 type reported by the device; only type 1 selects the
       // first code.
       if (this.m_obBootLoader.m_ObDevice.m_Bank3Type == 1)
@@ -248,7 +248,7 @@ namespace ElroNex
             case ShareParameter.MCUSERIALS.AT32WB415:
               this.m_NeedRemap = false;
               this.m_haveBank3 = false;
-              this.m_Bank3Szie = 0U;
+              this.m_Bank3Size = 0U;
               break;
             case ShareParameter.MCUSERIALS.AT32F421:
             case ShareParameter.MCUSERIALS.AT32F425:
@@ -268,7 +268,7 @@ namespace ElroNex
             case ShareParameter.MCUSERIALS.AT32F426:
               this.m_NeedRemap = false;
               this.m_haveBank3 = false;
-              this.m_Bank3Szie = 0U;
+              this.m_Bank3Size = 0U;
               break;
             case ShareParameter.MCUSERIALS.AT32F403A:
             case ShareParameter.MCUSERIALS.AT32F407:
@@ -290,19 +290,19 @@ namespace ElroNex
             case ShareParameter.MCUSERIALS.AT32F407E:
               this.m_NeedRemap = false;
               this.m_haveBank3 = false;
-              this.m_Bank3Szie = 0U;
+              this.m_Bank3Size = 0U;
               break;
             default:
               this.m_NeedRemap = false;
               this.m_haveBank3 = false;
-              this.m_Bank3Szie = 0U;
+              this.m_Bank3Size = 0U;
               break;
           }
         }
         catch
         {
           this.m_NeedRemap = false;
-          this.m_Bank3Szie = 0U;
+          this.m_Bank3Size = 0U;
           this.m_haveBank3 = false;
         }
       }
@@ -310,7 +310,7 @@ namespace ElroNex
       {
         this.m_NeedRemap = false;
         this.m_haveBank3 = false;
-        this.m_Bank3Szie = 0U;
+        this.m_Bank3Size = 0U;
       }
       this.Init();
     }
@@ -457,7 +457,6 @@ namespace ElroNex
         }
         else
         {
-          CConfig.GetOperationType();
           switch (CConfig.GetOperationType())
           {
             case "Erase":
@@ -510,37 +509,36 @@ namespace ElroNex
     {
         if (filePath.Length < maxLen)
             return filePath;
-      string str = filePath;
-      char[] chArray = new char[1]{ System.IO.Path.DirectorySeparatorChar };
-      string[] strArray = str.Split(chArray);
+      string shortPath = filePath;
+      string[] segments = shortPath.Split(System.IO.Path.DirectorySeparatorChar);
       // Index counted from the end: 2 is the parent directory of the file name, 3 its parent, and
       // so on, one segment per pass.
-      int index1 = 2;
-      while (str.Length > maxLen)
+      int fromEnd = 2;
+      while (shortPath.Length > maxLen)
       {
-        int index2 = str.Length - maxLen;
-        if (index1 == strArray.Count<string>())
+        int excess = shortPath.Length - maxLen;
+        if (fromEnd == segments.Count())
         {
-          if (index2 + 2 > strArray[strArray.Count<string>() - 1].Length)
+          if (excess + 2 > segments[segments.Count() - 1].Length)
             return filePath;
-          strArray[strArray.Count<string>() - 1] = strArray[strArray.Count<string>() - 1].Substring(index2 + 2);
-          strArray[strArray.Count<string>() - 1] = ".." + strArray[strArray.Count<string>() - 1];
+          segments[segments.Count() - 1] = segments[segments.Count() - 1].Substring(excess + 2);
+          segments[segments.Count() - 1] = ".." + segments[segments.Count() - 1];
         }
         else
-          strArray[strArray.Count<string>() - index1] = "..";
+          segments[segments.Count() - fromEnd] = "..";
         // The string is rebuilt from all segments each pass, so earlier ".." replacements remain
         // and each counts three characters with its separator.
-        str = string.Empty;
-        for (int index3 = 0; index3 < strArray.Count<string>(); ++index3)
+        shortPath = string.Empty;
+        for (int i = 0; i < segments.Count(); ++i)
         {
-          if (index3 + 1 == strArray.Count<string>())
-            str += strArray[index3];
+          if (i + 1 == segments.Count())
+            shortPath += segments[i];
           else
-            str = str + strArray[index3] + System.IO.Path.DirectorySeparatorChar;
+            shortPath = shortPath + segments[i] + System.IO.Path.DirectorySeparatorChar;
         }
-        ++index1;
+        ++fromEnd;
       }
-      return str;
+      return shortPath;
     }
 
     private void InitErase()

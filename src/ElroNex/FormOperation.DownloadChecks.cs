@@ -30,9 +30,9 @@ namespace ElroNex
                 }
                 CProgramFile pProgFile=new CProgramFile();
                 int iRet = pProgFile.Open(fileit.FilePath,this.m_obBootLoader.m_ObDevice);
-                if (iRet != 0)
+                if (iRet != CResult.SUCCESS)
                 {
-                    MessageBox.Show(CInfoStringName.GetInfoString(RenvaTix.CResult.GetInfoStringName(iRet)), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show(CInfoStringName.GetInfoString(CResult.GetInfoStringName(iRet)), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
 
@@ -41,12 +41,12 @@ namespace ElroNex
                 // Sizes are held in KB and converted to bytes here. For example, 256 gives 262144,
                 // so main flash ends just before 0x08040000.
                 int nowFlash_Num = (int)this.m_obBootLoader.m_ObDevice.m_IFlashSize * 1024;//获取现在chip的flash大小
-                int nowBank3_Num = (int)this.m_Bank3Szie * 1024;//获取Bank3的flash大小
+                int nowBank3_Num = (int)this.m_Bank3Size * 1024;//获取Bank3的flash大小
 
                 UInt32 DownLoadAddress = m_listStartAddress[index] ;//指定的编程地址
                 UInt32 FileStartAddress = 0;
                 iRet = pProgFile.GetStartAddress(out FileStartAddress);
-                if (iRet!=0)
+                if (iRet!=CResult.SUCCESS)
                 {
                     // Fails without a message.
                     return false;
@@ -62,7 +62,7 @@ namespace ElroNex
                 {
                     if (DownLoadAddress < 0x08400000)
                     {
-                        if ((UInt32)(DownLoadAddress + pProgFile.m_UiFileSize) > (0x08000000 + nowFlash_Num))
+                        if ((DownLoadAddress + pProgFile.m_UiFileSize) > (0x08000000 + nowFlash_Num))
                         {
                             MessageBox.Show(CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             return false;
@@ -70,7 +70,7 @@ namespace ElroNex
                     }
                     else
                     {
-                        if ((UInt32)(DownLoadAddress + pProgFile.m_UiFileSize) > (0x08400000 + nowBank3_Num))
+                        if ((DownLoadAddress + pProgFile.m_UiFileSize) > (0x08400000 + nowBank3_Num))
                         {
                             MessageBox.Show(CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             return false;
@@ -95,7 +95,7 @@ namespace ElroNex
                                     MessageBox.Show(CInfoStringName.GetInfoString("Not_UserBank3_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                     return false;
                                 }
-                                if ((UInt32)(j.scElement.dwAddress + j.scElement.dwDataLength) > (0x08400000 + nowBank3_Num))
+                                if ((j.scElement.dwAddress + j.scElement.dwDataLength) > (0x08400000 + nowBank3_Num))
                                 {
                                     MessageBox.Show(CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                     return false;
@@ -103,7 +103,7 @@ namespace ElroNex
                             }
                             else
                             {
-                                if ((UInt32)(j.scElement.dwAddress + j.scElement.dwDataLength) > (0x08000000 + nowFlash_Num))
+                                if ((j.scElement.dwAddress + j.scElement.dwDataLength) > (0x08000000 + nowFlash_Num))
                                 {
                                     MessageBox.Show(CInfoStringName.GetInfoString("File_Addr_Invalid_Info"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                     return false;
@@ -203,7 +203,7 @@ namespace ElroNex
 
             CUserSystemDataFile pProgFile = new CUserSystemDataFile();
             int iRet = pProgFile.Open(m_UserSystemDataPathText, null);
-            if (iRet != 0)
+            if (iRet != CResult.SUCCESS)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Info_Operation_UserSystemData_File"), CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
@@ -243,7 +243,7 @@ namespace ElroNex
 
             CUserSystemDataFile pProgFile = new CUserSystemDataFile();
             int iRet = pProgFile.Open(m_UserSystemDataPathText, null);
-            if (iRet != 0)
+            if (iRet != CResult.SUCCESS)
             {
                 return false;
             }
@@ -288,7 +288,7 @@ namespace ElroNex
 
             CUserSystemDataFile pProgFile = new CUserSystemDataFile();
             int iRet = pProgFile.Open(usersystemdataPath, null);
-            if (iRet != 0)
+            if (iRet != CResult.SUCCESS)
             {
                 return null;
             }
@@ -317,19 +317,19 @@ namespace ElroNex
         /// </summary>
         private bool FAPLevelWarning()
         {
-            RenvaTix.ShareParameter.MCUSERIALS SerchipIndex = this.m_obBootLoader.m_ObDevice.m_MCUSerials;
-            switch (SerchipIndex)
+            ShareParameter.MCUSERIALS mcuSeries = this.m_obBootLoader.m_ObDevice.m_MCUSerials;
+            switch (mcuSeries)
             {
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F425:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32L021:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F423:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32A423:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F405:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F402:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F490:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F455:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F456:
-                case RenvaTix.ShareParameter.MCUSERIALS.AT32F457:
+                case ShareParameter.MCUSERIALS.AT32F425:
+                case ShareParameter.MCUSERIALS.AT32L021:
+                case ShareParameter.MCUSERIALS.AT32F423:
+                case ShareParameter.MCUSERIALS.AT32A423:
+                case ShareParameter.MCUSERIALS.AT32F405:
+                case ShareParameter.MCUSERIALS.AT32F402:
+                case ShareParameter.MCUSERIALS.AT32F490:
+                case ShareParameter.MCUSERIALS.AT32F455:
+                case ShareParameter.MCUSERIALS.AT32F456:
+                case ShareParameter.MCUSERIALS.AT32F457:
                     if (checkBoxEnableFAP.Checked && (byte)(this.comboBox_ProtectLevel.SelectedIndex + 1) == 2)
                     {
                         HighLevelFAPMessageForm messageformdlg = new HighLevelFAPMessageForm();
@@ -380,11 +380,11 @@ namespace ElroNex
                 {
                     if (FAPStatusInFile() == false)
                     {
-                        FAPMessageBox fAPMessageFalg = new FAPMessageBox();
-                        fAPMessageFalg.ShowDialog();
-                        m_FAPMessageShowFlag = fAPMessageFalg.m_showAgainFlag;
+                        FAPMessageBox fapMessageBox = new FAPMessageBox();
+                        fapMessageBox.ShowDialog();
+                        m_FAPMessageShowFlag = fapMessageBox.m_showAgainFlag;
                         CConfig.SetFAPMessageShow(m_FAPMessageShowFlag, true);
-                        return fAPMessageFalg.m_continueFlag;
+                        return fapMessageBox.m_continueFlag;
                     }
                     else
                     {

@@ -9,10 +9,6 @@ namespace ElroNex
 {
     public partial class FormOperation : Form
     {
-        #region Local Variables
-
-        #endregion
-
         #region 扇区保护
 
         //Get SLIB Status
@@ -44,13 +40,13 @@ namespace ElroNex
                 return false;
             // Status 2 means the state could not be read. Disabling is refused both then and when
             // the region is already disabled (0).
-            if (m_SlibStaus == 2)
+            if (m_SlibStatus == 2)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Info_Slib_Status_Null"),
                                                CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
-            else if (m_SlibStaus == 0)
+            else if (m_SlibStatus == 0)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Info_Slib_Hasbeen_Disable"),
                                                CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -71,9 +67,9 @@ namespace ElroNex
                                                CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
-            CDisableSlib.CParameters paraters = new CDisableSlib.CParameters();
-            paraters.m_uiPassword = UInt32.Parse(textBox_SlibPassword.Text, System.Globalization.NumberStyles.HexNumber);
-            m_obBootLoader.DisableSlib(paraters);
+            CDisableSlib.CParameters parameters = new CDisableSlib.CParameters();
+            parameters.m_uiPassword = UInt32.Parse(textBox_SlibPassword.Text, System.Globalization.NumberStyles.HexNumber);
+            m_obBootLoader.DisableSlib(parameters);
             return true;
         }
         /// <summary>
@@ -83,13 +79,13 @@ namespace ElroNex
         private bool EnableSlibParameterCheck()
         {
             // Enabling is refused when the status is unknown (2) or already enabled (1).
-            if (m_SlibStaus == 2)
+            if (m_SlibStatus == 2)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Info_Slib_Status_Null"),
                 CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
-            else if (m_SlibStaus == 1)
+            else if (m_SlibStatus == 1)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Info_SLIB_HASBEEN_ENABLE_ERROR"),
                                                CInfoStringName.GetInfoString("Messagebox_Warning_Info"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -360,12 +356,11 @@ namespace ElroNex
                 }
                 int elementCount = progFile.GetElementCount();
                 int flashSize = m_obBootLoader.m_ObDevice.m_IFlashSize;
-                int bank3Size = (int)m_Bank3Szie;
                 // m_listStartAddress[i] must belong to listFileInfo[i]. Every add and delete
                 // changes both lists at the same index.
                 uint curaddress = m_listStartAddress[i];
-                uint Croraddress = 0;
-                iResult = progFile.GetStartAddress(out Croraddress);
+                uint fileStartAddress = 0;
+                iResult = progFile.GetStartAddress(out fileStartAddress);
                 if (iResult != CResult.SUCCESS)
                 {
                     return false;
@@ -374,7 +369,7 @@ namespace ElroNex
                 // subtraction wraps, and adding it back wraps again, so a move downwards also
                 // works. File start 0x08001000 with chosen 0x08000000 gives offset 0xFFFFF000, and
                 // element 0x08001200 maps to 0x08000200.
-                uint offsetaddress = curaddress - Croraddress;
+                uint offsetaddress = curaddress - fileStartAddress;
                 progFile.ResetElement();
                 for (int j = 0; j < elementCount; j++)
                 {
@@ -422,7 +417,7 @@ namespace ElroNex
                 // Above main flash, sectors are counted in 4 KB steps starting at 32768, so
                 // 0x08401000 gives 32769. With a main sector size of at least 128 bytes, the two
                 // ranges never share an index.
-                return 32768 + (int)(n / 0x1000);
+                return 32768 + n / 0x1000;
             }
             // Addresses below 0x08000000 give -1. A range check against m_SlibStartSector treats
             // them as outside unless that start is negative.
@@ -446,7 +441,7 @@ namespace ElroNex
             openDlg.RestoreDirectory = true;
             // The filter picked last time is offered again on the next add.
             openDlg.FilterIndex = m_DownloadFilterIndex;
-            if (openDlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (openDlg.ShowDialog() == DialogResult.OK)
             {
                 m_DownloadFilterIndex = openDlg.FilterIndex;
                 string filePath = openDlg.FileName;
@@ -622,19 +617,19 @@ namespace ElroNex
             }
             // Codes 1, 2 and 3 are reported and rejected. Any other value counts as success.
             int iResult = FileOperation.OpenFile(ref tempFileinfo);
-            if (iResult == 1)
+            if (iResult == FileOperation.FILE_OPEN_NOT_EXISTS_ERROR)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("Info_Files_Empty"),
                     CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, messageBoxOptions);
                 return false;
             }
-            else if (iResult == 2)
+            else if (iResult == FileOperation.FILE_OPEN_EMPTY_ERROR)
             {
                 MessageBox.Show(tempFileinfo.FilePath + " " + CInfoStringName.GetInfoString("File_Empty_Error_Info"),
                    CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, messageBoxOptions);
                 return false;
             }
-            else if (iResult == 3)
+            else if (iResult == FileOperation.FILE_OPEN_FORMAT_ERROR)
             {
                 MessageBox.Show(tempFileinfo.FilePath + " " + CInfoStringName.GetInfoString("Info_Files_BADFORMAT"),
                                                        CInfoStringName.GetInfoString("Messagebox_Error_Info"), MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, messageBoxOptions);
