@@ -37,17 +37,17 @@ namespace ElroNex
 
         public int PannelHeight { get; private set; }
 
-        [DllImport("user32.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, SetLastError = true)]
+        [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern IntPtr GetSystemMenu(IntPtr hWnd, bool bRevert);
 
-        [DllImport("user32.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, SetLastError = true)]
+        [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern bool AppendMenu(IntPtr hMenu, int uFlags, int uIDNewItem, string lpNewItem);
 
-        [DllImport("user32.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, SetLastError = true)]
-        private static extern bool InsertMenu(IntPtr hMenu, int uPostion, int uFlags, int uIDNewItem, string lpNewItem);
+        [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
+        private static extern bool InsertMenu(IntPtr hMenu, int uPosition, int uFlags, int uIDNewItem, string lpNewItem);
 
-        [DllImport("user32.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, SetLastError = true)]
-        private static extern bool RemoveMenu(IntPtr hMenu, int uPostion, int uFlags);
+        [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
+        private static extern bool RemoveMenu(IntPtr hMenu, int uPosition, int uFlags);
 
         protected override void OnHandleCreated(EventArgs e)
         {
@@ -108,7 +108,6 @@ namespace ElroNex
 
                 OperateXML.LoadValue(xmlDoc);
             }
-            int maxPanelHeight = panel1.Height;
             int deskheight = Screen.PrimaryScreen.WorkingArea.Height;
             // Keeps the window no taller than the primary screen's working area. PannelHeight is
             // taken after this cap.
