@@ -28,12 +28,12 @@ namespace ElroNex
         {
             InitializeComponent();
             m_obMainForm = obMainForm;
-            int PannelHeight = m_obMainForm.PannelHeight;
+            int panelHeight = m_obMainForm.PanelHeight;
 
             // Shrinks the form to fit the main form's panel but never enlarges it.
-            if (this.Height > PannelHeight)
+            if (this.Height > panelHeight)
             {
-                this.Height = PannelHeight;
+                this.Height = panelHeight;
             }
 
             Init();

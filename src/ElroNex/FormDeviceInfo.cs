@@ -32,9 +32,9 @@ namespace ElroNex
 
             m_obMainForm = obMainForm;
             m_obCCom = obCCom;
-            // The form is never taller than the main form's PannelHeight.
-            int pannelHeight = m_obMainForm.PannelHeight;
-            if(this.Height > pannelHeight)  this.Height = pannelHeight;
+            // The form is never taller than the main form's PanelHeight.
+            int panelHeight = m_obMainForm.PanelHeight;
+            if(this.Height > panelHeight)  this.Height = panelHeight;
 
             Init();
         }

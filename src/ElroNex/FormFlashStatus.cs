@@ -21,8 +21,8 @@ namespace ElroNex
 
             m_obMainForm = obMainForm;
             m_obCCom = obCCom;
-            int pannelHeight = m_obMainForm.PannelHeight;
-            if (this.Height > pannelHeight) this.Height = pannelHeight;
+            int panelHeight = m_obMainForm.PanelHeight;
+            if (this.Height > panelHeight) this.Height = panelHeight;
 
             Init();
         }

@@ -35,7 +35,7 @@ namespace ElroNex
 
         public bool firstOpenFlag { get; internal set; }    // used for Form check
 
-        public int PannelHeight { get; private set; }
+        public int PanelHeight { get; private set; }
 
         [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern IntPtr GetSystemMenu(IntPtr hWnd, bool bRevert);
@@ -109,14 +109,14 @@ namespace ElroNex
                 OperateXML.LoadValue(xmlDoc);
             }
             int deskheight = Screen.PrimaryScreen.WorkingArea.Height;
-            // Keeps the window no taller than the primary screen's working area. PannelHeight is
+            // Keeps the window no taller than the primary screen's working area. PanelHeight is
             // taken after this cap.
             if (this.Height > deskheight)
             {
                 this.Height = deskheight; this.Width += 12;
             }
 
-            PannelHeight = panel1.Height;
+            PanelHeight = panel1.Height;
 
             this.firstOpenFlag = true;
             Init();

@@ -192,7 +192,7 @@ namespace ElroNex
       if (this.m_obCCom != null)
         this.m_obBootLoader = this.m_obCCom.m_ObBootLoader;
       // Keeps the form no taller than the main form's panel.
-      int panelHeight = this.m_obMainForm.PannelHeight;
+      int panelHeight = this.m_obMainForm.PanelHeight;
       if (this.Height > panelHeight)
         this.Height = panelHeight;
       this.bProtectEnable = false;
