@@ -249,7 +249,7 @@ namespace Tests
                 // As FormConnection: the bar is shown modally, the download thread sets it.
                 var bar = new ProgressBarForm();
                 download.SetShowProgressPersentEvent(bar.SetProgress);
-                download.SetShowProgressInformationEvent(bar.SetOprationInfo);
+                download.SetShowProgressInformationEvent(bar.SetOperationInfo);
                 var info = bar.Controls.OfType<Label>().Single();
                 bool offThread = false;
                 info.TextChanged += (s, e) => offThread |= bar.InvokeRequired;

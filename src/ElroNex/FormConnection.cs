@@ -116,7 +116,7 @@ namespace ElroNex
 
         public void SetProgressBarInfo1(string info)
         {
-            frm_Progress1.SetOprationInfo(info);
+            frm_Progress1.SetOperationInfo(info);
         }
 
         public void CloseProgressBar1()

@@ -46,11 +46,11 @@ namespace ElroNex
             this.progressBar1.Value = cur;
         }
 
-        public void SetOprationInfo(string info)
+        public void SetOperationInfo(string info)
         {
             if (this.InvokeRequired)
             {
-                this.Invoke(new MethodInvoker(() => SetOprationInfo(info)));
+                this.Invoke(new MethodInvoker(() => SetOperationInfo(info)));
                 return;
             }
             this.labelInfo.Text = info;
