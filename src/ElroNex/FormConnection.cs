@@ -232,7 +232,7 @@ namespace ElroNex
         private void InitBaudRate()
         {
             int Baudrate = CConfig.GetBaudRate();
-            List<int> LsBauderateList = CCom.m_LsSupSpeedInBaud;
+            List<int> LsBaudRateList = CCom.m_LsSupSpeedInBaud;
             // Filled only once. If the saved rate is not in m_LsSupSpeedInBaud, no item is
             // selected.
             if (comboBoxBaudRate.Items.Count > 0)
@@ -240,7 +240,7 @@ namespace ElroNex
                 return;
             }
 
-            foreach (int i in LsBauderateList)
+            foreach (int i in LsBaudRateList)
             {
                 comboBoxBaudRate.Items.Add(i.ToString());
 
@@ -868,7 +868,7 @@ namespace ElroNex
         public class CConnectionParameter
         {
             public CCom m_obCCom;
-            public System.Threading.AutoResetEvent m_autoEvent;
+            public AutoResetEvent m_autoEvent;
             public CConnectionParameter(CCom obCCom, AutoResetEvent autoEvent)
             {
                 m_obCCom = obCCom;
@@ -898,7 +898,6 @@ namespace ElroNex
             {
                 if (comboBox_PortType.SelectedIndex == (int)ISPInterfaceType.IT_USART)
                 {
-                    int Timeout = int.Parse(comboBoxTimeout.Text);
                     if (0 != iRlt)
                     {
                         ShowInfo(CResult.GetInfoStringName(iRlt), false);
