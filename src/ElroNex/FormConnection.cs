@@ -1395,7 +1395,7 @@ namespace ElroNex
             // The online version is compared in packed form, so it must parse to more than
             // 0x20017. An unparsable version becomes 0 and hides the button instead of offering an
             // update.
-            if (OnlineVersionValue > 0x20017) //2.0.17=0x20017
+            if (OnlineVersionValue > ShareParameter.ISP_TOOL_VERSION) //2.0.17=0x20017
             {
                 SetNewVersionVisible(true);
                 // The button is shown in every case; the prompt appears only while
@@ -1500,7 +1500,7 @@ namespace ElroNex
             int OnlineVersionValue = VersionString2Int(strISPToolVersion, System.Globalization.NumberStyles.HexNumber);
             // Uses the same threshold and packing as the startup check. A version string that
             // fails to parse becomes 0, and nothing is offered.
-            if (OnlineVersionValue > 0x20017) //2.0.17=0x20017
+            if (OnlineVersionValue > ShareParameter.ISP_TOOL_VERSION) //2.0.17=0x20017
             {
                 // Unlike the startup check, this asks with a plain OK/Cancel box and leaves
                 // buttonNewVersion's visibility unchanged.
