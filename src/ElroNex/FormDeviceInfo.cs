@@ -504,7 +504,7 @@ namespace ElroNex
                 // The offset is hex and the size is in MB. "16MB" gives 16 * 1024 * 1024 =
                 // 16777216, so any offset above 0x1000000 is cut down to 1000000. Writing the box
                 // fires textBoxBank3FLASHDA_TextChanged again with the clamped value.
-                int temp = System.Int32.Parse(textBoxBank3FLASHDA.Text, System.Globalization.NumberStyles.HexNumber);
+                int temp = Int32.Parse(textBoxBank3FLASHDA.Text, System.Globalization.NumberStyles.HexNumber);
                 if (temp > GetExtFlashSize() * 1024)//limit
                 {
                     temp = GetExtFlashSize() * 1024;
@@ -631,7 +631,7 @@ namespace ElroNex
             // The typed value is saved before the limit check. A clamped value is saved again
             // below.
             CConfig.SetEnBank3FlashDA(textBoxBank3FLASHDA.Text,false);
-            int temp = System.Int32.Parse(textBoxBank3FLASHDA.Text, System.Globalization.NumberStyles.HexNumber);
+            int temp = Int32.Parse(textBoxBank3FLASHDA.Text, System.Globalization.NumberStyles.HexNumber);
             // The limit comes from the size box, so an empty or unreadable size gives a limit of 0
             // and any nonzero offset is cut to 0. Writing the clamped text re-enters this handler,
             // and the clamped value then passes the check.
