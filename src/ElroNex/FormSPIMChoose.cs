@@ -40,7 +40,7 @@ namespace ElroNex
         private string m_lastName = string.Empty;
         private string m_Bank3SelectName = string.Empty;
 
-        public delegate void ShowSPIMTypeDelegate(string addr1, int typeValue, string size);
+        public delegate void ShowSPIMTypeDelegate(string typeName, int typeValue, string size);
         public event ShowSPIMTypeDelegate ShowSPIMTypeEvent;
 
         public FormSPIMChoose(CCom obCCom, string SelectName)
@@ -48,7 +48,7 @@ namespace ElroNex
             InitializeComponent();
             // The height is clamped to the primary screen's working area so the bottom buttons
             // stay reachable on small displays.
-            int height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
+            int height = Screen.PrimaryScreen.WorkingArea.Height;
             if (this.Height > height)
             {
                 this.Height = height;
@@ -162,10 +162,10 @@ namespace ElroNex
                         {
                             comboBox_Bank3Size.SelectedIndex = -1;
                         }
-                        string sutemp = e.Item.SubItems[1].Text;
+                        string typeName = e.Item.SubItems[1].Text;
                         // For these fixed types the size cannot be edited. Any other type,
                         // including auto-detected ones, unlocks the combo.
-                        switch (sutemp)
+                        switch (typeName)
                         {
                             case "GD25Q127C":
                             case "GD25Q16C":
@@ -281,17 +281,17 @@ namespace ElroNex
             // The type value is looked up by name and stays 0 when the name is not in TypeName.
             foreach (ListViewItem item in listView_SPIMType.CheckedItems)
             {
-                string addr1 = item.SubItems[1].Text;
+                string typeName = item.SubItems[1].Text;
                 int typeTemp = 0;
                 for (int i = 0; i < TypeName.Count; i++)
                 {
-                    if (addr1 == TypeName[i])
+                    if (typeName == TypeName[i])
                     {
                         typeTemp = TypeValue[i];
                         break;
                     }
                 }
-                ShowSPIMTypeEvent(addr1, typeTemp, comboBox_Bank3Size.Text);
+                ShowSPIMTypeEvent(typeName, typeTemp, comboBox_Bank3Size.Text);
                 DialogResult = DialogResult.OK;
                 Close();
                 break;
@@ -424,7 +424,7 @@ namespace ElroNex
         /// succeeds is returned in bank3type. It returns false, with bank3type 0, when neither type
         /// passes or there is no boot loader.
         /// </summary>
-        private bool AutoDetectOpration(out int bank3type)
+        private bool AutoDetectOperation(out int bank3type)
         {
             bank3type = 0;
             if (m_obBootLoader == null)
@@ -522,7 +522,7 @@ namespace ElroNex
                 return;
             }
             int type = 0;
-            if (AutoDetectOpration(out type))
+            if (AutoDetectOperation(out type))
             {
                 FormAutoDetectName autoName = new FormAutoDetectName();
                 autoName.SetTempNameList(TypeName);
