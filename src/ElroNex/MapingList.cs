@@ -201,9 +201,9 @@ namespace ElroNex
             }
             // Re-evaluates W for every row by position, including the bank 3 rows that were added
             // as N.
-            RefreshIteamWValue();
+            RefreshItemWValue();
         }
-        public void AddBlockItems(CBootLoader obBootloader,UInt32 uiBloackSize)
+        public void AddBlockItems(CBootLoader obBootloader,UInt32 uiBlockSize)
         {
             if (obBootloader == null || obBootloader.m_ObDevice == null || obBootloader.m_ObDevice.m_CMapping == null)
             {
@@ -252,10 +252,10 @@ namespace ElroNex
                     bEppFlag = true;
                 }
 
-                // A block row is emitted only when the running total equals uiBloackSize exactly.
+                // A block row is emitted only when the running total equals uiBlockSize exactly.
                 // For example, 0x10000 blocks of 4K sectors take 16 sectors per row. Trailing
                 // sectors that never reach the size add no row.
-                if (uiTotalSize == uiBloackSize)
+                if (uiTotalSize == uiBlockSize)
                 {
                     ListViewItem listItem = new ListViewItem();
                     listItem.UseItemStyleForSubItems = false;
@@ -313,7 +313,7 @@ namespace ElroNex
             }
         }
 
-        public void RefreshIteamWValue()
+        public void RefreshItemWValue()
         {
             if (m_obBootloader != null)
             {
