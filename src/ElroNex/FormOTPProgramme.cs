@@ -229,7 +229,7 @@ namespace ElroNex
             }
         }
 
-        private bool GetWriteBuffFromDataTale()
+        private bool GetWriteBuffFromDataTable()
         {
             this.listWriteData.Clear();
             WRITE_DATA_INFO writeData = new WRITE_DATA_INFO();
@@ -239,9 +239,9 @@ namespace ElroNex
             {
                 int tempIndex = 0;
                 string tempAddr = this.dataGridView_OTP.Rows[rowIndex].Cells[0].Value.ToString();
-                for (int columIndex = 1; columIndex <= 8; columIndex++)
+                for (int columnIndex = 1; columnIndex <= 8; columnIndex++)
                 {
-                    string temp = this.dataGridView_OTP.Rows[rowIndex].Cells[columIndex].Value.ToString();
+                    string temp = this.dataGridView_OTP.Rows[rowIndex].Cells[columnIndex].Value.ToString();
 
                     // Every data cell must hold exactly 8 hex digits. The method stops at the
                     // first cell that doesn't, after earlier rows have already been copied into
@@ -339,17 +339,17 @@ namespace ElroNex
 
             for (addressOffset = 0; addressOffset < rowCount; addressOffset++)
             {
-                int colonCount = 0;
+                int columnIndex = 0;
                 dr = dt.NewRow(); //创建行
                 // Row addresses step by 32, so row 1 of the AT32F455 area is 0x1FFFE420.
                 uint TempAddr = Startaddress + addressOffset * 32;
-                dr[colonCount++] = "0x" + TempAddr.ToString("X8");  //OTP ADDRESS
+                dr[columnIndex++] = "0x" + TempAddr.ToString("X8");  //OTP ADDRESS
 
                 for (int m = 0; m < 32; m += 4)
                 {
                     // Each cell shows one 4-byte word with the highest-addressed byte first. Bytes
                     // 78 56 34 12 at offsets 0..3 display as "12345678".
-                    dr[colonCount++] = m_pOTPData[addressOffset * 32 + m + 3].ToString("X2")    //!< DATA
+                    dr[columnIndex++] = m_pOTPData[addressOffset * 32 + m + 3].ToString("X2")    //!< DATA
                                      + m_pOTPData[addressOffset * 32 + m + 2].ToString("X2")
                                      + m_pOTPData[addressOffset * 32 + m + 1].ToString("X2")
                                      + m_pOTPData[addressOffset * 32 + m + 0].ToString("X2");
@@ -358,10 +358,10 @@ namespace ElroNex
                 // i, so the lock area needs at least one byte per row.
                 bool lockState = (m_pLOCKData[addressOffset] == 0xff) ? false : true;
                 
-                dr[colonCount++] = lockState;   //!< LOCK
+                dr[columnIndex++] = lockState;   //!< LOCK
                 // WRITE always starts unchecked, so a reload or file load selects nothing for
                 // writing.
-                dr[colonCount++] = false;       //!< WRITE
+                dr[columnIndex++] = false;       //!< WRITE
 
                 dt.Rows.Add(dr);
             }
@@ -463,9 +463,9 @@ namespace ElroNex
                         m_pOTPData = new byte[ShareParameter.OTP_Data_Length];
                     }
                     int realIndex = 0;
-                    for (int numoffie = 0; numoffie < tempFileinfo.partInfo.Count; numoffie++)
+                    for (int partIndex = 0; partIndex < tempFileinfo.partInfo.Count; partIndex++)
                     {
-                        HEXFILEPARTINFO tempPartInfo = tempFileinfo.partInfo[numoffie];
+                        HEXFILEPARTINFO tempPartInfo = tempFileinfo.partInfo[partIndex];
                         Array.Copy(tempPartInfo.pData, 0, m_pOTPData, realIndex, tempPartInfo.PartSize);
                         realIndex += tempPartInfo.PartSize;
                     }
@@ -478,9 +478,9 @@ namespace ElroNex
                         m_pLOCKData = new byte[ShareParameter.OTP_Lock_Length];
                     }
                     int realIndex = 0;
-                    for (int numoffie = 0; numoffie < tempFileinfo.partInfo.Count; numoffie++)
+                    for (int partIndex = 0; partIndex < tempFileinfo.partInfo.Count; partIndex++)
                     {
-                        HEXFILEPARTINFO tempPartInfo = tempFileinfo.partInfo[numoffie];
+                        HEXFILEPARTINFO tempPartInfo = tempFileinfo.partInfo[partIndex];
                         Array.Copy(tempPartInfo.pData, 0, m_pLOCKData, realIndex, tempPartInfo.PartSize);
                         realIndex += tempPartInfo.PartSize;
                     }
@@ -647,7 +647,7 @@ namespace ElroNex
         {
             // Parsing the grid first validates every cell and builds listWriteData from the rows
             // with WRITE checked.
-            if (!GetWriteBuffFromDataTale())
+            if (!GetWriteBuffFromDataTable())
             {
                 return;
             }
@@ -662,13 +662,13 @@ namespace ElroNex
                 return;
             }
             
-            byte m_LockState = 0;
+            byte writeState = 0;
 
             // The rows are written before the lock bytes, which would refuse them afterwards.
             for (int i = 0; i < this.listWriteData.Count; i++)
             {
-                m_LockState = ATBLLIB.ATBL_DNLOAD(m_obBootLoader.m_hHandle, listWriteData[i].PartStartAddress, listWriteData[i].pData, (uint)listWriteData[i].PartSize, 0);
-                if (m_LockState != 0)
+                writeState = ATBLLIB.ATBL_DNLOAD(m_obBootLoader.m_hHandle, listWriteData[i].PartStartAddress, listWriteData[i].pData, (uint)listWriteData[i].PartSize, 0);
+                if (writeState != 0)
                 {
                     label_Info.Text = CInfoStringName.GetInfoString("OTP_Write_Data_Failed_Info");
                     label_Info.ForeColor = Color.Red;
@@ -680,8 +680,8 @@ namespace ElroNex
                 }
             }
 
-            m_LockState = ATBLLIB.ATBL_DNLOAD(m_obBootLoader.m_hHandle, ShareParameter.OTP_Lock_Address, m_pLOCKData, (uint)ShareParameter.OTP_Lock_Length, 0);
-            if (m_LockState != 0)
+            writeState = ATBLLIB.ATBL_DNLOAD(m_obBootLoader.m_hHandle, ShareParameter.OTP_Lock_Address, m_pLOCKData, (uint)ShareParameter.OTP_Lock_Length, 0);
+            if (writeState != 0)
             {
                 label_Info.Text = CInfoStringName.GetInfoString("OTP_Write_Lock_Failed_Info");
                 label_Info.ForeColor = Color.Red;
@@ -719,21 +719,21 @@ namespace ElroNex
             this.label_Info.Text = "";
             // The grid is validated and copied into m_pOTPData first, so the saved data includes
             // edits made in the grid. A bad cell aborts before any dialog opens.
-            if (!GetWriteBuffFromDataTale())
+            if (!GetWriteBuffFromDataTable())
             {
                 return;
             }
 
             string FileName = string.Empty;
-            SaveFileDialog FileStream = new SaveFileDialog();
-            FileStream.Filter = "Bin Files(*.bin)|*.bin|Hex Files(*.hex)|*.hex";
-            FileStream.DefaultExt = "hex | bin";
-            FileStream.RestoreDirectory = true;
-            FileStream.FileName = ("OTP data");
+            SaveFileDialog SaveFile = new SaveFileDialog();
+            SaveFile.Filter = "Bin Files(*.bin)|*.bin|Hex Files(*.hex)|*.hex";
+            SaveFile.DefaultExt = "hex | bin";
+            SaveFile.RestoreDirectory = true;
+            SaveFile.FileName = ("OTP data");
 
-            if (FileStream.ShowDialog(this) == DialogResult.OK)
+            if (SaveFile.ShowDialog(this) == DialogResult.OK)
             {
-                FileName = FileStream.FileName;
+                FileName = SaveFile.FileName;
             }
             else
             {
@@ -758,15 +758,15 @@ namespace ElroNex
             // The lock bytes go to a second file. Cancelling here keeps the data file already
             // written.
             string FileName1 = string.Empty;
-            SaveFileDialog FileStream1 = new SaveFileDialog();
-            FileStream1.Filter = "Bin Files(*.bin)|*.bin|Hex Files(*.hex)|*.hex";
-            FileStream1.DefaultExt = "hex | bin";
-            FileStream1.RestoreDirectory = true;
-            FileStream1.FileName = ("OTP lock");
+            SaveFileDialog SaveFile1 = new SaveFileDialog();
+            SaveFile1.Filter = "Bin Files(*.bin)|*.bin|Hex Files(*.hex)|*.hex";
+            SaveFile1.DefaultExt = "hex | bin";
+            SaveFile1.RestoreDirectory = true;
+            SaveFile1.FileName = ("OTP lock");
 
-            if (FileStream1.ShowDialog(this) == DialogResult.OK)
+            if (SaveFile1.ShowDialog(this) == DialogResult.OK)
             {
-                FileName1 = FileStream1.FileName;
+                FileName1 = SaveFile1.FileName;
             }
             else
             {
