@@ -23,7 +23,7 @@ namespace ElroNex
         private byte[] m_pLOCKData = null;
         private bool m_bEncryptionFile = false;
         private DataGridViewSelectedCellCollection selectedCellCollection;
-        private System.Data.DataTable dt = null;
+        private DataTable dt = null;
         /// <summary>
         /// DataTable column names. They must equal the DataPropertyName of the designer columns, in
         /// the same order, because cells are also addressed by index: 0 address, 1–8 the words at
@@ -133,12 +133,12 @@ namespace ElroNex
                 m_pOTPData = new byte[ShareParameter.OTP_Data_Length];
                 for (int i = 0; i < ShareParameter.OTP_Data_Length; i++)
                 {
-                    m_pOTPData[i] = (byte)0xff;
+                    m_pOTPData[i] = 0xff;
                 }
                 m_pLOCKData = new byte[ShareParameter.OTP_Lock_Length];
                 for (int i = 0; i < ShareParameter.OTP_Lock_Length; i++)
                 {
-                    m_pLOCKData[i] = (byte)0xff;
+                    m_pLOCKData[i] = 0xff;
                 }
             }
         }
@@ -192,7 +192,7 @@ namespace ElroNex
             {
                 if (this.dataGridView_OTP.Rows.Count > 1)
                 {
-                    dt = (System.Data.DataTable)this.dataGridView_OTP.DataSource;
+                    dt = (DataTable)this.dataGridView_OTP.DataSource;
                     dt.Rows.Clear();
                     dt.Columns.Clear();
                     dt = null;
@@ -313,7 +313,7 @@ namespace ElroNex
             }
             else
             {
-                dt = new System.Data.DataTable();
+                dt = new DataTable();
             }
 
             for (int i = 0; i < header.Length; i++)
@@ -537,7 +537,6 @@ namespace ElroNex
                     if ((i % 16) == 0)
                     {
                         sum = 0;
-                        Str = string.Empty;
                         Str = ":10" + (address.ToString("X4")) + "00";
                         sum += 16;
                         sum += (byte)(address & 0xFF);
