@@ -323,7 +323,6 @@ namespace ElroNex
 
             uint addressOffset;    //!< 记录页面地址偏移
             uint Startaddress = ShareParameter.OTP_Data_Address;
-            int readLength = 0;
             int readPageLength = ShareParameter.OTP_Data_Length;
             int rowCount = 0;
             // Rows round up to whole 32-byte lines: 0x1000 / 32 = 128 rows.
