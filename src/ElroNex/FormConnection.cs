@@ -28,12 +28,12 @@ namespace ElroNex
         {
             InitializeComponent();
             m_obMainForm = obMainForm;
-            int PannelHeight = m_obMainForm.PannelHeight;
+            int panelHeight = m_obMainForm.PanelHeight;
 
             // Shrinks the form to fit the main form's panel but never enlarges it.
-            if (this.Height > PannelHeight)
+            if (this.Height > panelHeight)
             {
-                this.Height = PannelHeight;
+                this.Height = panelHeight;
             }
 
             Init();
@@ -116,7 +116,7 @@ namespace ElroNex
 
         public void SetProgressBarInfo1(string info)
         {
-            frm_Progress1.SetOprationInfo(info);
+            frm_Progress1.SetOperationInfo(info);
         }
 
         public void CloseProgressBar1()
@@ -232,7 +232,7 @@ namespace ElroNex
         private void InitBaudRate()
         {
             int Baudrate = CConfig.GetBaudRate();
-            List<int> LsBauderateList = CCom.m_LsSupSpeedInBaud;
+            List<int> LsBaudRateList = CCom.m_LsSupSpeedInBaud;
             // Filled only once. If the saved rate is not in m_LsSupSpeedInBaud, no item is
             // selected.
             if (comboBoxBaudRate.Items.Count > 0)
@@ -240,7 +240,7 @@ namespace ElroNex
                 return;
             }
 
-            foreach (int i in LsBauderateList)
+            foreach (int i in LsBaudRateList)
             {
                 comboBoxBaudRate.Items.Add(i.ToString());
 
@@ -868,7 +868,7 @@ namespace ElroNex
         public class CConnectionParameter
         {
             public CCom m_obCCom;
-            public System.Threading.AutoResetEvent m_autoEvent;
+            public AutoResetEvent m_autoEvent;
             public CConnectionParameter(CCom obCCom, AutoResetEvent autoEvent)
             {
                 m_obCCom = obCCom;
@@ -898,7 +898,6 @@ namespace ElroNex
             {
                 if (comboBox_PortType.SelectedIndex == (int)ISPInterfaceType.IT_USART)
                 {
-                    int Timeout = int.Parse(comboBoxTimeout.Text);
                     if (0 != iRlt)
                     {
                         ShowInfo(CResult.GetInfoStringName(iRlt), false);
@@ -1396,7 +1395,7 @@ namespace ElroNex
             // The online version is compared in packed form, so it must parse to more than
             // 0x20017. An unparsable version becomes 0 and hides the button instead of offering an
             // update.
-            if (OnlineVersionValue > 0x20017) //2.0.17=0x20017
+            if (OnlineVersionValue > ShareParameter.ISP_TOOL_VERSION) //2.0.17=0x20017
             {
                 SetNewVersionVisible(true);
                 // The button is shown in every case; the prompt appears only while
@@ -1501,7 +1500,7 @@ namespace ElroNex
             int OnlineVersionValue = VersionString2Int(strISPToolVersion, System.Globalization.NumberStyles.HexNumber);
             // Uses the same threshold and packing as the startup check. A version string that
             // fails to parse becomes 0, and nothing is offered.
-            if (OnlineVersionValue > 0x20017) //2.0.17=0x20017
+            if (OnlineVersionValue > ShareParameter.ISP_TOOL_VERSION) //2.0.17=0x20017
             {
                 // Unlike the startup check, this asks with a plain OK/Cancel box and leaves
                 // buttonNewVersion's visibility unchanged.
