@@ -1,6 +1,7 @@
 /* Stand-in for Files.dll, the firmware-image library: reads and writes Intel HEX,
    Motorola S-record and binary files, parses .ATmap flash maps, and builds and filters
-   images from a mapping, as src/RenvaTix (Files.cs, CFiles*.cs, CMapping.cs) calls it. */
+   images from a mapping, as src/RenvaTix (Files.cs, CFiles.cs, CProgramFile.cs,
+   CUserSystemDataFile.cs, CMapping.cs) calls it. */
 #include <ctype.h>
 #include <stdint.h>
 #include <stdio.h>
