@@ -247,7 +247,7 @@ namespace RenvaTix
             {
                 return ERR_NO_HANDLE;
             }
-            uint uiError = 305397760u;
+            uint uiError = Files.FILES_NOERROR;
             // The element written is the one GetElement last returned, at the same index. With no
             // current element nothing is written, and the initial value is converted and returned.
             if (this.m_lsElement != null && this.m_CurrentElementIndex != -1 && this.m_CurrentElementIndex < this.m_lsElement.Count)
@@ -301,7 +301,7 @@ namespace RenvaTix
             }
             uint uiError = Files.FILES_ImageToFile(strPath, this.m_hHandle);
             // m_Type follows the saved file's extension only when the write succeeded.
-            if (305397760 != uiError)
+            if (Files.FILES_NOERROR != uiError)
             {
                 return CResult.Convert(uiError);
             }

@@ -92,12 +92,12 @@ namespace RenvaTix
                 //EQ3 Load files
                 uint uiError = Files.FILES_ImageFromFile(strPath, out this.m_hHandle,
                                                          1);
-                if (305397760u != uiError)
+                if (Files.FILES_NOERROR != uiError)
                 {
                     return CResult.Convert(uiError);
                 }
                 uiError = Files.FILES_SetImageName(this.m_hHandle, strPath);
-                if (305397760u != uiError)
+                if (Files.FILES_NOERROR != uiError)
                 {
                     return CResult.Convert(uiError);
                 }
@@ -105,14 +105,14 @@ namespace RenvaTix
                                                               obDevice.m_CMapping.m_IpMapping,
                                          2u,
                                          m_bOptimize ? 1 : 0);
-                if (305397760u != uiError)
+                if (Files.FILES_NOERROR != uiError)
                 {
                     return CResult.Convert(uiError);
                 }
                 #region 获取映射个数，并且遍历，以及记录程序编程长度
                 uint uiDataLength;
                 uiError = Files.FILES_GetImageNbElement(this.m_hHandle, out uiDataLength); //获取映射个数
-                if (305397760u != uiError)
+                if (Files.FILES_NOERROR != uiError)
                 {
                     return CResult.Convert(uiError);
                 }
@@ -122,13 +122,13 @@ namespace RenvaTix
                     // The first call learns dwDataLength; the buffer is then allocated, and the
                     // second call fills it.
                     uiError = Files.FILES_GetImageElement(this.m_hHandle, i, out scImageElement); // 通过FILES接口获取IMAGEELEMENT
-                    if (305397760u != uiError)
+                    if (Files.FILES_NOERROR != uiError)
                     {
                         return CResult.Convert(uiError);
                     }
                     scImageElement.Data = Marshal.AllocHGlobal((int)scImageElement.dwDataLength);
                     uiError = Files.FILES_GetImageElement(this.m_hHandle, i, out scImageElement); //加载扇区的数据
-                    if (305397760u != uiError)
+                    if (Files.FILES_NOERROR != uiError)
                     {
                         // This buffer is not yet in m_lsElement, so it must be freed here.
                         // Elements already added stay in the list until the next Close.
@@ -164,16 +164,16 @@ namespace RenvaTix
                 return ERR_INVALID_PARAMETER;
             }
             #endregion
-            uint uiError = 305397760u;
+            uint uiError = Files.FILES_NOERROR;
             uiError = Files.FILES_CreateImageFromMapping(out this.m_hHandle, obDevice.m_CMapping.m_IpMapping, m_bank3SzieForCreate); //根据传入的映射参数取得一个数据
-            if (uiError != 305397760u)
+            if (uiError != Files.FILES_NOERROR)
             {
                 return CResult.Convert(uiError);
             }
 
             uint uiNbElement;
             uiError = Files.FILES_GetImageNbElement(this.m_hHandle, out uiNbElement);
-            if (305397760u != uiError)
+            if (Files.FILES_NOERROR != uiError)
             {
                 return CResult.Convert(uiError);
             }
@@ -233,14 +233,14 @@ namespace RenvaTix
                 Files.IMAGEELEMENT scImageElement = new Files.IMAGEELEMENT() { };
                 uiError = Files.FILES_GetImageElement(this.m_hHandle, m_CurrentElementIndex,
                                                       out scImageElement);  // 获取IMAGEELEMENT数据
-                if (305397760u != uiError)
+                if (Files.FILES_NOERROR != uiError)
                 {
                     return CResult.Convert(uiError);
                 }
                 // Same two-call pattern as in Open: the length first, then the fill.
                 scImageElement.Data = Marshal.AllocHGlobal((int)scImageElement.dwDataLength);
                 uiError = Files.FILES_GetImageElement(this.m_hHandle, m_CurrentElementIndex, out scImageElement);
-                if (305397760u != uiError)
+                if (Files.FILES_NOERROR != uiError)
                 {
                     Marshal.FreeHGlobal(scImageElement.Data);
                     return CResult.Convert(uiError);
@@ -259,7 +259,7 @@ namespace RenvaTix
                 // receives only the sectors written back. The collected elements keep their own
                 // buffers.
                 uiError = Files.FILES_DestroyImage(ref this.m_hHandle);
-                if (uiError != 305397760u)
+                if (uiError != Files.FILES_NOERROR)
                 {
                     return CResult.Convert(uiError);
                 }

@@ -32,13 +32,13 @@ namespace RenvaTix
             // Unlike CProgramFile.Open, no device or mapping is used here, so obDevice may be
             // null.
             uint uiError = Files.FILES_ImageFromFile(strPath, out this.m_hHandle, 0);
-            if (305397760u != uiError)
+            if (Files.FILES_NOERROR != uiError)
             {
                 return CResult.Convert(uiError);
             }
             uint uiDataLength;
             uiError = Files.FILES_GetImageNbElement(this.m_hHandle, out uiDataLength);
-            if (305397760u != uiError)
+            if (Files.FILES_NOERROR != uiError)
             {
                 return CResult.Convert(uiError);
             }
@@ -49,13 +49,13 @@ namespace RenvaTix
                 //用户数据只有一个区
                 Files.IMAGEELEMENT scImageElement = new Files.IMAGEELEMENT() { };
                 uiError = Files.FILES_GetImageElement(this.m_hHandle, 0, out scImageElement);
-                if (305397760u != uiError)
+                if (Files.FILES_NOERROR != uiError)
                 {
                     return CResult.Convert(uiError);
                 }
                 scImageElement.Data = Marshal.AllocHGlobal((int)scImageElement.dwDataLength);
                 uiError = Files.FILES_GetImageElement(this.m_hHandle, 0, out scImageElement);
-                if (305397760u != uiError)
+                if (Files.FILES_NOERROR != uiError)
                 {
                     Marshal.FreeHGlobal(scImageElement.Data);
                     return CResult.Convert(uiError);
@@ -86,7 +86,7 @@ namespace RenvaTix
             // The new image starts empty. The single element below lives only in m_lsElement until
             // SetElement writes it.
             uint error = Files.FILES_CreateImage(out this.m_hHandle, 1);
-            if (error != 305397760u)
+            if (error != Files.FILES_NOERROR)
             {
                 return CResult.Convert(error);
             }
