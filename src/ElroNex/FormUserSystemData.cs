@@ -140,7 +140,7 @@ namespace ElroNex
                     continue;
                 }
                 int nLast = Math.Min(aGroup[aGroup.Length - 1], nSectorNums - 1);
-                checkedListBoxEPP.Items.Add(aSector[nSector].Nmae + " ~ " + aSector[nLast].Nmae, Array.IndexOf(aEPPIndex, nSector) != -1);
+                checkedListBoxEPP.Items.Add(aSector[nSector].Name + " ~ " + aSector[nLast].Name, Array.IndexOf(aEPPIndex, nSector) != -1);
                 m_lsEPPSector.Add(nSector);
                 nSector = nLast;
             }

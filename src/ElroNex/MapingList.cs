@@ -152,7 +152,7 @@ namespace ElroNex
 
                 // getCheckedIndex reads the number after the first six characters of this name, so
                 // names need the form "Sector" plus a number.
-                listItem.SubItems[0].Text = obMappingSector.Nmae;
+                listItem.SubItems[0].Text = obMappingSector.Name;
                 iIndex++;
                 listViewMap.Items.Add(listItem);
 

@@ -9,7 +9,7 @@ namespace RenvaTix
         private CBootLoader m_obBootLoader = null;
 
         private bool m_haveBank3;
-        private int m_Bank3Szie;
+        private int m_Bank3Size;
 
         /// <summary>
         /// Fills the address list from the device's mapping sectors, then adds bank 3 addresses
@@ -24,21 +24,21 @@ namespace RenvaTix
             {
                 try
                 {
-                    m_Bank3Szie = (int)(m_obBootLoader.m_ObDevice.m_Bank3Szie);
+                    m_Bank3Size = (int)(m_obBootLoader.m_ObDevice.m_Bank3Szie);
                     m_haveBank3 = true;
                 }
                 catch
                 {
                     // If the bank 3 size cannot be read or converted, the dialog lists only the
                     // mapping sectors.
-                    m_Bank3Szie = 0;
+                    m_Bank3Size = 0;
                     m_haveBank3 = false;
                 }
             }
             else
             {
                 m_haveBank3 = false;
-                m_Bank3Szie = 0;
+                m_Bank3Size = 0;
             }
 
             if ((m_obBootLoader != null) && (m_obBootLoader.m_ObDevice != null) && (m_obBootLoader.m_ObDevice.m_CMapping != null))
@@ -61,7 +61,7 @@ namespace RenvaTix
                     {
                         // One entry per 4 KB step from 0x08400000: a size of 16 gives 4 entries,
                         // 08400000 to 08403000.
-                        int Bank3SectorNum = m_Bank3Szie / 4;
+                        int Bank3SectorNum = m_Bank3Size / 4;
                         int Address = 0;
                         for (int i=0;i< Bank3SectorNum;i++)
                         {

@@ -555,12 +555,12 @@ namespace RenvaTix
         }
 
         /// <summary>
-        /// Each of these starters replaces m_ObOperation. When CreateOperetion returns null, the
+        /// Each of these starters replaces m_ObOperation. When CreateOperation returns null, the
         /// parameters are not applied.
         /// </summary>
         public void EraseFlash(CErase.CParameters parameters)
         {
-            m_ObOperation = COperation.CreateOperetion(COperation.Type.ERASE, this);
+            m_ObOperation = COperation.CreateOperation(COperation.Type.ERASE, this);
             if (null != m_ObOperation)
             {
                 m_ObOperation.SetParameters(parameters);
@@ -569,7 +569,7 @@ namespace RenvaTix
 
         public void DownloadToDevice(CDownload.CParameters parameters)
         {
-            m_ObOperation = COperation.CreateOperetion(COperation.Type.DOWNLOAD, this);
+            m_ObOperation = COperation.CreateOperation(COperation.Type.DOWNLOAD, this);
             if (null != m_ObOperation)
             {
                 m_ObOperation.SetParameters(parameters);
@@ -578,7 +578,7 @@ namespace RenvaTix
 
         public void DownloadToDeviceProject(CDownloadProject.CParameters parameters)
         {
-            m_ObOperation = COperation.CreateOperetion(COperation.Type.DOWNLOADPROJECT, this);
+            m_ObOperation = COperation.CreateOperation(COperation.Type.DOWNLOADPROJECT, this);
             if (null != m_ObOperation)
             {
                 m_ObOperation.SetParameters(parameters);
@@ -587,7 +587,7 @@ namespace RenvaTix
 
         public void UploadFromDevice(CUpload.CParameters parameters)
         {
-            m_ObOperation = COperation.CreateOperetion(COperation.Type.UPLOAD, this);
+            m_ObOperation = COperation.CreateOperation(COperation.Type.UPLOAD, this);
             if (null != m_ObOperation)
             {
                 m_ObOperation.SetParameters(parameters);
@@ -596,13 +596,13 @@ namespace RenvaTix
 
         public void AccessProtect(byte Level = 1)
         {
-            m_ObOperation = COperation.CreateOperetion(COperation.Type.ACCESS_PROTECT, this);
+            m_ObOperation = COperation.CreateOperation(COperation.Type.ACCESS_PROTECT, this);
             m_ObOperation.SetParameters(Level);
         }
 
         public void ReadoutUnProtect()
         {
-            m_ObOperation = COperation.CreateOperetion(COperation.Type.ACCESS_UNPROTECT, this);
+            m_ObOperation = COperation.CreateOperation(COperation.Type.ACCESS_UNPROTECT, this);
         }
 
         /// <summary>
@@ -649,7 +649,7 @@ namespace RenvaTix
 
         public void EraseProgramProtect(int[] nSectorIndex)
         {
-            m_ObOperation = COperation.CreateOperetion(COperation.Type.ERASEPROGRAM_PROTECT, this);
+            m_ObOperation = COperation.CreateOperation(COperation.Type.ERASEPROGRAM_PROTECT, this);
             if (null != m_ObOperation)
             {
                 m_ObOperation.SetParameters(nSectorIndex);
@@ -658,7 +658,7 @@ namespace RenvaTix
 
         public void DisableSlibCheck(CDisableSlib.CParameters parameters)
         {
-            m_ObOperation = COperation.CreateOperetion(COperation.Type.DISSLIB, this);
+            m_ObOperation = COperation.CreateOperation(COperation.Type.DISSLIB, this);
             if (null != m_ObOperation)
             {
                 m_ObOperation.SetParameters(parameters);
@@ -667,7 +667,7 @@ namespace RenvaTix
 
         public void FirmwareCRCCheck(CFWCRC.CParameters parameters)
         {
-            m_ObOperation = COperation.CreateOperetion(COperation.Type.FWCRC, this);
+            m_ObOperation = COperation.CreateOperation(COperation.Type.FWCRC, this);
             if (null != m_ObOperation)
             {
                 m_ObOperation.SetParameters(parameters);
@@ -676,7 +676,7 @@ namespace RenvaTix
 
         public void FlashCRCCheck(CFlashCRC.CParameters parameters)
         {
-            m_ObOperation = COperation.CreateOperetion(COperation.Type.FLASHCRC, this);
+            m_ObOperation = COperation.CreateOperation(COperation.Type.FLASHCRC, this);
             if (null != m_ObOperation)
             {
                 m_ObOperation.SetParameters(parameters);
@@ -684,7 +684,7 @@ namespace RenvaTix
         }
         public void EnableBank3Func(CEnBank3.CParameters parameters)
         {
-            m_ObOperation = COperation.CreateOperetion(COperation.Type.ENBANK3, this);
+            m_ObOperation = COperation.CreateOperation(COperation.Type.ENBANK3, this);
             if (null != m_ObOperation)
             {
                 m_ObOperation.SetParameters(parameters);
@@ -692,7 +692,7 @@ namespace RenvaTix
         }
         public void WriteUnProtect()
         {
-            m_ObOperation = COperation.CreateOperetion(COperation.Type.ERASEPROGRAM_UNPROTECT, this);
+            m_ObOperation = COperation.CreateOperation(COperation.Type.ERASEPROGRAM_UNPROTECT, this);
         }
 
         /// <summary>
@@ -1109,7 +1109,7 @@ namespace RenvaTix
 
         public void EnableSlib(CEnableSlib.CParameters parameters)
         {
-            m_ObOperation = COperation.CreateOperetion(COperation.Type.ENSLIB, this);
+            m_ObOperation = COperation.CreateOperation(COperation.Type.ENSLIB, this);
             if (null != m_ObOperation)
             {
                 m_ObOperation.SetParameters(parameters);
@@ -1118,7 +1118,7 @@ namespace RenvaTix
 
         public void DisableSlib(CDisableSlib.CParameters parameters)
         {
-            m_ObOperation = COperation.CreateOperetion(COperation.Type.DISSLIB, this);
+            m_ObOperation = COperation.CreateOperation(COperation.Type.DISSLIB, this);
             if (null != m_ObOperation)
             {
                 m_ObOperation.SetParameters(parameters);

@@ -45,7 +45,7 @@ namespace RenvaTix
             m_obBootLoader = obBootLoader;
         }
 
-        public static COperation CreateOperetion(Type emType, CBootLoader obBootLoader)
+        public static COperation CreateOperation(Type emType, CBootLoader obBootLoader)
         {
             switch (emType)
             {

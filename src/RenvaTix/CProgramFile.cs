@@ -19,7 +19,7 @@ namespace RenvaTix
         /// </summary>
         public int[] m_aSectorIndexs;
         public bool m_bOptimize { get; private set; }
-        public int m_bank3SzieForCreate;
+        public int m_bank3SizeForCreate;
         /// <summary>
         /// 初始化优化标志量
         /// </summary>
@@ -51,7 +51,7 @@ namespace RenvaTix
         /// <param name="isize"></param>
         public void SetBank3SizeForCreate(int isize)
         {
-            m_bank3SzieForCreate = isize;
+            m_bank3SizeForCreate = isize;
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace RenvaTix
             }
             #endregion
             uint uiError = Files.FILES_NOERROR;
-            uiError = Files.FILES_CreateImageFromMapping(out this.m_hHandle, obDevice.m_CMapping.m_IpMapping, m_bank3SzieForCreate); //根据传入的映射参数取得一个数据
+            uiError = Files.FILES_CreateImageFromMapping(out this.m_hHandle, obDevice.m_CMapping.m_IpMapping, m_bank3SizeForCreate); //根据传入的映射参数取得一个数据
             if (uiError != Files.FILES_NOERROR)
             {
                 return CResult.Convert(uiError);

@@ -81,7 +81,7 @@ namespace RenvaTix
             /// buffer.
             /// </summary>
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = (int)MAX_PATH)]
-            public string Nmae;
+            public string Name;
             public uint dwStartAddress;
             public uint dwAliasedAddress;
             public uint dwSectorIndex;

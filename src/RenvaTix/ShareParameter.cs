@@ -409,7 +409,7 @@ namespace RenvaTix
 
         /// <summary>
         /// Serialises the header big-endian, most significant byte first, into a zero-filled buffer
-        /// of PROJECTFILE_HEADER_LENGTH bytes. Field order here must match BytesToFileHeadStuct
+        /// of PROJECTFILE_HEADER_LENGTH bytes. Field order here must match BytesToFileHeadStruct
         /// exactly.
         /// </summary>
         public static byte[] FileHeadStructToBytes(ProjectFileHeader structObj)
@@ -612,7 +612,7 @@ namespace RenvaTix
         /// Inverse of FileHeadStructToBytes. Returns null unless the buffer is exactly
         /// PROJECTFILE_HEADER_LENGTH bytes long, so no read inside can run past the end.
         /// </summary>
-        public static ProjectFileHeader BytesToFileHeadStuct(byte[] configValue)
+        public static ProjectFileHeader BytesToFileHeadStruct(byte[] configValue)
         {
             if (configValue.Length != ShareParameter.PROJECTFILE_HEADER_LENGTH)
                 return null;
