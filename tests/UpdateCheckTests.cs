@@ -248,7 +248,7 @@ namespace Tests
 
                 // As FormConnection: the bar is shown modally, the download thread sets it.
                 var bar = new ProgressBarForm();
-                download.SetShowProgressPersentEvent(bar.SetProgress);
+                download.SetShowProgressPercentEvent(bar.SetProgress);
                 download.SetShowProgressInformationEvent(bar.SetOprationInfo);
                 var info = bar.Controls.OfType<Label>().Single();
                 bool offThread = false;
@@ -285,7 +285,7 @@ namespace Tests
                 // The bar and its handlers as the page's constructor for FormMain sets them.
                 var bar = new ProgressBarForm();
                 typeof(FormConnection).GetField("frm_Progress1", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(page, bar);
-                download.SetShowProgressPersentEvent(page.SetProgressStep1);
+                download.SetShowProgressPercentEvent(page.SetProgressStep1);
                 download.SetShowProgressInformationEvent(page.SetProgressBarInfo1);
                 foreach (string folder in new[] { "a", "b" })
                 {
@@ -366,7 +366,7 @@ namespace Tests
                 byte[] whole = File.ReadAllBytes(Path.Combine(UpdateSite.Dir, "ElroNex_V2.0.18.txt"));
                 File.WriteAllBytes(Path.Combine(dir, "ElroNex_V2.0.18.txt"), whole.Take(50).ToArray());
                 var download = new URLDownload();
-                download.SetShowProgressPersentEvent((max, current) => { });
+                download.SetShowProgressPercentEvent((max, current) => { });
                 download.SetShowProgressInformationEvent(info => { });
                 Assert.True(download.Download_ResumeBreakPoint("ElroNex_V2.0.18.txt", dir + "\\", whole.Length, out string saved), saved);
                 Assert.Equal(whole, File.ReadAllBytes(saved));

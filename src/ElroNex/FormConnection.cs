@@ -39,8 +39,8 @@ namespace ElroNex
             Init();
             frm_Progress1 = new ProgressBarForm();
 
-            m_URLDownload.SetShowProgressPersentEvent(null);
-            m_URLDownload.SetShowProgressPersentEvent(new URLDownload.ShowProgressPersentDelegate(SetProgressStep1));
+            m_URLDownload.SetShowProgressPercentEvent(null);
+            m_URLDownload.SetShowProgressPercentEvent(new URLDownload.ShowProgressPercentDelegate(SetProgressStep1));
 
             m_URLDownload.SetShowProgressInformationEvent(null);
             m_URLDownload.SetShowProgressInformationEvent(new URLDownload.ShowProgressInformationDelegate(SetProgressBarInfo1));

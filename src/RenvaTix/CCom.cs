@@ -37,7 +37,7 @@ namespace RenvaTix
         public static List<UInt32> m_LsSPISpeed { get; private set; }
         public static List<Int32> m_LsSupSpeedInBaud { get; private set; }
         public static List<Int32> m_LsSupiBit { get; private set; }
-        public static List<Int32> m_LsSupPariry { get; private set; }
+        public static List<Int32> m_LsSupParity { get; private set; }
         public static List<Int32> m_LsSupiTimeOut { get; private set; }
         public static List<UInt32> m_LsSupiI2CRate { get; private set; }
         public static List<Int32> m_LsSupiI2CDutyCycle { get; private set; }
@@ -128,8 +128,8 @@ namespace RenvaTix
 
         private static void InitSupportParity()
         {
-            m_LsSupPariry = new List<int>();
-            m_LsSupPariry.AddRange(new int[] { (int)Parity.NONE, (int)Parity.ODD, (int)Parity.EVEN });
+            m_LsSupParity = new List<int>();
+            m_LsSupParity.AddRange(new int[] { (int)Parity.NONE, (int)Parity.ODD, (int)Parity.EVEN });
         }
 
         private static void InitSupportTimeOut()
@@ -169,11 +169,11 @@ namespace RenvaTix
         /// These values are only stored. They reach the bootloader when Open runs, so changes made
         /// after Open have no effect until the port is reopened.
         /// </summary>
-        public void SetI2CSettings(ushort usAddr, UInt32 uiRate, byte bDutyCylce)
+        public void SetI2CSettings(ushort usAddr, UInt32 uiRate, byte bDutyCycle)
         {
             m_usAddr = usAddr;
             m_uiRate = uiRate;
-            m_bDutyCycle = bDutyCylce;
+            m_bDutyCycle = bDutyCycle;
         }
 
         public void SetCANSettings(uint uiSpeed)

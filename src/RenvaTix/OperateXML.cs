@@ -514,13 +514,13 @@ namespace RenvaTix
         /// 获得多文件的文件名称和起始地址信息
         /// </summary>
         /// <param name="pathList">存储文件路径列表</param>
-        /// <param name="adressList">存储文件起始地址列表</param>
-        public static void GetMultiFileInfo(ref List<string> pathList, ref List<string> adressList)
+        /// <param name="addressList">存储文件起始地址列表</param>
+        public static void GetMultiFileInfo(ref List<string> pathList, ref List<string> addressList)
         {
             // The lists are cleared before the existence check, so a missing file, a missing node
             // or a read error all leave them empty.
             pathList.Clear();
-            adressList.Clear();
+            addressList.Clear();
             if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
             {
                 try
@@ -545,7 +545,7 @@ namespace RenvaTix
                         string filePath = member.GetAttribute("Path");
                         string fileAddress = member.GetAttribute("Address");
                         pathList.Add(filePath);
-                        adressList.Add(fileAddress);
+                        addressList.Add(fileAddress);
                     }
 
                     // The file is saved again after a read with no change, so a read still needs

@@ -26,9 +26,9 @@ namespace RenvaTix
         /// Progress callback taking a maximum and a current value; the resumable download always
         /// passes 100 as the maximum and a percentage as the current value.
         /// </summary>
-        public delegate void ShowProgressPersentDelegate(int maxn, int currentn);
+        public delegate void ShowProgressPercentDelegate(int maxn, int currentn);
         public delegate void ShowProgressInformationDelegate(string cResult);
-        public event ShowProgressPersentDelegate ShowProgressPersentEvent;
+        public event ShowProgressPercentDelegate ShowProgressPercentEvent;
         public event ShowProgressInformationDelegate ShowProgressInformationEvent;
 
         public URLDownload()
@@ -38,9 +38,9 @@ namespace RenvaTix
         /// <summary>
         /// Replaces any handler already attached, so only one progress handler is active at a time.
         /// </summary>
-        public void SetShowProgressPersentEvent(ShowProgressPersentDelegate tempEvent)
+        public void SetShowProgressPercentEvent(ShowProgressPercentDelegate tempEvent)
         {
-            ShowProgressPersentEvent = tempEvent;
+            ShowProgressPercentEvent = tempEvent;
         }
 
         public void SetShowProgressInformationEvent(ShowProgressInformationDelegate tempEvent)
@@ -82,7 +82,7 @@ namespace RenvaTix
         }
 
         //证书验证
-        private bool ValidateServerCertiticate(object sender, X509Certificate certificate, X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
+        private bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
         {
             return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
         }
@@ -94,7 +94,7 @@ namespace RenvaTix
             ServicePointManager.DefaultConnectionLimit = 50;//定义最大连接数
             // These ServicePointManager settings are process-wide, so they also apply to every
             // other request the application makes.
-            ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(ValidateServerCertiticate);//添加这一行代码
+            ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(ValidateServerCertificate);//添加这一行代码
 
             HttpWebRequest httprequest = null;
             HttpWebResponse httpresponse = null;
@@ -236,7 +236,7 @@ namespace RenvaTix
             //创建FileStream
             FileStream fs = null;
             ServicePointManager.DefaultConnectionLimit = 50;//定义最大连接数
-            ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(ValidateServerCertiticate);//添加这一行代码
+            ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(ValidateServerCertificate);//添加这一行代码
 
             HttpWebRequest httprequest = null;
             HttpWebResponse httpresponse = null;
@@ -273,7 +273,7 @@ namespace RenvaTix
                         fs.Close();
                         // The handler is invoked without a null check, so a progress handler has
                         // to be set before calling this method.
-                        ShowProgressPersentEvent.Invoke(100, 100);
+                        ShowProgressPercentEvent.Invoke(100, 100);
                         errorInfo = StrFileName;
                         return true;
                     }
@@ -294,7 +294,7 @@ namespace RenvaTix
                 if (DownloadLength != 0 && startLength == DownloadLength)
                 {
                     fs.Close();
-                    ShowProgressPersentEvent.Invoke(100, 100);
+                    ShowProgressPercentEvent.Invoke(100, 100);
                     errorInfo = StrFileName;
                     return true;
                 }
@@ -365,7 +365,7 @@ namespace RenvaTix
                             CurPercent = unitPercent;
                             strFormatstr = GetLengthUnitInfo(DownLoadAlreadyLength) + "/" + GetLengthUnitInfo(DownLength);
                             ShowProgressInformationEvent.Invoke(CInfoStringName.GetInfoString("MultiPort_DownLoading_Info") + strFormatstr);
-                            ShowProgressPersentEvent.Invoke(100, CurPercent);
+                            ShowProgressPercentEvent.Invoke(100, CurPercent);
                         }
                     }
                     else 
