@@ -31,8 +31,8 @@ namespace RenvaTix
 			m_obFAP = new CAccessProtect(obBootLoader);
 			m_obFAP.SetSubOperation(true);
 			//初始化更新OTP操作
-			m_obWriteOTP2File = new CWriteUserSystemData(obBootLoader);
-			m_obWriteOTP2File.SetSubOperation(true);
+			m_obWriteUserSystemData = new CWriteUserSystemData(obBootLoader);
+			m_obWriteUserSystemData.SetSubOperation(true);
 			//初始化启用ISP密码保护路操作
 			m_obEnableSlib = new CEnableSlib(obBootLoader);
 			m_obEnableSlib.SetSubOperation(true);
@@ -67,8 +67,8 @@ namespace RenvaTix
 				m_obVerify.SetOperationInfoDelegate(Info);
 			if (m_obWriteSN != null)
 				m_obWriteSN.SetOperationInfoDelegate(Info);
-			if (m_obWriteOTP2File != null)
-				m_obWriteOTP2File.SetOperationInfoDelegate(Info);
+			if (m_obWriteUserSystemData != null)
+				m_obWriteUserSystemData.SetOperationInfoDelegate(Info);
 			if (m_obFAP != null)
 				m_obFAP.SetOperationInfoDelegate(Info);
 			if (m_obEnableSlib != null)
@@ -88,8 +88,8 @@ namespace RenvaTix
 				m_obVerify.Cancel();
 			if (m_obWriteSN != null)
 				m_obWriteSN.Cancel();
-			if (m_obWriteOTP2File != null)
-				m_obWriteOTP2File.Cancel();
+			if (m_obWriteUserSystemData != null)
+				m_obWriteUserSystemData.Cancel();
 			if (m_obFAP != null)
 				m_obFAP.Cancel();
 			if (m_obEnableSlib != null)
@@ -677,7 +677,7 @@ namespace RenvaTix
 			for (int i = 0; i < m_obProgramFile.Count; i++)
 			{
 				CProgramFile obProgramFile = m_obProgramFile[i];
-				int iCout = obProgramFile.GetElementCount();
+				int iCount = obProgramFile.GetElementCount();
 
 				if (m_obBootLoader == null || m_obBootLoader.m_ObDevice == null || m_obBootLoader.m_ObDevice.m_CMapping == null)
 				{
@@ -697,7 +697,7 @@ namespace RenvaTix
 
 						int main = FlashGetSectorIndex(tmpAddr, (int)m_obBootLoader.m_ObDevice.m_IFlashSize);
 
-						for (int j = 0; j < iCout; j++)
+						for (int j = 0; j < iCount; j++)
 						{
 							result.Add((main + j));
 						}
@@ -705,7 +705,7 @@ namespace RenvaTix
 					else
 					{
 						obProgramFile.ResetElement();
-						for (int j = 0; j < iCout; j++)
+						for (int j = 0; j < iCount; j++)
 						{
 							CFiles.CImageElement tmpElement = obProgramFile.GetElement();
 							if (tmpElement != null)
@@ -732,7 +732,7 @@ namespace RenvaTix
 				else
 				{
 					obProgramFile.ResetElement();
-					for (int j = 0; j < iCout; j++)
+					for (int j = 0; j < iCount; j++)
 					{
 						CFiles.CImageElement tmpElement = obProgramFile.GetElement();
 						if (tmpElement != null)
@@ -898,11 +898,11 @@ namespace RenvaTix
 		/// <returns></returns>
 		private int ApplyUserSystemData(byte[] strUserSystemData)
 		{
-			if (m_obWriteOTP2File == null)
+			if (m_obWriteUserSystemData == null)
 				return 0x0F000000;
 
-			m_obWriteOTP2File.SetParameters(strUserSystemData);
-			return m_obWriteOTP2File.Start();
+			m_obWriteUserSystemData.SetParameters(strUserSystemData);
+			return m_obWriteUserSystemData.Start();
 		}
 		/// <summary>
 		/// 启用系统存储器自动数据加密保护
@@ -1194,7 +1194,7 @@ namespace RenvaTix
 		/// <summary>
 		/// 更新用户系统数据操作
 		/// </summary>
-		private CWriteUserSystemData m_obWriteOTP2File;
+		private CWriteUserSystemData m_obWriteUserSystemData;
 		/// <summary>
 		/// 启用ISP密码保护--操作
 		/// </summary>
