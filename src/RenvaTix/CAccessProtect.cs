@@ -129,7 +129,7 @@ namespace RenvaTix
             {
                 // Any level other than 1 or 2 is rejected as an error before anything is sent to
                 // the chip.
-                return 0x0F000000;
+                return CResult.UNKNOWN_ERROR;
             }
             // 保护之后关闭接口，再重新打开并连接
             iRet = ATBLLIB.Interface_Close(m_obBootLoader.m_hHandle);

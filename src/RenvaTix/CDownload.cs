@@ -132,10 +132,10 @@ namespace RenvaTix
 				int[] iIndex = GetNecessarySectorIndex();
 
 				if (iIndex == null)
-					return 0x0F000000;
+					return CResult.UNKNOWN_ERROR;
 
 				if (m_obBootLoader.HasBeenEraseProgramProtect(iIndex))
-					return 0x0F002006;
+					return CResult.SYS_ERASEPROGRAM_PROTECTION;
 			}
 
 			//启用EnBank3
@@ -191,7 +191,7 @@ namespace RenvaTix
 		private int EnBank3()
 		{
 			if (m_obEnBank3 == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 			CEnBank3.CParameters param = new CEnBank3.CParameters();
 			param.m_bFlashType = m_Parameters.m_bFlashType;
 			param.m_uiFlashSize = m_Parameters.m_uiFlashSize;
@@ -441,7 +441,7 @@ namespace RenvaTix
 			{
 				CProgramFile tmp = new CProgramFile();
 				if (tmp == null)
-					return 0x0F000000;
+					return CResult.UNKNOWN_ERROR;
 
 				tmp.SetOptimizeForOpen(m_Parameters.m_bOptimize);
 				Result = tmp.Open(m_Parameters.m_strDownPathFile[i], m_obBootLoader.m_ObDevice);
@@ -450,7 +450,7 @@ namespace RenvaTix
 
 				// An empty file fails here so that later sector lookups never get zero elements.
 				if (tmp.GetElementCount() == 0)
-					return 0x0F008010;
+					return CResult.FILES_EMPTY;
 
 				m_obProgramFile.Add(tmp);
 			}
@@ -470,7 +470,7 @@ namespace RenvaTix
 		private int Erase(CDownload.CParameters.EraseMode enEraseMode)
 		{
 			if (m_obErase == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			int Result = (int)RESULT.RESULT_OK;
 			CErase.CParameters param;
@@ -773,7 +773,7 @@ namespace RenvaTix
 		{
 			int[] iIndex = GetNecessarySectorIndex();
 			if (iIndex == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			CErase.CParameters param = new CErase.CParameters();
 			param.m_iSectorIndex = iIndex;
@@ -791,7 +791,7 @@ namespace RenvaTix
 			int[] iIndex = GetNecessarySectorIndex();
 
 			if (iIndex == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			int[] BlockIndexArray = null;
 			int[] SectorIndexArray = null;
@@ -800,7 +800,7 @@ namespace RenvaTix
 				m_obBootLoader.m_ObDevice.m_BlockSize, m_obBootLoader.m_ObDevice.m_ISectorSize);
 
 			if (BlockIndexArray == null && SectorIndexArray == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			CErase.CParameters param = new CErase.CParameters();
 			param.m_iSectorIndex = SectorIndexArray;
@@ -854,7 +854,7 @@ namespace RenvaTix
 		private int Verify(uint uiAddressOffset, CProgramFile tmpProgramFile)
 		{
 			if (m_obVerify == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			m_obVerify.SetVerifyFile(tmpProgramFile);
 			m_obVerify.SetAddressOffset(uiAddressOffset);
@@ -869,7 +869,7 @@ namespace RenvaTix
 		private int WriteSN(uint uiAddress, uint uiSNNumber, uint uiSNStep)
 		{
 			if (m_obWriteSN == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			CWriteSN.CParameters param = new CWriteSN.CParameters();
 			param.m_uiAddr = uiAddress;
@@ -886,7 +886,7 @@ namespace RenvaTix
 		private int FAP()
 		{
 			if (m_obFAP == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			m_obFAP.SetParameters(m_Parameters.m_bFAPLevel);
 			return m_obFAP.Start();
@@ -899,7 +899,7 @@ namespace RenvaTix
 		private int ApplyUserSystemData(byte[] strUserSystemData)
 		{
 			if (m_obWriteUserSystemData == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			m_obWriteUserSystemData.SetParameters(strUserSystemData);
 			return m_obWriteUserSystemData.Start();
@@ -914,7 +914,7 @@ namespace RenvaTix
 		private int EnableSlib(uint uiPassword, ushort usStartSector, ushort usStartDataSector, ushort usEndSector)
 		{
 			if (m_obWriteSN == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			CEnableSlib.CParameters param = new CEnableSlib.CParameters();
 			param.m_uiPassword = uiPassword;
@@ -961,7 +961,7 @@ namespace RenvaTix
 		private int ConfirmAddressOffset()
 		{
 			if (m_obProgramFile.Count == 0)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			int Result = (int)RESULT.RESULT_OK;
 			m_uiAddressOffset.Clear();
@@ -986,7 +986,7 @@ namespace RenvaTix
 				else if (obProgramFile.m_Type == CFiles.Type.NOR)
 				{
 					// NOR files are not supported here and fail the whole setup.
-					return 0x0F000000;
+					return CResult.UNKNOWN_ERROR;
 				}
 				else
 				{

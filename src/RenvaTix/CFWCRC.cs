@@ -64,7 +64,7 @@ namespace RenvaTix
             List<CFiles.CImageElement> lsElement = new List<CFiles.CImageElement>();
             for (CFiles.CImageElement obElement = obProgramFile.GetElement(); obElement != null; obElement = obProgramFile.GetElement())
                 lsElement.Add(obElement);
-            if (lsElement.Count == 0) return 0x0F008010;
+            if (lsElement.Count == 0) return CResult.FILES_EMPTY;
 
             // Sectors of the main flash have the device's size; bank 3 (from 0x08400000) has 4 KB.
             uint uiFirst = uint.MaxValue, uiEnd = 0;

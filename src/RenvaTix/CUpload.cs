@@ -40,7 +40,7 @@ namespace RenvaTix
                 m_obProgramFile = new CProgramFile();
                 if (null == m_obProgramFile)
                 {
-                    return 0x0F000000;
+                    return CResult.UNKNOWN_ERROR;
                 }
             }
             // Sector indexes and Bank3 size must be set before Create, since Create sizes the
