@@ -152,7 +152,7 @@ namespace RenvaTix
         {
             if (m_InterfaceType == Protocol.SERIAL_BL || m_InterfaceType == Protocol.IIC_BL || m_InterfaceType == Protocol.CAN_BL || m_InterfaceType == Protocol.SPI_BL)
             {
-                byte ret = ATBLLIB.SetCOMSettings(out m_hHandle, m_IPortNum, "", (int)speedInBaud, (int)nbBit, (int)parity, m_fStopBit);
+                byte ret = ATBLLIB.SetCOMSettings(out m_hHandle, m_IPortNum, "", speedInBaud, nbBit, parity, m_fStopBit);
                 if (ret == ATBLLIB.SUCCESS)
                 {
                     m_iSpeedInBaud = speedInBaud;
@@ -303,7 +303,7 @@ namespace RenvaTix
                     case BootOptionLine.NONE:
                         break;
                 }
-                System.Threading.Thread.Sleep(100);
+                Thread.Sleep(100);
 
                 // Release means driving the line to the opposite of its asserted state.
                 switch (Reset)
@@ -317,7 +317,7 @@ namespace RenvaTix
                     case BootOptionLine.NONE:
                         break;
                 }
-                System.Threading.Thread.Sleep(200);
+                Thread.Sleep(200);
 
                 switch (BL)
                 {
@@ -330,7 +330,7 @@ namespace RenvaTix
                     case BootOptionLine.NONE:
                         break;
                 }
-                System.Threading.Thread.Sleep(200);
+                Thread.Sleep(200);
                 return true;
             }
 
@@ -347,7 +347,7 @@ namespace RenvaTix
             if (m_InterfaceType == Protocol.SERIAL_BL || m_InterfaceType == Protocol.IIC_BL || m_InterfaceType == Protocol.CAN_BL || m_InterfaceType == Protocol.SPI_BL)
             {
                 byte ret = ATBLLIB.SetTimeOut(m_hHandle, (uint)iTimeOut);
-                if (ret == (int)ATBLLIB.SUCCESS)
+                if (ret == ATBLLIB.SUCCESS)
                 {
                     m_iTimeOut = iTimeOut;
                 }
@@ -370,7 +370,7 @@ namespace RenvaTix
         public int Open()
         {
             byte ret = ATBLLIB.Interface_Open(m_hHandle);
-            if (ret == (int)ATBLLIB.SUCCESS)
+            if (ret == ATBLLIB.SUCCESS)
             {
                 m_ObBootLoader = new CBootLoader(this, m_InterfaceType);
                 if (m_ObBootLoader != null)

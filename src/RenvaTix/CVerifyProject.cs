@@ -72,7 +72,7 @@ namespace RenvaTix
 
                     // Example: a PartSize of 2500 gives two full 1024-byte chunks and a tail of
                     // 452 bytes.
-                    int len = (Int32)tempdevaddr.PartSize / buffsize;
+                    int len = tempdevaddr.PartSize / buffsize;
                     Int32 yu = tempdevaddr.PartSize % buffsize;
                     for (int i = 0; i < len; i++)
                     {

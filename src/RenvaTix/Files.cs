@@ -80,7 +80,7 @@ namespace RenvaTix
             /// Marshalled as a fixed inline character array, so a longer name is cut to fit the
             /// buffer.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = (int)MAX_PATH)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = MAX_PATH)]
             public string Name;
             public uint dwStartAddress;
             public uint dwAliasedAddress;
@@ -96,7 +96,7 @@ namespace RenvaTix
         public struct MAPPING
         {
             public byte nAlternate;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = (int)MAX_PATH)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = MAX_PATH)]
             public string Name;
             public uint NbSectors;
             /// <summary>

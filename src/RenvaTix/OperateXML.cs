@@ -128,7 +128,7 @@ namespace RenvaTix
         {
             // Does nothing if the file is missing, so CreateXMLFile must run first; each call
             // appends another full Bank3TypeList.
-            if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
+            if (File.Exists(ShareParameter.ConfigFilePath))
             {
                 try
                 {
@@ -257,7 +257,7 @@ namespace RenvaTix
         /// <returns>读取信息是否成功</returns>
         public static bool GetFlashTypeFromXml(ref List<string> TypeName, ref List<int> TypeValue, ref List<string> TypeSize)
         {
-            if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
+            if (File.Exists(ShareParameter.ConfigFilePath))
             {
                 // The lists are cleared before loading, so on failure they are never left half
                 // filled.
@@ -310,7 +310,7 @@ namespace RenvaTix
         /// <returns>添加信息是否成功</returns>
         public static bool AddOneEXTFlashInfo(string typeName, int type, string typeSize)
         {
-            if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
+            if (File.Exists(ShareParameter.ConfigFilePath))
             {
                 try
                 {
@@ -354,7 +354,7 @@ namespace RenvaTix
         /// <returns>修改信息是否成功</returns>
         public static bool ModifyOneEXTFlashInfo(string typeName, string typeSize)
         {
-            if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
+            if (File.Exists(ShareParameter.ConfigFilePath))
             {
                 try
                 {
@@ -403,7 +403,7 @@ namespace RenvaTix
         /// <returns>删除信息是否成功</returns>
         public static bool DeleteOneEXTFlashInfo(string typeName)
         {
-            if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
+            if (File.Exists(ShareParameter.ConfigFilePath))
             {
                 try
                 {
@@ -450,7 +450,7 @@ namespace RenvaTix
         /// <param name="listFileInfo">文件列表</param>
         public static void AddMultiFileInfo(List<SFileInfo> listFileInfo)
         {
-            if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
+            if (File.Exists(ShareParameter.ConfigFilePath))
             {
                 try
                 {
@@ -521,7 +521,7 @@ namespace RenvaTix
             // or a read error all leave them empty.
             pathList.Clear();
             addressList.Clear();
-            if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
+            if (File.Exists(ShareParameter.ConfigFilePath))
             {
                 try
                 {

@@ -140,7 +140,7 @@ namespace RenvaTix
                     httprequest.Method = "GET";
                     httprequest.Timeout = 3000;
                     httprequest.KeepAlive = false;
-                    System.Net.IWebProxy proxy = WebRequest.GetSystemWebProxy();
+                    IWebProxy proxy = WebRequest.GetSystemWebProxy();
                     httprequest.Proxy = proxy;
                     httpresponse = (HttpWebResponse)httprequest.GetResponse();
                 }
@@ -154,7 +154,7 @@ namespace RenvaTix
                 //创建本地文件写入流
                 byte[] bArr = new byte[MAX_LENGTH_EACHTIME];
                 int size = 0;
-                size = responsestream.Read(bArr, 0, (int)MAX_LENGTH_EACHTIME);
+                size = responsestream.Read(bArr, 0, MAX_LENGTH_EACHTIME);
                 while (size > 0)
                 {
                     filestream.Write(bArr, 0, size);
@@ -330,7 +330,7 @@ namespace RenvaTix
                     {
                         httprequest.AddRange((int)startLength);//添加断点
                     }
-                    System.Net.IWebProxy proxy = WebRequest.GetSystemWebProxy();
+                    IWebProxy proxy = WebRequest.GetSystemWebProxy();
                     httprequest.Proxy = proxy;
                     httpresponse = (HttpWebResponse)httprequest.GetResponse();
                 }
@@ -352,7 +352,7 @@ namespace RenvaTix
                 int DownLength = DownloadLength;
                 int DownLoadAlreadyLength = (int)startLength;
                 int unitPercent = 0;
-                size = responsestream.Read(bArr, 0, (int)MAX_LENGTH_EACHTIME);
+                size = responsestream.Read(bArr, 0, MAX_LENGTH_EACHTIME);
                 while (size > 0)
                 {
                     DownLoadAlreadyLength += size;
