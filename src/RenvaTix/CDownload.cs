@@ -144,7 +144,6 @@ namespace RenvaTix
 				//userorotp EnBank3-用户系统数据-编程
 				if (m_Parameters.m_uiFlashDA > 0 && m_Parameters.m_UserSystemDataArray != null)
 				{
-					Result = 0;
 					Result = m_obBootLoader.LoadUserSystemDataToDeviceExceptFAP(m_Parameters.m_UserSystemDataArray);
 					if (Result != (int)RESULT.RESULT_OK)
 						return CResult.Convert(Result);

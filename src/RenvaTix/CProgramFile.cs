@@ -164,8 +164,7 @@ namespace RenvaTix
                 return ERR_INVALID_PARAMETER;
             }
             #endregion
-            uint uiError = Files.FILES_NOERROR;
-            uiError = Files.FILES_CreateImageFromMapping(out this.m_hHandle, obDevice.m_CMapping.m_IpMapping, m_bank3SizeForCreate); //根据传入的映射参数取得一个数据
+            uint uiError = Files.FILES_CreateImageFromMapping(out this.m_hHandle, obDevice.m_CMapping.m_IpMapping, m_bank3SizeForCreate); //根据传入的映射参数取得一个数据
             if (uiError != Files.FILES_NOERROR)
             {
                 return CResult.Convert(uiError);

@@ -69,8 +69,6 @@ namespace RenvaTix
             int iRet = 0;
 
             // Each call reads at most one element, so progress advances in steps of one element.
-            int iElementCount = m_obProgramFile.GetElementCount();
-
             CFiles.CImageElement obImageElement = m_obProgramFile.GetElement();
             if (null != obImageElement)
             {

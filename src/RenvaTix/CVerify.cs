@@ -67,7 +67,6 @@ namespace RenvaTix
 
             int errCode = 0;
 
-            int elementCount = m_obProgramFile.GetElementCount();
             // GetElement advances the cursor; a null result means every element has been checked.
             CFiles.CImageElement imageElement = m_obProgramFile.GetElement();
 
