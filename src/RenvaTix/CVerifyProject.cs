@@ -10,8 +10,8 @@ namespace RenvaTix
     public class CVerifyProject : COperation
     {
         public SFileInfo m_obProgramFile;
-        public UInt32 m_TempDownlaodFileSize = 0;
-        public UInt32 m_TempDownlaodedFileSize = 0;
+        public UInt32 m_TempDownloadFileSize = 0;
+        public UInt32 m_TempDownloadedFileSize = 0;
         public Boolean m_bOptimize = false;
 
         public CVerifyProject(CBootLoader obBootLoader)
@@ -48,8 +48,8 @@ namespace RenvaTix
             if (m_obProgramFile.partInfo.Count == 0)
                 return (int)CResult.Result.RESULT_CFILES_INIT_ERROR;
             int errCode = 0;
-            m_TempDownlaodFileSize = (UInt32)m_obProgramFile.FileSize;
-            m_TempDownlaodedFileSize = 0;
+            m_TempDownloadFileSize = (UInt32)m_obProgramFile.FileSize;
+            m_TempDownloadedFileSize = 0;
             //分段
             byte[] pdata = new byte[1024];
             Int32 buffsize = 1024;
@@ -136,10 +136,10 @@ namespace RenvaTix
             // the cast.
             int iSendBytes = (int)obj;
             //参数 iSendBytes 已校验的字节数
-            m_TempDownlaodedFileSize += (UInt32)iSendBytes;
-            m_ActionInfo.m_uiFileStatus = m_TempDownlaodedFileSize;
+            m_TempDownloadedFileSize += (UInt32)iSendBytes;
+            m_ActionInfo.m_uiFileStatus = m_TempDownloadedFileSize;
             //计算完成进度：已校验字节数/文件大小 乘 100
-            m_ActionInfo.m_iPercent = (int)(100d * m_TempDownlaodedFileSize / m_TempDownlaodFileSize);
+            m_ActionInfo.m_iPercent = (int)(100d * m_TempDownloadedFileSize / m_TempDownloadFileSize);
         }
     }
 }
