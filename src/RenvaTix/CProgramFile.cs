@@ -89,7 +89,7 @@ namespace RenvaTix
                     return ERR_INVALID_PARAMETER;
                 }
                 #endregion
-                //EQ3 Load files
+                //Load files
                 uint uiError = Files.FILES_ImageFromFile(strPath, out this.m_hHandle,
                                                          1);
                 if (Files.FILES_NOERROR != uiError)
