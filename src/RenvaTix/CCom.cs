@@ -37,7 +37,7 @@ namespace RenvaTix
         public static List<UInt32> m_LsSPISpeed { get; private set; }
         public static List<Int32> m_LsSupSpeedInBaud { get; private set; }
         public static List<Int32> m_LsSupiBit { get; private set; }
-        public static List<Int32> m_LsSupPariry { get; private set; }
+        public static List<Int32> m_LsSupParity { get; private set; }
         public static List<Int32> m_LsSupiTimeOut { get; private set; }
         public static List<UInt32> m_LsSupiI2CRate { get; private set; }
         public static List<Int32> m_LsSupiI2CDutyCycle { get; private set; }
@@ -128,8 +128,8 @@ namespace RenvaTix
 
         private static void InitSupportParity()
         {
-            m_LsSupPariry = new List<int>();
-            m_LsSupPariry.AddRange(new int[] { (int)Parity.NONE, (int)Parity.ODD, (int)Parity.EVEN });
+            m_LsSupParity = new List<int>();
+            m_LsSupParity.AddRange(new int[] { (int)Parity.NONE, (int)Parity.ODD, (int)Parity.EVEN });
         }
 
         private static void InitSupportTimeOut()
@@ -152,7 +152,7 @@ namespace RenvaTix
         {
             if (m_InterfaceType == Protocol.SERIAL_BL || m_InterfaceType == Protocol.IIC_BL || m_InterfaceType == Protocol.CAN_BL || m_InterfaceType == Protocol.SPI_BL)
             {
-                byte ret = ATBLLIB.SetCOMSettings(out m_hHandle, m_IPortNum, "", (int)speedInBaud, (int)nbBit, (int)parity, m_fStopBit);
+                byte ret = ATBLLIB.SetCOMSettings(out m_hHandle, m_IPortNum, "", speedInBaud, nbBit, parity, m_fStopBit);
                 if (ret == ATBLLIB.SUCCESS)
                 {
                     m_iSpeedInBaud = speedInBaud;
@@ -169,11 +169,11 @@ namespace RenvaTix
         /// These values are only stored. They reach the bootloader when Open runs, so changes made
         /// after Open have no effect until the port is reopened.
         /// </summary>
-        public void SetI2CSettings(ushort usAddr, UInt32 uiRate, byte bDutyCylce)
+        public void SetI2CSettings(ushort usAddr, UInt32 uiRate, byte bDutyCycle)
         {
             m_usAddr = usAddr;
             m_uiRate = uiRate;
-            m_bDutyCycle = bDutyCylce;
+            m_bDutyCycle = bDutyCycle;
         }
 
         public void SetCANSettings(uint uiSpeed)
@@ -303,7 +303,7 @@ namespace RenvaTix
                     case BootOptionLine.NONE:
                         break;
                 }
-                System.Threading.Thread.Sleep(100);
+                Thread.Sleep(100);
 
                 // Release means driving the line to the opposite of its asserted state.
                 switch (Reset)
@@ -317,7 +317,7 @@ namespace RenvaTix
                     case BootOptionLine.NONE:
                         break;
                 }
-                System.Threading.Thread.Sleep(200);
+                Thread.Sleep(200);
 
                 switch (BL)
                 {
@@ -330,7 +330,7 @@ namespace RenvaTix
                     case BootOptionLine.NONE:
                         break;
                 }
-                System.Threading.Thread.Sleep(200);
+                Thread.Sleep(200);
                 return true;
             }
 
@@ -347,7 +347,7 @@ namespace RenvaTix
             if (m_InterfaceType == Protocol.SERIAL_BL || m_InterfaceType == Protocol.IIC_BL || m_InterfaceType == Protocol.CAN_BL || m_InterfaceType == Protocol.SPI_BL)
             {
                 byte ret = ATBLLIB.SetTimeOut(m_hHandle, (uint)iTimeOut);
-                if (ret == (int)ATBLLIB.SUCCESS)
+                if (ret == ATBLLIB.SUCCESS)
                 {
                     m_iTimeOut = iTimeOut;
                 }
@@ -370,7 +370,7 @@ namespace RenvaTix
         public int Open()
         {
             byte ret = ATBLLIB.Interface_Open(m_hHandle);
-            if (ret == (int)ATBLLIB.SUCCESS)
+            if (ret == ATBLLIB.SUCCESS)
             {
                 m_ObBootLoader = new CBootLoader(this, m_InterfaceType);
                 if (m_ObBootLoader != null)

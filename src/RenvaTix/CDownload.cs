@@ -31,8 +31,8 @@ namespace RenvaTix
 			m_obFAP = new CAccessProtect(obBootLoader);
 			m_obFAP.SetSubOperation(true);
 			//初始化更新OTP操作
-			m_obWriteOTP2File = new CWriteUserSystemData(obBootLoader);
-			m_obWriteOTP2File.SetSubOperation(true);
+			m_obWriteUserSystemData = new CWriteUserSystemData(obBootLoader);
+			m_obWriteUserSystemData.SetSubOperation(true);
 			//初始化启用ISP密码保护路操作
 			m_obEnableSlib = new CEnableSlib(obBootLoader);
 			m_obEnableSlib.SetSubOperation(true);
@@ -67,8 +67,8 @@ namespace RenvaTix
 				m_obVerify.SetOperationInfoDelegate(Info);
 			if (m_obWriteSN != null)
 				m_obWriteSN.SetOperationInfoDelegate(Info);
-			if (m_obWriteOTP2File != null)
-				m_obWriteOTP2File.SetOperationInfoDelegate(Info);
+			if (m_obWriteUserSystemData != null)
+				m_obWriteUserSystemData.SetOperationInfoDelegate(Info);
 			if (m_obFAP != null)
 				m_obFAP.SetOperationInfoDelegate(Info);
 			if (m_obEnableSlib != null)
@@ -88,8 +88,8 @@ namespace RenvaTix
 				m_obVerify.Cancel();
 			if (m_obWriteSN != null)
 				m_obWriteSN.Cancel();
-			if (m_obWriteOTP2File != null)
-				m_obWriteOTP2File.Cancel();
+			if (m_obWriteUserSystemData != null)
+				m_obWriteUserSystemData.Cancel();
 			if (m_obFAP != null)
 				m_obFAP.Cancel();
 			if (m_obEnableSlib != null)
@@ -132,10 +132,10 @@ namespace RenvaTix
 				int[] iIndex = GetNecessarySectorIndex();
 
 				if (iIndex == null)
-					return 0x0F000000;
+					return CResult.UNKNOWN_ERROR;
 
 				if (m_obBootLoader.HasBeenEraseProgramProtect(iIndex))
-					return 0x0F002006;
+					return CResult.SYS_ERASEPROGRAM_PROTECTION;
 			}
 
 			//启用EnBank3
@@ -144,7 +144,6 @@ namespace RenvaTix
 				//userorotp EnBank3-用户系统数据-编程
 				if (m_Parameters.m_uiFlashDA > 0 && m_Parameters.m_UserSystemDataArray != null)
 				{
-					Result = 0;
 					Result = m_obBootLoader.LoadUserSystemDataToDeviceExceptFAP(m_Parameters.m_UserSystemDataArray);
 					if (Result != (int)RESULT.RESULT_OK)
 						return CResult.Convert(Result);
@@ -191,7 +190,7 @@ namespace RenvaTix
 		private int EnBank3()
 		{
 			if (m_obEnBank3 == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 			CEnBank3.CParameters param = new CEnBank3.CParameters();
 			param.m_bFlashType = m_Parameters.m_bFlashType;
 			param.m_uiFlashSize = m_Parameters.m_uiFlashSize;
@@ -441,7 +440,7 @@ namespace RenvaTix
 			{
 				CProgramFile tmp = new CProgramFile();
 				if (tmp == null)
-					return 0x0F000000;
+					return CResult.UNKNOWN_ERROR;
 
 				tmp.SetOptimizeForOpen(m_Parameters.m_bOptimize);
 				Result = tmp.Open(m_Parameters.m_strDownPathFile[i], m_obBootLoader.m_ObDevice);
@@ -450,7 +449,7 @@ namespace RenvaTix
 
 				// An empty file fails here so that later sector lookups never get zero elements.
 				if (tmp.GetElementCount() == 0)
-					return 0x0F008010;
+					return CResult.FILES_EMPTY;
 
 				m_obProgramFile.Add(tmp);
 			}
@@ -470,7 +469,7 @@ namespace RenvaTix
 		private int Erase(CDownload.CParameters.EraseMode enEraseMode)
 		{
 			if (m_obErase == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			int Result = (int)RESULT.RESULT_OK;
 			CErase.CParameters param;
@@ -677,7 +676,7 @@ namespace RenvaTix
 			for (int i = 0; i < m_obProgramFile.Count; i++)
 			{
 				CProgramFile obProgramFile = m_obProgramFile[i];
-				int iCout = obProgramFile.GetElementCount();
+				int iCount = obProgramFile.GetElementCount();
 
 				if (m_obBootLoader == null || m_obBootLoader.m_ObDevice == null || m_obBootLoader.m_ObDevice.m_CMapping == null)
 				{
@@ -697,7 +696,7 @@ namespace RenvaTix
 
 						int main = FlashGetSectorIndex(tmpAddr, (int)m_obBootLoader.m_ObDevice.m_IFlashSize);
 
-						for (int j = 0; j < iCout; j++)
+						for (int j = 0; j < iCount; j++)
 						{
 							result.Add((main + j));
 						}
@@ -705,7 +704,7 @@ namespace RenvaTix
 					else
 					{
 						obProgramFile.ResetElement();
-						for (int j = 0; j < iCout; j++)
+						for (int j = 0; j < iCount; j++)
 						{
 							CFiles.CImageElement tmpElement = obProgramFile.GetElement();
 							if (tmpElement != null)
@@ -732,7 +731,7 @@ namespace RenvaTix
 				else
 				{
 					obProgramFile.ResetElement();
-					for (int j = 0; j < iCout; j++)
+					for (int j = 0; j < iCount; j++)
 					{
 						CFiles.CImageElement tmpElement = obProgramFile.GetElement();
 						if (tmpElement != null)
@@ -773,7 +772,7 @@ namespace RenvaTix
 		{
 			int[] iIndex = GetNecessarySectorIndex();
 			if (iIndex == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			CErase.CParameters param = new CErase.CParameters();
 			param.m_iSectorIndex = iIndex;
@@ -791,7 +790,7 @@ namespace RenvaTix
 			int[] iIndex = GetNecessarySectorIndex();
 
 			if (iIndex == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			int[] BlockIndexArray = null;
 			int[] SectorIndexArray = null;
@@ -800,7 +799,7 @@ namespace RenvaTix
 				m_obBootLoader.m_ObDevice.m_BlockSize, m_obBootLoader.m_ObDevice.m_ISectorSize);
 
 			if (BlockIndexArray == null && SectorIndexArray == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			CErase.CParameters param = new CErase.CParameters();
 			param.m_iSectorIndex = SectorIndexArray;
@@ -854,7 +853,7 @@ namespace RenvaTix
 		private int Verify(uint uiAddressOffset, CProgramFile tmpProgramFile)
 		{
 			if (m_obVerify == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			m_obVerify.SetVerifyFile(tmpProgramFile);
 			m_obVerify.SetAddressOffset(uiAddressOffset);
@@ -869,7 +868,7 @@ namespace RenvaTix
 		private int WriteSN(uint uiAddress, uint uiSNNumber, uint uiSNStep)
 		{
 			if (m_obWriteSN == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			CWriteSN.CParameters param = new CWriteSN.CParameters();
 			param.m_uiAddr = uiAddress;
@@ -886,7 +885,7 @@ namespace RenvaTix
 		private int FAP()
 		{
 			if (m_obFAP == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			m_obFAP.SetParameters(m_Parameters.m_bFAPLevel);
 			return m_obFAP.Start();
@@ -898,11 +897,11 @@ namespace RenvaTix
 		/// <returns></returns>
 		private int ApplyUserSystemData(byte[] strUserSystemData)
 		{
-			if (m_obWriteOTP2File == null)
-				return 0x0F000000;
+			if (m_obWriteUserSystemData == null)
+				return CResult.UNKNOWN_ERROR;
 
-			m_obWriteOTP2File.SetParameters(strUserSystemData);
-			return m_obWriteOTP2File.Start();
+			m_obWriteUserSystemData.SetParameters(strUserSystemData);
+			return m_obWriteUserSystemData.Start();
 		}
 		/// <summary>
 		/// 启用系统存储器自动数据加密保护
@@ -914,7 +913,7 @@ namespace RenvaTix
 		private int EnableSlib(uint uiPassword, ushort usStartSector, ushort usStartDataSector, ushort usEndSector)
 		{
 			if (m_obWriteSN == null)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			CEnableSlib.CParameters param = new CEnableSlib.CParameters();
 			param.m_uiPassword = uiPassword;
@@ -961,7 +960,7 @@ namespace RenvaTix
 		private int ConfirmAddressOffset()
 		{
 			if (m_obProgramFile.Count == 0)
-				return 0x0F000000;
+				return CResult.UNKNOWN_ERROR;
 
 			int Result = (int)RESULT.RESULT_OK;
 			m_uiAddressOffset.Clear();
@@ -986,7 +985,7 @@ namespace RenvaTix
 				else if (obProgramFile.m_Type == CFiles.Type.NOR)
 				{
 					// NOR files are not supported here and fail the whole setup.
-					return 0x0F000000;
+					return CResult.UNKNOWN_ERROR;
 				}
 				else
 				{
@@ -1194,7 +1193,7 @@ namespace RenvaTix
 		/// <summary>
 		/// 更新用户系统数据操作
 		/// </summary>
-		private CWriteUserSystemData m_obWriteOTP2File;
+		private CWriteUserSystemData m_obWriteUserSystemData;
 		/// <summary>
 		/// 启用ISP密码保护--操作
 		/// </summary>

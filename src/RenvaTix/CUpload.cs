@@ -40,7 +40,7 @@ namespace RenvaTix
                 m_obProgramFile = new CProgramFile();
                 if (null == m_obProgramFile)
                 {
-                    return 0x0F000000;
+                    return CResult.UNKNOWN_ERROR;
                 }
             }
             // Sector indexes and Bank3 size must be set before Create, since Create sizes the
@@ -69,8 +69,6 @@ namespace RenvaTix
             int iRet = 0;
 
             // Each call reads at most one element, so progress advances in steps of one element.
-            int iElementCount = m_obProgramFile.GetElementCount();
-
             CFiles.CImageElement obImageElement = m_obProgramFile.GetElement();
             if (null != obImageElement)
             {

@@ -128,7 +128,7 @@ namespace RenvaTix
         {
             // Does nothing if the file is missing, so CreateXMLFile must run first; each call
             // appends another full Bank3TypeList.
-            if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
+            if (File.Exists(ShareParameter.ConfigFilePath))
             {
                 try
                 {
@@ -257,7 +257,7 @@ namespace RenvaTix
         /// <returns>读取信息是否成功</returns>
         public static bool GetFlashTypeFromXml(ref List<string> TypeName, ref List<int> TypeValue, ref List<string> TypeSize)
         {
-            if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
+            if (File.Exists(ShareParameter.ConfigFilePath))
             {
                 // The lists are cleared before loading, so on failure they are never left half
                 // filled.
@@ -310,7 +310,7 @@ namespace RenvaTix
         /// <returns>添加信息是否成功</returns>
         public static bool AddOneEXTFlashInfo(string typeName, int type, string typeSize)
         {
-            if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
+            if (File.Exists(ShareParameter.ConfigFilePath))
             {
                 try
                 {
@@ -354,7 +354,7 @@ namespace RenvaTix
         /// <returns>修改信息是否成功</returns>
         public static bool ModifyOneEXTFlashInfo(string typeName, string typeSize)
         {
-            if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
+            if (File.Exists(ShareParameter.ConfigFilePath))
             {
                 try
                 {
@@ -403,7 +403,7 @@ namespace RenvaTix
         /// <returns>删除信息是否成功</returns>
         public static bool DeleteOneEXTFlashInfo(string typeName)
         {
-            if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
+            if (File.Exists(ShareParameter.ConfigFilePath))
             {
                 try
                 {
@@ -450,7 +450,7 @@ namespace RenvaTix
         /// <param name="listFileInfo">文件列表</param>
         public static void AddMultiFileInfo(List<SFileInfo> listFileInfo)
         {
-            if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
+            if (File.Exists(ShareParameter.ConfigFilePath))
             {
                 try
                 {
@@ -514,14 +514,14 @@ namespace RenvaTix
         /// 获得多文件的文件名称和起始地址信息
         /// </summary>
         /// <param name="pathList">存储文件路径列表</param>
-        /// <param name="adressList">存储文件起始地址列表</param>
-        public static void GetMultiFileInfo(ref List<string> pathList, ref List<string> adressList)
+        /// <param name="addressList">存储文件起始地址列表</param>
+        public static void GetMultiFileInfo(ref List<string> pathList, ref List<string> addressList)
         {
             // The lists are cleared before the existence check, so a missing file, a missing node
             // or a read error all leave them empty.
             pathList.Clear();
-            adressList.Clear();
-            if (System.IO.File.Exists(ShareParameter.ConfigFilePath))
+            addressList.Clear();
+            if (File.Exists(ShareParameter.ConfigFilePath))
             {
                 try
                 {
@@ -545,7 +545,7 @@ namespace RenvaTix
                         string filePath = member.GetAttribute("Path");
                         string fileAddress = member.GetAttribute("Address");
                         pathList.Add(filePath);
-                        adressList.Add(fileAddress);
+                        addressList.Add(fileAddress);
                     }
 
                     // The file is saved again after a read with no change, so a read still needs

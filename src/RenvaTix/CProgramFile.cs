@@ -19,7 +19,7 @@ namespace RenvaTix
         /// </summary>
         public int[] m_aSectorIndexs;
         public bool m_bOptimize { get; private set; }
-        public int m_bank3SzieForCreate;
+        public int m_bank3SizeForCreate;
         /// <summary>
         /// 初始化优化标志量
         /// </summary>
@@ -51,7 +51,7 @@ namespace RenvaTix
         /// <param name="isize"></param>
         public void SetBank3SizeForCreate(int isize)
         {
-            m_bank3SzieForCreate = isize;
+            m_bank3SizeForCreate = isize;
         }
 
         /// <summary>
@@ -89,15 +89,15 @@ namespace RenvaTix
                     return ERR_INVALID_PARAMETER;
                 }
                 #endregion
-                //EQ3 Load files
+                //Load files
                 uint uiError = Files.FILES_ImageFromFile(strPath, out this.m_hHandle,
                                                          1);
-                if (305397760u != uiError)
+                if (Files.FILES_NOERROR != uiError)
                 {
                     return CResult.Convert(uiError);
                 }
                 uiError = Files.FILES_SetImageName(this.m_hHandle, strPath);
-                if (305397760u != uiError)
+                if (Files.FILES_NOERROR != uiError)
                 {
                     return CResult.Convert(uiError);
                 }
@@ -105,14 +105,14 @@ namespace RenvaTix
                                                               obDevice.m_CMapping.m_IpMapping,
                                          2u,
                                          m_bOptimize ? 1 : 0);
-                if (305397760u != uiError)
+                if (Files.FILES_NOERROR != uiError)
                 {
                     return CResult.Convert(uiError);
                 }
                 #region 获取映射个数，并且遍历，以及记录程序编程长度
                 uint uiDataLength;
                 uiError = Files.FILES_GetImageNbElement(this.m_hHandle, out uiDataLength); //获取映射个数
-                if (305397760u != uiError)
+                if (Files.FILES_NOERROR != uiError)
                 {
                     return CResult.Convert(uiError);
                 }
@@ -122,13 +122,13 @@ namespace RenvaTix
                     // The first call learns dwDataLength; the buffer is then allocated, and the
                     // second call fills it.
                     uiError = Files.FILES_GetImageElement(this.m_hHandle, i, out scImageElement); // 通过FILES接口获取IMAGEELEMENT
-                    if (305397760u != uiError)
+                    if (Files.FILES_NOERROR != uiError)
                     {
                         return CResult.Convert(uiError);
                     }
                     scImageElement.Data = Marshal.AllocHGlobal((int)scImageElement.dwDataLength);
                     uiError = Files.FILES_GetImageElement(this.m_hHandle, i, out scImageElement); //加载扇区的数据
-                    if (305397760u != uiError)
+                    if (Files.FILES_NOERROR != uiError)
                     {
                         // This buffer is not yet in m_lsElement, so it must be freed here.
                         // Elements already added stay in the list until the next Close.
@@ -164,16 +164,15 @@ namespace RenvaTix
                 return ERR_INVALID_PARAMETER;
             }
             #endregion
-            uint uiError = 305397760u;
-            uiError = Files.FILES_CreateImageFromMapping(out this.m_hHandle, obDevice.m_CMapping.m_IpMapping, m_bank3SzieForCreate); //根据传入的映射参数取得一个数据
-            if (uiError != 305397760u)
+            uint uiError = Files.FILES_CreateImageFromMapping(out this.m_hHandle, obDevice.m_CMapping.m_IpMapping, m_bank3SizeForCreate); //根据传入的映射参数取得一个数据
+            if (uiError != Files.FILES_NOERROR)
             {
                 return CResult.Convert(uiError);
             }
 
             uint uiNbElement;
             uiError = Files.FILES_GetImageNbElement(this.m_hHandle, out uiNbElement);
-            if (305397760u != uiError)
+            if (Files.FILES_NOERROR != uiError)
             {
                 return CResult.Convert(uiError);
             }
@@ -233,14 +232,14 @@ namespace RenvaTix
                 Files.IMAGEELEMENT scImageElement = new Files.IMAGEELEMENT() { };
                 uiError = Files.FILES_GetImageElement(this.m_hHandle, m_CurrentElementIndex,
                                                       out scImageElement);  // 获取IMAGEELEMENT数据
-                if (305397760u != uiError)
+                if (Files.FILES_NOERROR != uiError)
                 {
                     return CResult.Convert(uiError);
                 }
                 // Same two-call pattern as in Open: the length first, then the fill.
                 scImageElement.Data = Marshal.AllocHGlobal((int)scImageElement.dwDataLength);
                 uiError = Files.FILES_GetImageElement(this.m_hHandle, m_CurrentElementIndex, out scImageElement);
-                if (305397760u != uiError)
+                if (Files.FILES_NOERROR != uiError)
                 {
                     Marshal.FreeHGlobal(scImageElement.Data);
                     return CResult.Convert(uiError);
@@ -259,7 +258,7 @@ namespace RenvaTix
                 // receives only the sectors written back. The collected elements keep their own
                 // buffers.
                 uiError = Files.FILES_DestroyImage(ref this.m_hHandle);
-                if (uiError != 305397760u)
+                if (uiError != Files.FILES_NOERROR)
                 {
                     return CResult.Convert(uiError);
                 }
@@ -285,102 +284,5 @@ namespace RenvaTix
             return SetElement(IsCreateAllSectors() ? false : true);
         }
 
-    }
-
-    /// <summary>
-    /// 用户系统数据的文件镜像
-    /// </summary>
-    public class CUserSystemDataFile : CFiles
-    {
-        /// <summary>
-        /// 构造函数
-        /// </summary>
-        public CUserSystemDataFile()
-        {
-        }
-        /// <summary>
-        /// 初始化文件操作对象以及文件类型
-        /// </summary>
-        /// <param name="strPath">文件路径</param>
-        /// <param name="obDevice">芯片型号信息</param>
-        /// <returns>操作结果</returns>
-        public override int Open(string strPath, CDevice obDevice = null)
-        {
-            base.Open(strPath, obDevice);
-
-            // Unlike CProgramFile.Open, no device or mapping is used here, so obDevice may be
-            // null.
-            uint uiError = Files.FILES_ImageFromFile(strPath, out this.m_hHandle, 0);
-            if (305397760u != uiError)
-            {
-                return CResult.Convert(uiError);
-            }
-            uint uiDataLength;
-            uiError = Files.FILES_GetImageNbElement(this.m_hHandle, out uiDataLength);
-            if (305397760u != uiError)
-            {
-                return CResult.Convert(uiError);
-            }
-            // Only the first element is loaded and any further elements are ignored. A file with
-            // none leaves the list empty and still returns the last result.
-            if (uiDataLength >= 1)
-            {
-                //用户数据只有一个区
-                Files.IMAGEELEMENT scImageElement = new Files.IMAGEELEMENT() { };
-                uiError = Files.FILES_GetImageElement(this.m_hHandle, 0, out scImageElement);
-                if (305397760u != uiError)
-                {
-                    return CResult.Convert(uiError);
-                }
-                scImageElement.Data = Marshal.AllocHGlobal((int)scImageElement.dwDataLength);
-                uiError = Files.FILES_GetImageElement(this.m_hHandle, 0, out scImageElement);
-                if (305397760u != uiError)
-                {
-                    Marshal.FreeHGlobal(scImageElement.Data);
-                    return CResult.Convert(uiError);
-                }
-                if (m_lsElement != null)
-                {
-                    m_lsElement.Add(new CImageElement(scImageElement));
-                }
-                m_UiFileSize += scImageElement.dwDataLength;
-            }
-            m_StrPath = strPath;
-            return CResult.Convert(uiError);
-        }
-
-        /// <summary>
-        /// 创建一个用户数据镜像
-        /// </summary>
-        /// <param name="obDevice"></param>
-        /// <returns></returns>
-        public override int Create(CDevice obDevice)
-        {
-            base.Create(obDevice);
-
-            if (null == obDevice)
-            {
-                return ERR_INVALID_PARAMETER;
-            }
-            // The new image starts empty. The single element below lives only in m_lsElement until
-            // SetElement writes it.
-            uint error = Files.FILES_CreateImage(out this.m_hHandle, 1);
-            if (error != 305397760u)
-            {
-                return CResult.Convert(error);
-            }
-            Files.IMAGEELEMENT scImageElement = new Files.IMAGEELEMENT() { };
-            scImageElement.dwAddress = 0;
-            scImageElement.dwDataLength = obDevice.m_UiUserSystemDataLen;
-            // AllocHGlobal does not clear memory, so the 4096-byte buffer (for CAT32F4Device)
-            // holds undefined bytes until the read-back fills it.
-            scImageElement.Data = Marshal.AllocHGlobal((int)scImageElement.dwDataLength);
-            if (m_lsElement != null)
-            {
-                m_lsElement.Add(new CImageElement(scImageElement));
-            }
-            m_UiFileSize += scImageElement.dwDataLength;
-            return CResult.Convert(error);
-        }
     }
 }
