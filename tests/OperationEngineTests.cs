@@ -186,7 +186,7 @@ namespace Tests
             Assert.Equal(0, EraseAll(obBootLoader));
             HEXFILEPARTINFO obPart = new HEXFILEPARTINFO { PartStartAddress = 0x08000400, PartSize = 1500 };
             Array.Copy(Pattern(1500), obPart.pData, 1500);
-            SFileInfo obFileInfo = new SFileInfo { FilePath = "app.hex", LoadFileType = "app.hex", FileSize = 1500, partInfo = new List<HEXFILEPARTINFO> { obPart } };
+            SFileInfo obFileInfo = new SFileInfo { FilePath = "app.hex", FileName = "app.hex", FileSize = 1500, partInfo = new List<HEXFILEPARTINFO> { obPart } };
             obBootLoader.DownloadToDeviceProject(new CDownloadProject.CParameters { m_FileInfo = obFileInfo });
             Assert.Equal(0, obBootLoader.m_ObOperation.Start());
             Assert.Equal(Pattern(1500), Read(obBootLoader, 0x08000400, 1500));

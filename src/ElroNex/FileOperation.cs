@@ -294,12 +294,12 @@ namespace ElroNex
                         }
                     }
                 }
-                string FileType;
-                // LoadFileType is the whole file name after the last directory separator,
+                string fileName;
+                // FileName is the whole file name after the last directory separator,
                 // extension included.
                 string fileTypeTemp = tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.LastIndexOf(Path.DirectorySeparatorChar)); //最后一个\所在位置
-                FileType = fileTypeTemp.Substring(1);
-                tempFileinfo.LoadFileType = FileType;
+                fileName = fileTypeTemp.Substring(1);
+                tempFileinfo.FileName = fileName;
                 int filesize = 0;
                 for (int i = 0; i < tempFileinfo.partInfo.Count; i++)      //统计文件大小
                 {
@@ -535,10 +535,10 @@ namespace ElroNex
                         }
                     }
                 }
-                string FileType;
+                string fileName;
                 string fileTypeTemp = tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.LastIndexOf(Path.DirectorySeparatorChar)); //最后一个\所在位置
-                FileType = fileTypeTemp.Substring(1);
-                tempFileinfo.LoadFileType = FileType;
+                fileName = fileTypeTemp.Substring(1);
+                tempFileinfo.FileName = fileName;
                 int filesize = 0;
                 for (int i = 0; i < tempFileinfo.partInfo.Count; i++)      //统计文件大小
                 {
@@ -647,11 +647,11 @@ namespace ElroNex
                 fileStream.Close();
                 br.Close();
 
-                string FileType;
+                string fileName;
                 string fileTypeTemp = tempFileinfo.FilePath.Substring(tempFileinfo.FilePath.LastIndexOf(Path.DirectorySeparatorChar)); //最后一个\所在位置
                 string fileTypeTemp1 = fileTypeTemp.Substring(1).Split(new Char[] { '.' })[1];//获得后缀.bin
-                FileType = fileTypeTemp.Substring(1);
-                tempFileinfo.LoadFileType = FileType;
+                fileName = fileTypeTemp.Substring(1);
+                tempFileinfo.FileName = fileName;
                 // FileSize is the byte length of the file, equal to the sum of the part sizes.
                 tempFileinfo.FileSize = totalLength;
                 tempFileinfo.Filechecksum = wholeCheck;  

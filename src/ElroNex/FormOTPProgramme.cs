@@ -435,7 +435,7 @@ namespace ElroNex
 
             SFileInfo tempFileinfo = new SFileInfo();
             tempFileinfo.FilePath = FileName;
-            tempFileinfo.LoadFileType = TempFile;
+            tempFileinfo.FileName = TempFile;
             tempFileinfo.StartAddress = ShareParameter.OTP_Data_Address;
 
             // The last four characters of the upper-cased name decide, so ".benc" and ".BENC"

@@ -30,7 +30,7 @@ namespace ElroNex
                 FormOperation.listFileInfo, out fileName) == false)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("MultiFile_Address_Same_Info")
-                    + fileName + " / " + newFileInfo.LoadFileType,
+                    + fileName + " / " + newFileInfo.FileName,
                     CInfoStringName.GetInfoString("Messagebox_Warning_Info"),
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Warning);
@@ -42,7 +42,7 @@ namespace ElroNex
             if (returnValue == 0)
             {
                 MessageBox.Show(CInfoStringName.GetInfoString("MultiFile_AddressSector_Same_Info")
-                    + fileName + " / " + newFileInfo.LoadFileType,
+                    + fileName + " / " + newFileInfo.FileName,
                     CInfoStringName.GetInfoString("Messagebox_Warning_Info"),
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Warning);
@@ -135,7 +135,7 @@ namespace ElroNex
                 string upperStr = file.ToUpper();
                 SFileInfo addFile = new SFileInfo();
                 addFile.FilePath = path;
-                addFile.LoadFileType = file;
+                addFile.FileName = file;
                 // The saved start address is parsed with base 16.
                 addFile.StartAddress = ShareParameter.StringToUInt32(listMultiStartAddress[i], 16);
 

@@ -445,14 +445,13 @@ namespace ElroNex
             {
                 m_DownloadFilterIndex = openDlg.FilterIndex;
                 string filePath = openDlg.FileName;
-                // Despite its name, loadFileType holds the file name after the last directory
-                // separator, extension included.
-                string loadFileType = filePath.Substring(filePath.LastIndexOf(Path.DirectorySeparatorChar)).Substring(1);
-                string CopyFileType = loadFileType.ToUpper();
+                // fileName is the part after the last directory separator, extension included.
+                string fileName = filePath.Substring(filePath.LastIndexOf(Path.DirectorySeparatorChar)).Substring(1);
+                string CopyFileType = fileName.ToUpper();
                 SFileInfo FileInfo;
                 FileInfo = new SFileInfo();
                 FileInfo.FilePath = filePath;
-                FileInfo.LoadFileType = loadFileType;
+                FileInfo.FileName = fileName;
                  uint loadaddress = 0;
                  // Only the last three characters, upper-cased, decide whether the file is treated
                  // as a BIN. A BIN carries no address, so the user must give one.
@@ -543,10 +542,10 @@ namespace ElroNex
                 ListViewItem item = new ListViewItem();
                 // Lets the address subitem be styled separately from the row.
                 item.UseItemStyleForSubItems = false;
-                item.SubItems.Add(temFileInfo.LoadFileType);
+                item.SubItems.Add(temFileInfo.FileName);
                 int size = temFileInfo.FileSize;
                 item.SubItems.Add(size.ToString());
-                string CopyFileType = temFileInfo.LoadFileType.ToUpper();
+                string CopyFileType = temFileInfo.FileName.ToUpper();
                 if ((CopyFileType.Substring(CopyFileType.Length - 3, 3) == "HEX") || CopyFileType.Substring(CopyFileType.Length - 3, 3) == "S19" || CopyFileType.Substring(CopyFileType.Length - 4, 4) == "SREC")
                 {
                     string str = string.Empty;

@@ -30,7 +30,7 @@ namespace RenvaTix
 
         protected override int InitAction()
         {
-            m_strName = CInfoStringName.GetInfoString("Info_Operation_Download") + "------(" + m_Parameters.m_FileInfo.LoadFileType + ")";
+            m_strName = CInfoStringName.GetInfoString("Info_Operation_Download") + "------(" + m_Parameters.m_FileInfo.FileName + ")";
             base.InitAction();
             m_InitInfo.m_strFilePath = m_Parameters.m_FileInfo.FilePath;
             m_InitInfo.m_uiFileSize = (uint)m_Parameters.m_FileInfo.FileSize;
@@ -47,7 +47,7 @@ namespace RenvaTix
             foreach (HEXFILEPARTINFO obPart in obFileInfo.partInfo)
             {
                 // As in CVerifyProject, only BIN parts are relative to the start address.
-                string strType = obFileInfo.LoadFileType.ToUpper();
+                string strType = obFileInfo.FileName.ToUpper();
                 uint uiAddress = obPart.PartStartAddress;
                 if (strType.Substring(strType.Length - 3, 3) == "BIN")
                     uiAddress += obFileInfo.StartAddress;

@@ -30,7 +30,7 @@ namespace RenvaTix
         }
         protected override int InitAction()
         {
-            String Type = m_obProgramFile.LoadFileType;
+            String Type = m_obProgramFile.FileName;
 
             m_strName = CInfoStringName.GetInfoString("Info_Operation_Verify") + "------(" + Type + ")";
 
@@ -60,7 +60,7 @@ namespace RenvaTix
                 {
                     UInt32 offsetaddr = 0;
                     #region 获取偏移地址
-                    String tempfiletype = m_obProgramFile.LoadFileType.ToUpper();
+                    String tempfiletype = m_obProgramFile.FileName.ToUpper();
                     // Only file types ending in BIN have part addresses relative to StartAddress;
                     // other types carry absolute addresses. A type shorter than three characters
                     // throws here.

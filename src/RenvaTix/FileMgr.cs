@@ -17,7 +17,7 @@ namespace RenvaTix
     public struct SFileInfo
     {
         public string FilePath;
-        public string LoadFileType;
+        public string FileName;
         public int Filechecksum;
         /// <summary>
         /// Stored as unsigned so that addresses at or above 0x80000000 fit without going negative.

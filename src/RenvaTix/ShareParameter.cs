@@ -351,7 +351,7 @@ namespace RenvaTix
         /// <summary>
         /// Returns true when no part of newFileInfo overlaps any part of the other files in the
         /// list. On the first overlap it returns false and sets fileName to that file's
-        /// LoadFileType. A null list counts as no clash.
+        /// FileName. A null list counts as no clash.
         /// </summary>
         public static bool MultiFileDownloadAddrClashCheck(SFileInfo newFileInfo, List<SFileInfo> listFileInfo, out string fileName, int currentIndex = -1)
         {
@@ -383,22 +383,22 @@ namespace RenvaTix
                         // catch the old range lying wholly inside the new one.
                         if ((newStartAddr >= oldStartAddr) && (newStartAddr <= oldEndAddr))
                         {
-                            fileName = oldFileInfo.LoadFileType;
+                            fileName = oldFileInfo.FileName;
                             return false;
                         }
                         if ((newEndAddr >= oldStartAddr) && (newEndAddr <= oldEndAddr))
                         {
-                            fileName = oldFileInfo.LoadFileType;
+                            fileName = oldFileInfo.FileName;
                             return false;
                         }
                         if ((oldStartAddr >= newStartAddr) && (oldStartAddr <= newEndAddr))
                         {
-                            fileName = oldFileInfo.LoadFileType;
+                            fileName = oldFileInfo.FileName;
                             return false;
                         }
                         if ((oldEndAddr >= newStartAddr) && (oldEndAddr <= newEndAddr))
                         {
-                            fileName = oldFileInfo.LoadFileType;
+                            fileName = oldFileInfo.FileName;
                             return false;
                         }
                     }
