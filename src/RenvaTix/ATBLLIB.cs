@@ -175,7 +175,7 @@ namespace RenvaTix
         public static extern byte ATBL_ERASE(IntPtr hCOM, UInt16 NbSectors, byte[] pSectors, UInt32 sectorSize);
 
         [DllImport("ATBLLIB.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern byte ATBL_BLOCK_ERASE(IntPtr hCOM, UInt16 cmdNum, UInt32 Adress);
+        public static extern byte ATBL_BLOCK_ERASE(IntPtr hCOM, UInt16 cmdNum, UInt32 Address);
 
         /// <summary>
         /// bool is marshaled as a four-byte Win32 BOOL by default, and omitting it passes false.
